@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to GamePerson.
+/// </summary>
+public class GamePlayer : GamePerson
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Mivera.PowerUI;
+using DataModel;
+
+/// <summary>
+/// Has no behaviour beyond GameDialog.
+/// </summary>
+public class GameSignboardDialog : GameDialog
+{
+	
+}
