@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Mivera;
 using DG.Tweening;
-using TMPro;
 
 /// <summary>
 /// Runs before default-order scripts so data, sound and ads are ready before other objects

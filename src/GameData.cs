@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using UnityEngine.U2D;
 using System;
 using I2.Loc;
-using Ricimi;
 
 /// <summary>
 /// ゲーム情報

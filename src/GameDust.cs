@@ -1,7 +1,6 @@
 using Mivera;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.Impl;
 
 public class GameDust : ObjectBase {
 	

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using TMPro;
 using Mivera;
-using Sydelio;
 
 public class GameMapTabButton : GameTabButton
 {

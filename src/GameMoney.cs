@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using Mivera;
-using Sydelio;
 
 [RequireComponent(typeof(SortingLayerControl))]
 public class GameMoney : ObjectBase

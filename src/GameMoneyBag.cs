@@ -1,5 +1,4 @@
 using UnityEngine;
-using TMPro;
 using Mivera;
 
 public class GameMoneyBag : GameMoney

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using TMPro;
 using Mivera;
-using Sydelio;
 using DG.Tweening;
 
 public class GameMoneyGauge : ObjectBase

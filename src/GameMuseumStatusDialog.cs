@@ -1,6 +1,4 @@
 using UnityEngine;
-using TMPro;
-using Ricimi;
 using DG.Tweening;
 
 public class GameMuseumStatusDialog : GameFrameDialog

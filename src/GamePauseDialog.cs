@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Numerics;
-using TMPro;
-using Ricimi;
 using DG.Tweening;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using com.norriria.miverat15;
 using com.norriria.gameworks;
-using TMPro;
 using UnityEngine;
 using DG.Tweening;
 

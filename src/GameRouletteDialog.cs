@@ -3,7 +3,6 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mivera.PowerUI;
 
 /// <summary>
 /// Wheel dialog that spins eight parts and pays out the one it stops on; Type picks daily or reward

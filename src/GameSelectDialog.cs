@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using Mivera.Msgr;
 
 /// <summary>
 /// Overlay that puts a button on each display and on each floor partition so the player can pick

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Mivera.PowerUI;
-using DataModel;
 
 /// <summary>
 /// Has no behaviour beyond GameDialog.

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityEngine.Networking;
 using System.Linq;
 
 /// <summary>

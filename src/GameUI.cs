@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DG.Tweening;
-using TMPro;
 using Newtonsoft.Json;
 using Mivera;
 

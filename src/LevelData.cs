@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.U2D;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// レベル情報
