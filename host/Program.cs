@@ -1,15 +1,47 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
 
 namespace Host
 {
     /// <summary>
-    /// The start: does the engine's part (scene build, frames, taps, quit) for the game in src/.
+    /// The start: `--data DIR --seconds N [Type.Method[=arg,...]]...`. Builds the scene, runs the
+    /// frames, delivers each tap with a second of frames after it, then quits so the game saves.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("host: nothing to run yet");
+            string data = null;
+            float seconds = 0f;
+            var taps = new List<string>();
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else if (args[i] == "--seconds" && i + 1 < args.Length) seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+                else taps.Add(args[i]);
+            }
+            if (data == null)
+            {
+                Console.Error.WriteLine("usage: --data DIR --seconds N [Type.Method[=arg,...]]...");
+                return 2;
+            }
+            System.IO.Directory.CreateDirectory(data);
+
+            Scene.Start(data);
+            EngineHost.RunSeconds(seconds);
+            foreach (var tap in taps)
+            {
+                int eq = tap.IndexOf('=');
+                string target = eq < 0 ? tap : tap.Substring(0, eq);
+                string[] tapArgs = eq < 0 ? new string[0] : tap.Substring(eq + 1).Split(',');
+                EngineHost.Tap(target, tapArgs);
+                EngineHost.RunSeconds(1f);
+            }
+            // A phone sends the app to the background before it is closed.
+            EngineHost.ApplicationPause(true);
+            EngineHost.Quit();
             return 0;
         }
     }

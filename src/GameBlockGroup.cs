@@ -374,10 +374,10 @@ public class GameBlockGroup : ObjectBase {
       int tX = isFreeX ? Utils.GetRandom(0, arr.GetLength(0) - 1) : Utils.GetRandom(1, arr.GetLength(0) - 2);
       ctl = arr[tX, tY];
       if (ctl == null) { continue; }
-      if (ctl.CheckExsits(dr, useNone: true)) { return ctl; }
+      if (ctl.CheckExsits(dr, hasPart: true)) { return ctl; }
     }
     ctl = arr[Mathf.FloorToInt(arr.GetLength(0) * 0.5f), Mathf.FloorToInt(arr.GetLength(1) * 0.5f)];
-    if (ctl.CheckExsits(dr, useNone: true)) { return ctl; }
+    if (ctl.CheckExsits(dr, hasPart: true)) { return ctl; }
     return null;
   }
   protected GameBlock GetEmptyRootBlockCenter(BlockDirection dr, int layerIdx) {
@@ -385,7 +385,7 @@ public class GameBlockGroup : ObjectBase {
     // Uses the fixed index [1, 3]. This is in range because the clamps guarantee at least 3
     // columns and 5 rows.
     var ctl = arr[1, 3];
-    if (ctl.CheckExsits(dr, useNone: true)) { return ctl; }
+    if (ctl.CheckExsits(dr, hasPart: true)) { return ctl; }
     return null;
   }
 
@@ -654,7 +654,7 @@ public class GameBlockGroup : ObjectBase {
     }
     return null;
   }
-  public void ShowPieces(GameBlock ctl, int cnt, float rate) {
+  public void ShowPieces(GameBlock ctl, int cnt, float rate = 1f) {
     for (int i = 0; i < cnt; i++) {
       var pCtl = GameBlockPiece.Create(_pieceContainer);
       pCtl.transform.position = ctl.transform.position;
@@ -743,7 +743,7 @@ public class GameBlockGroup : ObjectBase {
             // Takes the completion state before adding the part, so the completion count goes up
             // only on the dig that completes the fossil.
             var isComplete = fCtl.Data.Parent.IsComplete;
-            fCtl.Data.Parent.AddPartCnt(fCtl.Data.Id, useSave: true);
+            fCtl.Data.Parent.AddPartCnt(fCtl.Data.Id, isCollection: true);
             if (!isComplete && fCtl.Data.Parent.IsComplete) {
               fCtl.Data.Parent.AddCompCnt(true);
             }

@@ -5,6 +5,7 @@ using UnityEngine;
 public enum BlockPieceDirection
 {
     NONE,
+    CENTER,
     RIGHT,
     LEFT,
 }

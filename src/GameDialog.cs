@@ -108,7 +108,7 @@ public class GameDialog : ObjectBase
     /// dialog was already hidden, and false when the stack is empty or the top dialog blocks the
     /// back button.
     /// </summary>
-    public static bool BackBtnHide(bool isAnim)
+    public static bool BackBtnHide(bool isAnim = true)
     {
         if (0 < GameDialog.BackBtnList.Count)
         {

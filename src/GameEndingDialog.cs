@@ -146,7 +146,7 @@ public class GameEndingDialog: GameDialog
             case 1://doc:説明
             {
                 _balloonAnim.Show(true);
-                Utils.Play(_balloonAnim.Animator, "Ending01");
+                Mivera.Utils.Play(_balloonAnim.Animator, "Ending01");
                 player.RunExplain();
                 doctor.RunExplain();
                 // Flips the doctor horizontally; step 7 flips it back before the exit walk.
@@ -248,7 +248,7 @@ public class GameEndingDialog: GameDialog
             {
                 _endRdr.Hide(true);
                 _balloonAnim.Show(true);
-                Utils.Play(_balloonAnim.Animator, "Ending02");
+                Mivera.Utils.Play(_balloonAnim.Animator, "Ending02");
                 _player.AnimSpeech();
                 break;
             }

@@ -59,7 +59,7 @@ public class GameGauge : ObjectBase
 	/// <param name="value"></param>
 	/// <param name="isAnim"></param>
 	/// <param name="onComplete"></param>
-	public void UpdateValue(int value, bool isAnim, Action onComplete = null)
+	public void UpdateValue(int value, bool isAnim = false, Action onComplete = null)
     {
         // A new value cancels the running tween; that tween's onComplete is never called.
         ClearTw();

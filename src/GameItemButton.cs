@@ -130,7 +130,7 @@ public class GameItemButton : WorldButton
 					return;
 				}
                 // 道具選択中はNG
-                if(gameRef.ResearchDialog.BlockGroup.ToolType != ToolType.NONE) {
+                if((ToolType)gameRef.ResearchDialog.BlockGroup.ToolType != ToolType.NONE) {
                     BtnEnable = false;
 					return;
 				}

@@ -49,7 +49,7 @@ public class GameMakeDialog: GameFrameDialog
         if (GameReference.Instance.Museum.Current.Id == dt.RoomId)
         {
             //アニメ。表示したあとにセットはしたくない
-            Utils.Play(_contentsAnim, "Dialog_MakeStand");
+            Mivera.Utils.Play(_contentsAnim, "Dialog_MakeStand");
         }
         else
         {
@@ -66,17 +66,17 @@ public class GameMakeDialog: GameFrameDialog
             var animStr = $"Dialog_Make{floorStr}";
             
             // Shows the first frame straight away, then plays the clip once the frame has slid in.
-            Utils.Play(_contentsAnim, animStr, 0f);
+            Mivera.Utils.Play(_contentsAnim, animStr, 0f);
             DOVirtual.DelayedCall(ShowDuration, () =>
             {
-                Utils.Play(_contentsAnim, animStr);
+                Mivera.Utils.Play(_contentsAnim, animStr);
             });
         }   
     }
     
     public override void Hide(bool isAnim)
     {
-        Utils.Stop(_contentsAnim);
+        Mivera.Utils.Stop(_contentsAnim);
         base.Hide(isAnim);
     }
     

@@ -140,7 +140,7 @@ public class GameMapDialog : GameHorizonDialog
 	/// <summary>
 	/// 表示
 	/// </summary>
-	public void Show(StandType type,int mapId,bool isAnim,bool isControlable,bool isShowUpdate,bool isTab)
+	public void Show(StandType type,int mapId,bool isAnim,bool isControlable=true,bool isShowUpdate=true,bool isTab=true)
 	{
 		StandType=type;
 		_mapControllable=isControlable;
@@ -173,7 +173,7 @@ public class GameMapDialog : GameHorizonDialog
 			if(isTab){ ShowTabUI(type,false); }
 		}
 
-		GameDisplay anim=GameReference.Instance.Museum.GetDisplay(DisplayId.MUSEUM_UPDATE);
+		GameDisplay anim=GameReference.Instance.Museum.GetDisplay((int)DisplayId.MUSEUM_UPDATE);
 		// The update banner is reset offscreen every time, so a banner from an earlier showing
 		// does not stay visible.
 		if(_updateAnim!=null){ ClassEx.LocalPositionY(_updateAnim.transform,-170); }
@@ -345,8 +345,8 @@ public class GameMapDialog : GameHorizonDialog
 		DataManager dtMgr=DataManager.Instance;
 		// The second tab appears once FOSSIL_1 is released, the third once MUSEUM_UPDATE is; the
 		// first only when at least one of them shows.
-		bool isFrame=dtMgr.Museum.Current.GetDisplay(DisplayId.FOSSIL_1).IsRelease;
-		bool isSilhouette=dtMgr.Museum.Current.GetDisplay(DisplayId.MUSEUM_UPDATE).IsRelease;
+		bool isFrame=dtMgr.Museum.Current.GetDisplay((int)DisplayId.FOSSIL_1).IsRelease;
+		bool isSilhouette=dtMgr.Museum.Current.GetDisplay((int)DisplayId.MUSEUM_UPDATE).IsRelease;
 
 		for(int i=0;i<_tabBtnList.Count;i++)
 		{
@@ -529,7 +529,7 @@ public class GameMapDialog : GameHorizonDialog
 	/// </summary>
 	/// <param name="mapId"></param>
 	/// <param name="isAnim"></param>
-	public void UpdateMapById(int mapId,bool isAnim)
+	public void UpdateMapById(int mapId,bool isAnim=false)
 	{
 		UpdateMap(GetMapIdx(mapId),isAnim);
 	}

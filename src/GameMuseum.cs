@@ -497,7 +497,7 @@ public class GameMuseum : ObjectBase
 	}
 
 	/** 部屋の移動 */
-	public void MoveRoom(GameMuseumRoom room, bool isAnim)
+	public void MoveRoom(GameMuseumRoom room, bool isAnim = true)
 	{
 		if (room == null)
 		{

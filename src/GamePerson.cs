@@ -539,7 +539,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 	}
 
 	public void UpdateDirection(PersonDirection direction, 
-								PersonStatus status, 
+								PersonStatus status = PersonStatus.KEEP, 
 								bool isRun = false, 
 								bool isForce = false, 
 								int num = 1)
@@ -1473,7 +1473,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 		return false;
 	}
 
-	public void AnimEmote(EmoteType type, float dur, float delay, Action onComplete = null)
+	public void AnimEmote(EmoteType type, float dur = 1.5f, float delay = 0f, Action onComplete = null)
 	{
 		RunKeep(delay, () =>
 		{

@@ -432,7 +432,7 @@ public class GameResearchDialog : GameDialog
 				// The close path is reached only on a second call or when no refund is pending.
 				_isControl = false;
 		}
-		public void ShowFooter(bool isAnim)
+		public void ShowFooter(bool isAnim = true)
 		{
 				DataManager db = DataManager.Instance;
 				_footerTw.Clear();
@@ -467,7 +467,7 @@ public class GameResearchDialog : GameDialog
 
 				ShowReward(isAnim);
 		}
-		public void HideFooter(bool isAnim)
+		public void HideFooter(bool isAnim = true)
 		{
 				_footerTw.Clear();
 				_closeBtn.BtnControllable = false;
@@ -533,7 +533,7 @@ public class GameResearchDialog : GameDialog
 						_rewardContents.Show(false);
 				}
 		}
-		public void HideReward(bool isAnim)
+		public void HideReward(bool isAnim = true)
 		{
 				_rewardTw.Clear();
 				_rewardBtn.BtnControllable = false;

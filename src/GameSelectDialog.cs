@@ -185,7 +185,7 @@ public class GameSelectDialog : GameDialog
 		}
 	}
 	
-	public void UpdateMenuContents (bool isAnim)
+	public void UpdateMenuContents (bool isAnim = true)
 	{
 		_closeBtn.transform.PositionX( 0.0f );
 		if( 0 < DataManager.Instance.Collection.GetCompCntAll() ){

@@ -170,7 +170,7 @@ public class GameStudyDialog : GameFrameDialog
         UpdatePiece(_listIdx);
         // Pieces are created lazily, so the first one is built and filled with its current piece
         // count here.
-        CurrentEt.Piece.UpdateView(cnt:CurrentEt.Data.PieceCnt, isAnim:false);
+        CurrentEt.Piece.UpdateView(partCnt:CurrentEt.Data.PieceCnt, isAnim:false);
 
         UpdateView(isPrev:false, isAnim:true);
     }
@@ -212,7 +212,7 @@ public class GameStudyDialog : GameFrameDialog
         ClearContents();
         _list.Add(PieceSelectEntity.Create(cData));
         _listIdx = 0;
-        _gauge.UpdateValue(percent:0, isAnim:false);
+        _gauge.UpdateValue(value:0, isAnim:false);
         _infoTxt.Text = string.Empty;
 
         Vector2 frameSize = _frameRdr.size;
@@ -229,7 +229,7 @@ public class GameStudyDialog : GameFrameDialog
             GameFossilPiece piece = CurrentEt.Piece;
             // Draws the fossil without the new piece, using PieceId - 1 pieces, so the piece can
             // land and the count rise to PieceId afterwards.
-            piece.UpdateView(cnt:targetPart.PieceId - 1, isAnim:false);
+            piece.UpdateView(partCnt:targetPart.PieceId - 1, isAnim:false);
 
             // isPrev true excludes the last target id from the hint counts, so the hints match the
             // fossil drawn without the new piece.
@@ -269,7 +269,7 @@ public class GameStudyDialog : GameFrameDialog
                             piece.transform.DOLocalMoveY(0f, 0.5f).SetDelay(0.2f);
                             DOVirtual.DelayedCall(1f, () =>
                             {
-                                piece.UpdateView(cnt:targetPart.PieceId, isAnim:false);
+                                piece.UpdateView(partCnt:targetPart.PieceId, isAnim:false);
                                 UpdateView(isPrev:false, isAnim:true);
 
                                 // A complete fossil leaves the close button hidden, because
@@ -334,7 +334,7 @@ public class GameStudyDialog : GameFrameDialog
     {
         GameFossilPiece piece = CurrentEt.Piece;
 
-        _gauge.UpdateValue(percent:piece.Percent, isAnim:isAnim);
+        _gauge.UpdateValue(value:piece.Percent, isAnim:isAnim);
 
         UpdateInfo();
         UpdateHintView(isPrev, isAnim);
@@ -367,7 +367,7 @@ public class GameStudyDialog : GameFrameDialog
                         piece.RunOverlay(point.transform.position + new Vector3(0f, 8f, 0f), 1f);
                             
                         point.Controllable = false;
-                        mapDialog.Show(CurrentEt.Data.Target.StandType, mapId:point.MapId, isAnim:true, checkTap:false);
+                        mapDialog.Show(CurrentEt.Data.Target.StandType, mapId:point.MapId, isAnim:true, isControlable:false);
                         GameReference.Instance.SelectDialog.UpdateMenuContents();
                         DOVirtual.DelayedCall(0.6f, () =>
                         {
@@ -457,7 +457,7 @@ public class GameStudyDialog : GameFrameDialog
         _listIdx++;
 
         UpdatePiece(_listIdx);
-        CurrentEt.Piece.UpdateView(cnt:CurrentEt.Data.PieceCnt, isAnim:false);
+        CurrentEt.Piece.UpdateView(partCnt:CurrentEt.Data.PieceCnt, isAnim:false);
 
         UpdateView(isPrev:false, isAnim:true);
 
@@ -476,7 +476,7 @@ public class GameStudyDialog : GameFrameDialog
         _listIdx--;
 
         UpdatePiece(_listIdx);
-        CurrentEt.Piece.UpdateView(cnt:CurrentEt.Data.PieceCnt, isAnim:false);
+        CurrentEt.Piece.UpdateView(partCnt:CurrentEt.Data.PieceCnt, isAnim:false);
 
         UpdateView(isPrev:false, isAnim:true);
 

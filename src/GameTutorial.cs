@@ -157,7 +157,7 @@ public class GameTutorial : ObjectBase
                         GameReference.Instance.UI.FadeoutCover(1f);
                         // うとうと
                         Singleton<SoundManager>.Instance.PlayBgm(BgmType.Openning);
-                        Utils.Play(_stand1Anim, "Stand1_2_1");
+                        Mivera.Utils.Play(_stand1Anim, "Stand1_2_1");
                         // 配置
                         player.Show(false);
                         doctor.Show(false);
@@ -212,7 +212,7 @@ public class GameTutorial : ObjectBase
                     _balloonAnim.gameObject.SetActive(true);
 
                     // 開始演出
-                    Utils.Play(_balloonAnim, "Opening01");
+                    Mivera.Utils.Play(_balloonAnim, "Opening01");
 
                     // セリフ
                     player.RunExplain();
@@ -300,7 +300,7 @@ public class GameTutorial : ObjectBase
                         Singleton<SoundManager>.Instance.StopSound(SoundType.StandDrill);
                         Singleton<SoundManager>.Instance.StopSound(SoundType.StandHammer);
 
-                        Utils.Play(_stand1Anim, "Stand1_2_2");
+                        Mivera.Utils.Play(_stand1Anim, "Stand1_2_2");
 
                         // 成功
                         player.AnimSuccess();
@@ -578,7 +578,7 @@ public class GameTutorial : ObjectBase
             Singleton<SoundManager>.Instance.StopSound(SoundType.StandDrill);
             Singleton<SoundManager>.Instance.StopSound(SoundType.StandHammer);
 
-            Utils.Play(_stand1Anim, "Stand1_2_2");
+            Mivera.Utils.Play(_stand1Anim, "Stand1_2_2");
 
             // タイトルを終了
             GameReference.Instance.TitleDialog.Hide(true);

@@ -901,7 +901,7 @@ public class GameUI : ObjectBase
 				moveVt.y += tapWorldPos.y - _prevTapPos.y;
 
 				// ミュージアム位置
-				mu.UpdatePosition( moveVt, startLerp: false );
+				mu.UpdatePosition( moveVt, isAnim: false );
 
 				// タップ位置
 				_prevTapPos = tapWorldPos;

@@ -51,14 +51,14 @@ public class ObjectBase : MonoBehaviour, IVisible {
     }
 
     /// <summary>表示</summary>
-    public virtual void Show( bool isAnim )
+    public virtual void Show( bool isAnim = false )
     {
       gameObject.SetActive( true );
       this.Visible = true;
     }
 
     /// <summary>非表示</summary>
-    public virtual void Hide( bool isAnim )
+    public virtual void Hide( bool isAnim = false )
     {
       gameObject.SetActive( false );
       this.Visible = false;

@@ -35,7 +35,7 @@ public class ScoreText : WorldText
     /// Any running count is killed first, so a new count starts from the value shown at that
     /// moment.
     /// </summary>
-    public void UpdateView(float value, bool isAnim)
+    public void UpdateView(float value, bool isAnim = true)
     {
         if (_tw != null)
         {

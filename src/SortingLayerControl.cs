@@ -20,7 +20,7 @@ public class SortingLayerControl : MonoBehaviour {
       UpdateLayer( this.transform, this.SortingLayer, this.MaskInteraction );
     }
 
-    public void UpdateLayer( SortingLayerName sortingLayer, MaskInteraction maskIntr )
+    public void UpdateLayer( SortingLayerName sortingLayer, MaskInteraction maskIntr = MaskInteraction._Parent )
     {
       this.SortingLayer = sortingLayer;
       this.MaskInteraction = maskIntr;
@@ -116,7 +116,7 @@ public class SortingLayerControl : MonoBehaviour {
         }
 
         if ( maskIntr != MaskInteraction._Parent ) {
-          arr[i].maskInteraction = maskIntr;
+          arr[i].maskInteraction = (SpriteMaskInteraction)maskIntr;
         }
       }
 

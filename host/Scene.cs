@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Builds what the game's scene would hold: one root object per GameReference slot with the
+    /// slot's component, plus GameResource, GameResourceSound and FixUI beside GameControl. The
+    /// engine stand-in adds the blank placeholders. Tests and the start both use it.
+    /// </summary>
+    public static class Scene
+    {
+        /// <summary>The component that the scene places in a slot whose declared type is a base.</summary>
+        static readonly Dictionary<string, Type> _slotTypes = new Dictionary<string, Type>
+        {
+            { "TitleDialog", typeof(GameTitleDialog) },
+        };
+
+        /// <summary>A fresh world on the data folder, with the roots built and awakened.</summary>
+        public static GameReference Start(string dataPath)
+        {
+            EngineHost.Reset(dataPath);
+            ResetStatics();
+
+            var reference = EngineHost.AddRoot("GameReference", typeof(GameReference)).GetComponent<GameReference>();
+            foreach (var field in typeof(GameReference).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type type;
+                if (!_slotTypes.TryGetValue(field.Name, out type)) type = field.FieldType;
+                var root = EngineHost.AddRoot(field.Name, type == typeof(Transform) ? new Type[0] : new[] { type });
+                if (field.Name == "Game") root.AddComponent(typeof(Mivera.FixUI));
+                field.SetValue(reference, type == typeof(Transform) ? (object)root.transform : root.GetComponent(type));
+            }
+            EngineHost.AddRoot("GameResource", typeof(GameResource));
+            EngineHost.AddRoot("GameResourceSound", typeof(GameResourceSound));
+
+            EngineHost.FillPlaceholders();
+            EngineHost.Awaken();
+            return reference;
+        }
+
+        /// <summary>
+        /// What a new process would start with: the game's singletons, static events and cached
+        /// engine objects of the last run are let go.
+        /// </summary>
+        static void ResetStatics()
+        {
+            foreach (var type in typeof(GameReference).Assembly.GetTypes())
+            {
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    if (t.IsGenericTypeDefinition || t.ContainsGenericParameters) continue;
+                    foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.IsLiteral || f.IsInitOnly) continue;
+                        bool singleton = f.Name == "_instance" && t.IsGenericType;
+                        if (singleton || typeof(Delegate).IsAssignableFrom(f.FieldType)
+                            || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)
+                            || typeof(DG.Tweening.Tween).IsAssignableFrom(f.FieldType))
+                        {
+                            f.SetValue(null, null);
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// BGM played by SoundManager.PlayBgm.
+/// </summary>
+public enum BgmType
+{
+    Openning,
+    Game,
+    Research,
+    Ending,
+}

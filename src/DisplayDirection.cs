@@ -1,0 +1,8 @@
+/// <summary>
+/// Side a display case and its fossil face.
+/// </summary>
+public enum DisplayDirection
+{
+    LEFT,
+    RIGHT,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Currency of a LevelAmount cost.
+/// </summary>
+public enum LevelAmountType
+{
+    GOLD,
+}

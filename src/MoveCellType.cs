@@ -1,0 +1,9 @@
+/// <summary>
+/// Kind of cell GameMuseum.GetMoveTilePos picks.
+/// </summary>
+public enum MoveCellType
+{
+    ENTRANCE,
+    MUSEUM,
+    ROAD,
+}

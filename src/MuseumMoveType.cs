@@ -1,0 +1,9 @@
+/// <summary>
+/// How the museum view moves.
+/// </summary>
+public enum MuseumMoveType
+{
+    AUTO,
+    MANUAL,
+    RUNNING,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Dig animation of a person.
+/// </summary>
+public enum PersonDigPattern
+{
+    NONE,
+    LEFT,
+    RIGHT,
+    RANDOM,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sex of a person.
+/// </summary>
+public enum PersonSex
+{
+    M,
+}

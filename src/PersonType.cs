@@ -1,0 +1,13 @@
+/// <summary>
+/// Kind of person; visitors' numbers are the n of their "Customer{n}_" sprites.
+/// </summary>
+public enum PersonType
+{
+    ADULT = 1,
+    CHILD = 2,
+    OLD = 3,
+    DOG,
+    CAT,
+    MAIN,
+    PLAYER,
+}

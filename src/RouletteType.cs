@@ -1,0 +1,8 @@
+/// <summary>
+/// Why the roulette is shown.
+/// </summary>
+public enum RouletteType
+{
+    DAILY,
+    REWARD,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Result of the save data check.
+/// </summary>
+public enum SecurityStatus
+{
+    TRUE,
+    FALSE,
+    NEW,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a GameSelectButton.
+/// </summary>
+public enum SelectButtonType
+{
+    ADD,
+}

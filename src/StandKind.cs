@@ -1,0 +1,8 @@
+/// <summary>
+/// Special stand variant of a fossil.
+/// </summary>
+public enum StandKind
+{
+    NONE,
+    MARINE,
+}

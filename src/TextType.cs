@@ -1,0 +1,8 @@
+/// <summary>
+/// Drawing mode of a world text.
+/// </summary>
+public enum TextType
+{
+    STANDARD,
+    SCORE,
+}

@@ -1,0 +1,162 @@
+// Stand-in for DOTween (DG.Tweening): the shortcut tweens on Transform and Material.
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    /// <summary>
+    /// Tweens started from a Transform or Material (the tween's target).
+    /// </summary>
+    public static class ShortcutExtensions
+    {
+        /// <summary>Local position to the end value.</summary>
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Target(Tweeners.Vector3To(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping), target);
+        }
+
+        /// <summary>Local x to the end value.</summary>
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Target(Tweeners.FloatTo(() => target.localPosition.x, x =>
+            {
+                Vector3 p = target.localPosition;
+                p.x = x;
+                target.localPosition = p;
+            }, endValue, duration, snapping), target);
+        }
+
+        /// <summary>Local y to the end value.</summary>
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Target(Tweeners.FloatTo(() => target.localPosition.y, y =>
+            {
+                Vector3 p = target.localPosition;
+                p.y = y;
+                target.localPosition = p;
+            }, endValue, duration, snapping), target);
+        }
+
+        /// <summary>World position to the end value.</summary>
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Target(Tweeners.Vector3To(() => target.position, v => target.position = v, endValue, duration, snapping), target);
+        }
+
+        /// <summary>World x to the end value.</summary>
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Target(Tweeners.FloatTo(() => target.position.x, x =>
+            {
+                Vector3 p = target.position;
+                p.x = x;
+                target.position = p;
+            }, endValue, duration, snapping), target);
+        }
+
+        /// <summary>World y to the end value.</summary>
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Target(Tweeners.FloatTo(() => target.position.y, y =>
+            {
+                Vector3 p = target.position;
+                p.y = y;
+                target.position = p;
+            }, endValue, duration, snapping), target);
+        }
+
+        /// <summary>Local scale to the end value.</summary>
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            return Target(Tweeners.Vector3To(() => target.localScale, v => target.localScale = v, endValue, duration, false), target);
+        }
+
+        /// <summary>Local y scale to the end value.</summary>
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            return Target(Tweeners.FloatTo(() => target.localScale.y, y =>
+            {
+                Vector3 s = target.localScale;
+                s.y = y;
+                target.localScale = s;
+            }, endValue, duration, false), target);
+        }
+
+        /// <summary>Local rotation to the end euler angles.</summary>
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            return new RotateTweener(target, endValue, duration);
+        }
+
+        /// <summary>
+        /// Jumps (local position) to the end value: numJumps arcs jumpPower high. A sequence, eased
+        /// as a whole.
+        /// </summary>
+        public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        {
+            Sequence s = DOTween.Sequence();
+            s.Insert(0f, new JumpTweener(target, endValue, jumpPower, numJumps, duration, snapping));
+            s.target = target;
+            s.easeType = Ease.OutQuad;
+            return s;
+        }
+
+        /// <summary>Shakes the local scale and ends where it started.</summary>
+        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        {
+            return new ShakeScaleTweener(target, duration, strength, vibrato, randomness, fadeOut);
+        }
+
+        /// <summary>A float property of the material to the end value.</summary>
+        public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
+        {
+            return Target(Tweeners.FloatTo(() => target.GetFloat(property), v => target.SetFloat(property, v), endValue, duration, false), target);
+        }
+
+        /// <summary>The material's main colour to the end value.</summary>
+        public static Tweener DOColor(this Material target, Color endValue, float duration)
+        {
+            return Target(Tweeners.ColorTo(() => target.color, c => target.color = c, endValue, duration), target);
+        }
+
+        /// <summary>A colour property of the material to the end value.</summary>
+        public static Tweener DOColor(this Material target, Color endValue, string property, float duration)
+        {
+            return Target(Tweeners.ColorTo(() => target.GetColor(property), c => target.SetColor(property, c), endValue, duration), target);
+        }
+
+        internal static Tweener Target(Tweener t, object target)
+        {
+            t.target = target;
+            return t;
+        }
+    }
+
+    /// <summary>
+    /// Tweens started from a SpriteRenderer (the tween's target).
+    /// </summary>
+    public static class ShortcutExtensions43
+    {
+        /// <summary>Colour to the end value.</summary>
+        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
+        {
+            return ShortcutExtensions.Target(Tweeners.ColorTo(() => target.color, c => target.color = c, endValue, duration), target);
+        }
+
+        /// <summary>Alpha to the end value.</summary>
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        {
+            return ShortcutExtensions.Target(Tweeners.FloatTo(() => target.color.a, a =>
+            {
+                Color c = target.color;
+                c.a = a;
+                target.color = c;
+            }, endValue, duration, false), target);
+        }
+
+        /// <summary>Drawn size (sliced or tiled sprite) to the end value.</summary>
+        public static Tweener DOSize(this SpriteRenderer target, Vector2 endValue, float duration)
+        {
+            return ShortcutExtensions.Target(Tweeners.Vector2To(() => target.size, v => target.size = v, endValue, duration), target);
+        }
+    }
+}
