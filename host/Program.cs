@@ -31,17 +31,8 @@ namespace Host
 
             Scene.Start(data);
             EngineHost.RunSeconds(seconds);
-            foreach (var tap in taps)
-            {
-                int eq = tap.IndexOf('=');
-                string target = eq < 0 ? tap : tap.Substring(0, eq);
-                string[] tapArgs = eq < 0 ? new string[0] : tap.Substring(eq + 1).Split(',');
-                EngineHost.Tap(target, tapArgs);
-                EngineHost.RunSeconds(1f);
-            }
-            // A phone sends the app to the background before it is closed.
-            EngineHost.ApplicationPause(true);
-            EngineHost.Quit();
+            foreach (var tap in taps) Scene.Tap(tap);
+            Scene.Quit();
             return 0;
         }
     }

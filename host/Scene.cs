@@ -42,6 +42,24 @@ namespace Host
             return reference;
         }
 
+        /// <summary>A tap `Type.Method[=arg,...]` as a bound button delivers it, then a second of frames.</summary>
+        public static object Tap(string tap)
+        {
+            int eq = tap.IndexOf('=');
+            string target = eq < 0 ? tap : tap.Substring(0, eq);
+            string[] args = eq < 0 ? new string[0] : tap.Substring(eq + 1).Split(',');
+            object result = EngineHost.Tap(target, args);
+            EngineHost.RunSeconds(1f);
+            return result;
+        }
+
+        /// <summary>The app goes to the background, as a phone sends it before closing it, then quits.</summary>
+        public static void Quit()
+        {
+            EngineHost.ApplicationPause(true);
+            EngineHost.Quit();
+        }
+
         /// <summary>
         /// What a new process would start with: the game's singletons, static events and cached
         /// engine objects of the last run are let go.

@@ -172,12 +172,11 @@ namespace UnityEngine
             return made;
         }
 
-        /// <summary>A root component of exactly that type, else one derived from it.</summary>
+        /// <summary>A root component of exactly that type.</summary>
         static Component RootMatch(Type t, List<Component> rootComponents)
         {
             if (typeof(Transform).IsAssignableFrom(t)) return null;
             foreach (Component c in rootComponents) if (c.GetType() == t && !c._destroyed) return c;
-            foreach (Component c in rootComponents) if (t.IsInstanceOfType(c) && !c._destroyed) return c;
             return null;
         }
     }

@@ -1,0 +1,87 @@
+using System;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The start (J1, J2, J34, J35, J36): boot, save and load, save migrations, server time, back button.
+    /// </summary>
+    public class StartTests : HostTest
+    {
+        [Fact]
+        public void FirstStartBootsAndRunsFrames()
+        {
+            Start(2f);
+
+            Assert.True(Data.SaveEnable);
+            Assert.Equal(0, Data.Game.TutorialId.Value);
+            // A new player starts paused until the page resumes the game.
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Time.unscaledTime > 1.9f);
+        }
+
+        [Fact]
+        public void QuitSavesAndASecondStartLoadsIt()
+        {
+            Start();
+            Data.GoldAmount.Add(1234);
+            Data.Player.GetItem(ItemId.BUS).Add(3);
+            Data.Game.TutorialId.Value = 4;
+            Scene.Quit();
+
+            Start();
+            Assert.Equal(1234, Data.GoldAmount.Amount);
+            Assert.Equal(3, Data.Player.GetItem(ItemId.BUS).Amount);
+            Assert.Equal(4, Data.Game.TutorialId.Value);
+        }
+
+        [Fact]
+        public void OlderSaveIsUpgradedOnStart()
+        {
+            Start();
+            MuseumData museum = Data.Museum.Current;
+            museum.Display.List[0].Id = 1;
+            museum.AddFossil((int)FossilId.ID_121_OLD, true);
+            Data.Game.IsVer1_1_0.Value = false;
+            Data.Game.IsVer1_2_0.Value = false;
+            Data.Save(DataType.BASE);
+
+            Start();
+            museum = Data.Museum.Current;
+            Assert.Equal(101, museum.Display.List[0].Id);
+            Assert.Equal((int)FossilId.ID_1201, museum.Fossil.List[0].Target.Id);
+            Assert.True(Data.Game.IsVer1_1_0.Value);
+            Assert.True(Data.Game.IsVer1_2_0.Value);
+        }
+
+        [Fact]
+        public void TimedRefreshTakesTheServerTime()
+        {
+            Start();
+            Assert.False(Data.Network.IsUtcDate);
+
+            EngineHost.FrameStep = 5f;
+            try { EngineHost.RunSeconds(3700f); }
+            finally { EngineHost.FrameStep = 1f / 30f; }
+
+            Assert.True((DateTime.UtcNow - Data.Network.UtcDate.Value).TotalSeconds < 60);
+        }
+
+        [Fact]
+        public void BackButtonClosesTheTopDialogThenQuits()
+        {
+            GameReference game = Start();
+            Tap("GameUI.OnTapSettring");
+            Assert.True(game.ConfigDialog.Visible);
+
+            Tap("GameUI.OnClickBackBtn");
+            Assert.False(game.ConfigDialog.Visible);
+            Assert.Equal(0, Mivera.WebMediator.QuitCount);
+
+            Tap("GameUI.OnClickBackBtn");
+            Assert.Equal(1, Mivera.WebMediator.QuitCount);
+        }
+    }
+}
