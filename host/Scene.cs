@@ -19,6 +19,13 @@ namespace Host
             { "TitleDialog", typeof(GameTitleDialog) },
         };
 
+        /// <summary>The kind that the scene gives the dialog of a slot, where two slots share one class.</summary>
+        static readonly Dictionary<string, PresentDialogType> _slotKinds = new Dictionary<string, PresentDialogType>
+        {
+            { "InfoDialog", PresentDialogType.STARTER },
+            { "PresentFirstDialog", PresentDialogType.FIRST },
+        };
+
         /// <summary>A fresh world on the data folder, with the roots built and awakened.</summary>
         public static GameReference Start(string dataPath)
         {
@@ -33,6 +40,11 @@ namespace Host
                 var root = EngineHost.AddRoot(field.Name, type == typeof(Transform) ? new Type[0] : new[] { type });
                 if (field.Name == "Game") root.AddComponent(typeof(Mivera.FixUI));
                 field.SetValue(reference, type == typeof(Transform) ? (object)root.transform : root.GetComponent(type));
+                PresentDialogType kind;
+                if (_slotKinds.TryGetValue(field.Name, out kind))
+                {
+                    typeof(GameInfoDialog).GetField("_type", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(field.GetValue(reference), kind);
+                }
             }
             EngineHost.AddRoot("GameResource", typeof(GameResource));
             EngineHost.AddRoot("GameResourceSound", typeof(GameResourceSound));

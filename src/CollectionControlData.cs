@@ -99,7 +99,23 @@ public class CollectionControlData : ControlData<CollectionData>, ISave
 		CollectionData data = Add(fossilId);
 		if (data == null || data.Target == null) return;
 		data.Target.AddCompCnt(false);
+		// The first completion that completes the whole book reserves the ending (GameUI.ShowEnding).
+		if (data.Target.CompCnt.Value == 1 && IsCompAll()) DataManager.Instance.Game.IsReserveEnding.Value = true;
 		if (isUpdate) OnUpdateData();
+	}
+
+	/// <summary>
+	/// Every fossil of the book (the current ids of FossilId) completed at least once.
+	/// </summary>
+	protected bool IsCompAll()
+	{
+		foreach (FossilId id in System.Enum.GetValues(typeof(FossilId)))
+		{
+			if (FossilMaster.UpgradeId((int)id) != (int)id) continue;
+			CollectionData data = GetById((int)id);
+			if (data == null || data.Target.CompCnt.Value <= 0) return false;
+		}
+		return true;
 	}
 
 	/// <summary>

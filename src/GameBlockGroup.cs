@@ -734,7 +734,7 @@ public class GameBlockGroup : ObjectBase {
         } else if(tempCtl.Type == ResearchPartType.MONEY) {
           var mCtl = tempCtl as GameResearchMoney;
           mCtl.RunCatch(GameReference.Instance.UI.MoneyGauge.CatchPosition);
-          _partList.RemoveAt(i);
+          _partList.Remove(mCtl);
         }
       })) {
         if (tempCtl.Type == ResearchPartType.FOSSIL) {

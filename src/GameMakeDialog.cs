@@ -95,6 +95,8 @@ public class GameMakeDialog: GameFrameDialog
         
         switch (_dt.StandStatus)
         {
+            // The first display of a closed floor (rubble, from GameFloorButton) opens the floor.
+            case StandStatus.RUBBLE:
             case StandStatus.IS_EMPTY:
             {
                 // Use() spends the money and returns false when the player cannot afford it,

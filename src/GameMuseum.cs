@@ -1171,7 +1171,7 @@ public class GameMuseum : ObjectBase
 		}
 
 		//鋳型の到達金額
-		var chgCntAvg = Mathf.RoundToInt(chgCntSum / saleOwnList.Count);
+		var chgCntAvg = Mathf.RoundToInt(chgCntSum / Mathf.Max(saleOwnList.Count, 1));
 
 		//平均20回来客が行く売店をイメージしてみて
 		//展示の数に合わせて基礎来客数上昇値を調整する

@@ -601,8 +601,8 @@ public class GameTutorial : ObjectBase
 
             GameReference.Instance.UI.FadeoutCover(0.5f, () =>
             {
-                // Setting 5 makes NextTutorial's ++ run step 5, so the title and the rest of the
-                // opening still play after a skip.
+                // Setting 5 makes NextTutorial's ++ run step 6, so a skip passes the title and
+                // ends the opening with the doctor's gold bag.
                 _tutorialIdx = 5;
                 NextTutorial();
             });

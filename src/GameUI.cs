@@ -1567,7 +1567,7 @@ public class GameUI : ObjectBase
 		}
 
 		// 広告報酬が表示中の場合
-		if( _rewardPersonContents.Visible )
+		if( _rewardPersonContents.Visible || _rewardRouletteContents.Visible )
 		{
 			return;
 		}
@@ -1615,7 +1615,8 @@ public class GameUI : ObjectBase
 		_rewardPersonTw.Clear();
 		ObjectBase targetObj = null;
 
-		targetObj = _rewardPersonContents;
+		// The panel drawn for this period (UpdateRewardType): the visitor bus or the roulette.
+		targetObj = ( _lastRewardType == RewardType.ROULETTE ) ? _rewardRouletteContents : _rewardPersonContents;
 
 		targetObj.Show( false );
 

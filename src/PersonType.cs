@@ -8,6 +8,9 @@ public enum PersonType
     OLD = 3,
     DOG,
     CAT,
-    MAIN,
     PLAYER,
+    /// <summary>
+    /// The main characters (player id 1, doctor id 2) under the name GameMuseum.CreateDoctor uses.
+    /// </summary>
+    MAIN = PLAYER,
 }

@@ -9,11 +9,44 @@ public class ToolMaster
     protected const float GOLD_RATE = 1.25f;
 
     /// <summary>
-    /// Fills the dig pattern of the tool at this level. Every tool id shares the table; the id only
-    /// names the pattern sprites. A tap always costs 1 stamina.
+    /// The drilling machine (oil item, GameBlockGroup.OwnToolType.MACHINE_1); it starts at column 0
+    /// of the tapped row and crushes the whole row, at no stamina.
+    /// </summary>
+    protected const int MACHINE_1_ID = 10001;
+    // Enough to crush the hardest block (ROCK_2, 20 life).
+    protected const int MACHINE_DMG = 20;
+    // Blocks in the widest row (13 wide).
+    protected const int ROW_LENGTH_MAX = 7;
+
+    /// <summary>
+    /// Each step right is TR then BR (back on the row); the step cell is only passed through.
+    /// </summary>
+    protected static void SetMachineData(ToolData dt)
+    {
+        BlockDirection dir = BlockDirection.Create(MACHINE_DMG);
+        BlockDirection node = dir;
+        for (int i = 1; i < ROW_LENGTH_MAX; i++)
+        {
+            node.TR = BlockDirection.Create(0);
+            node.TR.BR = BlockDirection.Create(MACHINE_DMG);
+            node = node.TR.BR;
+        }
+        dt.Direction = dir;
+        dt.Cost = 0;
+    }
+
+    /// <summary>
+    /// Fills the dig pattern of the tool at this level. Every tool id but the machine shares the
+    /// table; the id only names the pattern sprites. A tap costs 1 stamina.
     /// </summary>
     public static void SetData(ToolData dt, int id, int level)
     {
+        if (id == MACHINE_1_ID)
+        {
+            SetMachineData(dt);
+            return;
+        }
+
         int centerDmg, ring1Dmg, ring2Dmg;
         GetDamage(level, out centerDmg, out ring1Dmg, out ring2Dmg);
 

@@ -11,7 +11,7 @@ namespace UnityEngine
     /// Blank stand-ins for what the scene and the art hold: a null serialized reference gets a blank
     /// child object with that component (or the host root that has it), lists start empty, asset
     /// fields (and the sprite of a renderer made here) get blank assets. On a placeholder object
-    /// GetComponent&lt;T&gt;() adds a missing T and fills it the same way.
+    /// GetComponent&lt;T&gt;() adds a missing T and fills it the same way, except its public links to other objects.
     /// </summary>
     internal static class Placeholders
     {
@@ -41,7 +41,7 @@ namespace UnityEngine
             Component made;
             try
             {
-                made = AddAndFill(go, t, RootComponents(), 1);
+                made = AddAndFill(go, t, RootComponents(), 1, false);
             }
             finally
             {
@@ -97,7 +97,7 @@ namespace UnityEngine
         internal static void Fill()
         {
             List<Component> rootComponents = RootComponents();
-            foreach (Component c in rootComponents.ToArray()) FillFields(c, rootComponents, 0);
+            foreach (Component c in rootComponents.ToArray()) FillFields(c, rootComponents, 0, true);
         }
 
         static List<Component> RootComponents()
@@ -111,7 +111,7 @@ namespace UnityEngine
             return list;
         }
 
-        static void FillFields(Component owner, List<Component> rootComponents, int depth)
+        static void FillFields(Component owner, List<Component> rootComponents, int depth, bool links)
         {
             foreach (FieldInfo f in Serialized.FieldsOf(owner.GetType()))
             {
@@ -135,6 +135,8 @@ namespace UnityEngine
                 if (t == typeof(string)) { f.SetValue(owner, string.Empty); continue; }
                 if (Serialized.IsPlainClass(t)) { f.SetValue(owner, Serialized.NewPlain(t)); continue; }
                 if (!typeof(Object).IsAssignableFrom(t)) continue;
+                // A component added at run time (a prefab's) leaves its public links to other objects to the code that sets them.
+                if (!links && f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField)) && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))) continue;
                 if (t == typeof(GameObject))
                 {
                     if (depth >= MaxDepth) continue;
@@ -159,16 +161,16 @@ namespace UnityEngine
                 Type concrete = Concrete(t);
                 if (concrete == null || !t.IsAssignableFrom(concrete)) continue;
                 GameObject holder = NewObject(f.Name, owner._gameObject._transform);
-                f.SetValue(owner, AddAndFill(holder, concrete, rootComponents, depth + 1));
+                f.SetValue(owner, AddAndFill(holder, concrete, rootComponents, depth + 1, links));
             }
         }
 
         /// <summary>Adds the component (with those it requires) and fills the fields of each one added.</summary>
-        static Component AddAndFill(GameObject go, Type type, List<Component> rootComponents, int depth)
+        static Component AddAndFill(GameObject go, Type type, List<Component> rootComponents, int depth, bool links)
         {
             int before = go._components.Count;
             Component made = World.AddComponent(go, type);
-            for (int i = before; i < go._components.Count; i++) FillFields(go._components[i], rootComponents, depth);
+            for (int i = before; i < go._components.Count; i++) FillFields(go._components[i], rootComponents, depth, links);
             return made;
         }
 

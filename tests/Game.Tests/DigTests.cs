@@ -1,0 +1,360 @@
+using System;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The dig (J14-J19): map, paying for a dig, the dig minigame, its result, the study, dig items.
+    /// </summary>
+    public class DigTests : HostTest
+    {
+        GameReference _game;
+
+        GameBlockGroup Group { get { return _game.ResearchDialog.BlockGroup; } }
+
+        DisplayData Display { get { return Data.Museum.Current.Display.List[0]; } }
+
+        /// <summary>A start with time running and that much gold.</summary>
+        void StartWithGold(long gold)
+        {
+            _game = Start();
+            Tap("GameControl.ResumeAll");
+            Data.GoldAmount.Add(gold);
+        }
+
+        /// <summary>
+        /// The scene's research lists hold a background, a frame and a block side per stage; blank
+        /// prefabs of those names stand in for them.
+        /// </summary>
+        static void PlaceResearchPrefabs(int fossilId)
+        {
+            int bg, frame;
+            FossilMaster.GetResearchBgId(fossilId, out bg, out frame);
+            GameResource res = GameResource.Instance;
+            res.ResearchBgPrefabList.Add(Resources.Load<GameObject>("AreaBg" + bg));
+            res.ResearchFramePrefabList.Add(Resources.Load<GameObject>("GameResearchFrame" + frame));
+            res.BlockSidePrefabList.Add(Resources.Load<GameObject>("GameBlockSide" + frame));
+        }
+
+        /// <summary>
+        /// The display's own fossil (put there first when it has none) dug again from its status
+        /// panel (DIG), paid with OK; the blocks are in place after.
+        /// </summary>
+        void DigAgain(int fossilId)
+        {
+            if (Display.Own == null) Display.Own = Data.Museum.Current.AddFossil(fossilId, true);
+            PlaceResearchPrefabs(fossilId);
+            _game.DisplayStatusDialog.Show(Display, true);
+            Tap("GameDisplayStatusDialog.OnDig");
+            Tap("GameDigDialog.OnOk=_okBtn");
+            EngineHost.RunSeconds(2f);
+        }
+
+        /// <summary>
+        /// GameBlock.OnPointerDown once it has picked the surface block under the finger (the pick
+        /// raycasts through the scene's camera).
+        /// </summary>
+        void TapBlock(GameBlock ctl)
+        {
+            if (Group.Status != ResearchStatus.PLAYING || Group.IsItemRuning) return;
+            if (Group.ToolType == GameBlockGroup.OwnToolType.MACHINE_1) ctl = Group.GetBlock(0, ctl.y, 0);
+            if (ctl.RunCrush()) Group.RunDig(ctl);
+            EngineHost.RunSeconds(0.5f);
+        }
+
+        /// <summary>Taps the blocks that hide nothing until the dig ends, and waits for the result.</summary>
+        void DigOut()
+        {
+            foreach (GameBlock ctl in Group.BlockList.Where(b => !b.HasPart).ToArray()) TapBlock(ctl);
+            EngineHost.RunSeconds(5f);
+        }
+
+        GameBlock Surface(int x, int y) { return Group.GetBlock(x, y, 0); }
+
+        // J14
+        [Fact]
+        public void MapOpensFromTheTabAndForAnEmptyStand()
+        {
+            _game = Start();
+            Tap("GameUI.OnTapMap");
+            Assert.Equal(StandType.TYPE_2, _game.MapDialog.StandType);
+
+            // The points are tapped for the stand the map was opened for; the maps and their
+            // points are laid out in the scene (GameMapDialog._mapList is empty here).
+            _game.DisplayStatusDialog.Show(Display, true);
+            Tap("GameDisplayStatusDialog.OnDig");
+            Assert.Same(Display, _game.MapDialog.Data);
+        }
+
+        // J15
+        [Fact]
+        public void SelectPaysTheDigPriceAndAddsThePickedFossil()
+        {
+            StartWithGold(1000);
+            PlaceResearchPrefabs(1201);
+            _game.DigDialog.ShowSelect(Display, 1201, true);
+            Tap("GameDigDialog.OnOk=_okBtn");
+
+            Assert.Equal(900, Data.GoldAmount.Amount);
+            Assert.Equal(1201, Display.Own.Target.Id);
+            Assert.Contains(Display.Own, Data.Museum.Current.Fossil.List);
+            Assert.NotNull(Data.Collection.GetById(1201));
+            Assert.True(_game.ResearchDialog.Visible);
+            Assert.Same(Display, _game.ResearchDialog.Data);
+        }
+
+        [Fact]
+        public void DigDigsTheStandsFossilAgainAtItsPrice()
+        {
+            StartWithGold(1000);
+            Display.Own = Data.Museum.Current.AddFossil(1204, true);
+            int fossils = Data.Museum.Current.Fossil.List.Count;
+            DigAgain(1204);
+
+            Assert.Equal(500, Data.GoldAmount.Amount);
+            Assert.Equal(fossils, Data.Museum.Current.Fossil.List.Count);
+            Assert.Equal(1204, _game.ResearchDialog.Data.Own.Target.Id);
+        }
+
+        [Fact]
+        public void DigIsRefusedForWantOfGold()
+        {
+            StartWithGold(99);
+            _game.DigDialog.ShowSelect(Display, 1201, true);
+            Tap("GameDigDialog.OnOk=_okBtn");
+            WorldButton okBtn = _game.DigDialog.GetComponentInChildren<WorldButton>();
+
+            Assert.Equal(99, Data.GoldAmount.Amount);
+            Assert.Null(Display.Own);
+            Assert.False(_game.ResearchDialog.Visible);
+            Assert.Equal(ButtonSoundStatus.BEEP, okBtn.SoundStatus);
+            Assert.True(okBtn.BtnControllable);
+        }
+
+        [Fact]
+        public void FoundPiecesGiveTheirPartToTheNewFossil()
+        {
+            StartWithGold(100000);
+            Data.Collection.AddPieceCnt(1402, 1401, true);
+            int partId = Data.Collection.GetById(1402).PieceTargetPartId;
+            PlaceResearchPrefabs(1402);
+            _game.DigDialog.ShowSelect(Display, 1402, true);
+            Tap("GameDigDialog.OnOk=_okBtn");
+
+            Assert.True(Display.Own.Target.GetPart(partId).IsOwn);
+            Assert.Equal(1, Display.Own.Target.PartCnt.Value);
+        }
+
+        // J16
+        [Fact]
+        public void DigRunsUntilTheStaminaIsSpent()
+        {
+            StartWithGold(1000);
+            PlaceResearchPrefabs(1201);
+            _game.DigDialog.ShowSelect(Display, 1201, true);
+            Tap("GameDigDialog.OnOk=_okBtn");
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(ResearchStatus.PLAYING, Group.Status);
+            DigOut();
+
+            Assert.Equal(ResearchStatus.RESULT, Group.Status);
+            Assert.Equal(Data.Player.Stamina.Value, Group.Count);
+            Assert.Equal(1, Display.Own.Target.PlayCnt.Value);
+            Assert.True(_game.ResultDialog.Visible);
+        }
+
+        [Fact]
+        public void DoubleRateCostsTwoStaminaAndHitsTwice()
+        {
+            StartWithGold(1000);
+            DigAgain(1204);
+            Tap("GameBlockGroup.OnUpdateDamageRate");
+            GameBlock top = Group.BlockList.First(b => b.LayerIdx == 0 && b.LifeMax == 5 && !b.HasPart);
+            TapBlock(top);
+
+            Assert.Equal(DamageRate.DOBULE, Data.Player.DigRate.Value);
+            Assert.Equal(2, Group.Count);
+            Assert.True(top.IsCrushedRaw);
+            Assert.True(Group.GetBlock(top.x, top.y, 1).IsCrushedRaw);
+        }
+
+        [Fact]
+        public void ToolLevelSetsThePatternAndDamageCarriesDown()
+        {
+            StartWithGold(10000000);
+            for (int i = 1; i < 6; i++) Assert.True(Data.Tool.Default.Target.Levelup());
+            DigAgain(1204);
+            GameBlock center = Group.BlockList.First(b => b.LayerIdx == 0 && b.LifeMax == 5 && b.T != null && b.B != null
+                && b.TR != null && b.BR != null && b.TL != null && b.BL != null);
+            GameBlock[] ring = { center.T, center.B, center.TR, center.BR, center.TL, center.BL };
+            TapBlock(center);
+
+            // Level 6: 8 to the tapped block, 3 to its six neighbours; the 3 that the block (5 life) can't take go a layer down.
+            Assert.Equal(-3, center.LifeRaw);
+            Assert.All(ring, b => Assert.Equal(b.LifeMax - 3, b.LifeRaw));
+            Assert.Equal(2, Group.GetBlock(center.x, center.y, 1).LifeRaw);
+            Assert.Equal(1, Group.Count);
+        }
+
+        [Fact]
+        public void RevealedPartCompletesTheFossil()
+        {
+            StartWithGold(1000);
+            OwnData<FossilData> own = Data.Museum.Current.AddFossil(1201, true);
+            for (int id = 2; id <= 6; id++) own.Target.AddPartCnt(id, true);
+            own.Target.AddPlayCnt(0, true);
+            Display.Own = own;
+            DigAgain(1201);
+            GameResearchFossil part = Group.PartList.OfType<GameResearchFossil>().First(p => p.Data.Id == 1);
+            TapBlock(part.RootBlock);
+            DigOut();
+
+            Assert.True(own.Target.IsComplete);
+            Assert.Equal(1, own.Target.CompCnt.Value);
+            Assert.Equal(1, Data.Collection.GetById(1201).Target.CompCnt.Value);
+            Assert.Equal(100, own.Target.OwnPercent.Value);
+        }
+
+        [Fact]
+        public void RevealedCoinAddsGold()
+        {
+            StartWithGold(1000);
+            DigAgain(1201);
+            GameResearchMoney coin = Group.PartList.OfType<GameResearchMoney>().First();
+            TapBlock(coin.RootBlock);
+            EngineHost.RunSeconds(5f);
+
+            Assert.Equal(12, coin.Amount);
+            Assert.Equal(900 + 12, Data.GoldAmount.Amount);
+            Assert.DoesNotContain(coin, Group.PartList);
+        }
+
+        [Fact]
+        public void ClosingBeforeTheFirstTapRefunds()
+        {
+            StartWithGold(1000);
+            DigAgain(1201);
+            Tap("GameResearchDialog.Hide=true");
+            Assert.Equal(1000, Data.GoldAmount.Amount);
+            Assert.Equal(0, Display.Own.Target.PlayCnt.Value);
+
+            DigAgain(1201);
+            TapBlock(Group.BlockList.First(b => !b.HasPart));
+            Tap("GameResearchDialog.Hide=true");
+            Assert.Equal(900, Data.GoldAmount.Amount);
+            Assert.Equal(ResearchStatus.RESULT, Group.Status);
+            Assert.Equal(1, Display.Own.Target.PlayCnt.Value);
+        }
+
+        [Fact]
+        public void LowRarityPartsComeFirstAndTheFirstDigStartsAtPartOne()
+        {
+            Start();
+            FossilData fossil = FossilData.Create(1201);
+            int[] rares = { 3, 2, 1, 3, 2, 1 };
+            for (int i = 0; i < rares.Length; i++) fossil.PartList[i].SetData(string.Empty, rares[i], Vector3.zero, BlockPattern.PATTERN_11);
+            fossil.AddPartCnt(6, false);
+            var notOwn = new System.Collections.Generic.List<FossilPartData>();
+            var own = new System.Collections.Generic.List<FossilPartData>();
+            fossil.GetParts(2, ref notOwn, ref own);
+            Assert.Equal(1, notOwn[0].Id);
+            Assert.Equal(new[] { 1, 2, 2, 3 }, notOwn.Skip(1).Select(p => p.Rare));
+            Assert.Equal(6, own.Single().Id);
+
+            Data.Collection.AddPartCnt(1202, 1, true);
+            notOwn.Clear(); own.Clear();
+            fossil.GetParts(2, ref notOwn, ref own);
+            Assert.Equal(new[] { 1, 2, 2, 3, 3 }, notOwn.Select(p => p.Rare));
+        }
+
+        // J17
+        [Fact]
+        public void ResultShowsWhatWasFound()
+        {
+            StartWithGold(1000);
+            DigAgain(1201);
+            TapBlock(Group.PartList.OfType<GameResearchFossil>().First().RootBlock);
+            DigOut();
+
+            Assert.True(_game.ResultDialog.Visible);
+            Assert.Single(_game.ResultDialog.GetComponentsInChildren<GameResultBox>());
+            Tap("GameResultDialog.Hide=true");
+            Assert.False(_game.ResearchDialog.Visible);
+        }
+
+        // J18
+        [Fact]
+        public void StudyShowsFossilsWithPieces()
+        {
+            _game = Start();
+            Data.Collection.AddPieceCnt(1402, 1401, true);
+            Assert.True(_game.StudyDialog.GetIsExists());
+            Tap("GameStudyDialog.Show=true");
+            Assert.True(_game.StudyDialog.Visible);
+        }
+
+        [Fact]
+        public void CompletePieceSetReleasesTheFossil()
+        {
+            _game = Start();
+            for (int i = 0; i < 11; i++) Data.Collection.AddPieceCnt(1402, 1401, true);
+            CollectionData coll = Data.Collection.GetById(1402);
+            Assert.True(coll.IsRelease);
+            Assert.Equal(10, coll.PieceCnt);
+            Assert.False(_game.StudyDialog.GetIsExists());
+        }
+
+        // J19
+        [Fact]
+        public void DigItemButtonOpensTheShopOverTheDig()
+        {
+            StartWithGold(1000);
+            DigAgain(1201);
+            Tap("GameResearchDialog.OnShowItem");
+            Assert.True(_game.ShopDialog.Visible);
+        }
+
+        [Fact]
+        public void DrinkAddsTenStamina()
+        {
+            StartWithGold(1000);
+            DigAgain(1201);
+            _game.ResearchDialog.OnRewardSuccess(10);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(20, Group.CountTotal);
+        }
+
+        [Fact]
+        public void OilCrushesTheWholeRowAtNoStamina()
+        {
+            StartWithGold(1000);
+            DigAgain(1201);
+            Group.OnUseMachine1();
+            EngineHost.RunSeconds(2f);
+            TapBlock(Surface(2, 2));
+            EngineHost.RunSeconds(3f);
+
+            Assert.All(Enumerable.Range(0, 4), x => Assert.True(Surface(x, 2).IsCrushedRaw));
+            Assert.All(Enumerable.Range(0, 3), x => Assert.False(Surface(x, 3).IsCrushedRaw));
+            Assert.Equal(0, Group.Count);
+            Assert.Equal(GameBlockGroup.OwnToolType.DEFAULT, Group.ToolType);
+        }
+
+        [Fact]
+        public void RadarMarksTheBlocksOverBuriedParts()
+        {
+            StartWithGold(1000);
+            Display.Own = Data.Museum.Current.AddFossil(1201, true);
+            // Not the first dig ever, whose first part's block blinks as a hint.
+            Display.Own.Target.AddPartCnt(6, true);
+            DigAgain(1201);
+            Group.OnUseRadar();
+            EngineHost.RunSeconds(3f);
+            Color radar = new Color(0.065f, 0.505f, 0.811f);
+            Assert.All(Group.PartList, p => Assert.Equal(radar, p.RootBlock.Renderer.color));
+        }
+    }
+}

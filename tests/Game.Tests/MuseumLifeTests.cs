@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Museum life (J3 to J8, J39): opening and tutorial, visitors' coins, catching and sweeping
+    /// them, moving between rooms, animals and the doctor. The rooms are only in the scene, so the
+    /// jobs are followed up to them and these tests hold the rules they rest on.
+    /// </summary>
+    public class MuseumLifeTests : HostTest
+    {
+        /// <summary>J4: each trigger moves the tutorial on only at its own step (2 edit, 3 stand, 7 status).</summary>
+        [Fact]
+        public void TutorialStepMovesOnlyOnItsOwnTrigger()
+        {
+            Start();
+            Data.Game.TutorialId.Value = 2;
+
+            Tap("GameUI.OnTapStatus");
+            Assert.Equal(2, Data.Game.TutorialId.Value);
+            Tap("GameUI.OnTapEdit");
+            Tap("GameUI.OnTapEdit");
+            Assert.Equal(3, Data.Game.TutorialId.Value);
+
+            GameSelectButton button = GameSelectButton.Create(null);
+            button.Data = Data.Museum.Current.GetDisplay(101);
+            button.OnSelect();
+            Assert.Equal(4, Data.Game.TutorialId.Value);
+        }
+
+        /// <summary>J3, J6: the opening's bag, caught as GameMuseumRoom.CatchMoney catches it, pays its gold, which is saved.</summary>
+        [Fact]
+        public void CaughtBagPaysItsGoldAndItIsSaved()
+        {
+            Start();
+            GameMoney bag = GameMoney.Create(1000, MoneyType.MONEY_BAG, null);
+            bag.RunShow(false);
+
+            bag.RunCatch(new Vector2(0f, 200f));
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(1000, Data.GoldAmount.Amount);
+
+            Scene.Quit();
+            Start();
+            Assert.Equal(1000, Data.GoldAmount.Amount);
+        }
+
+        /// <summary>J7: a coin a cleaner sweeps pays once, even if a tap reaches it in flight.</summary>
+        [Fact]
+        public void CoinSweptByACleanerPaysOnce()
+        {
+            Start();
+            GameMoney coin = GameMoney.Create(40, MoneyType.MONEY, null);
+            coin.RunShow(false);
+            Transform cleaner = new GameObject("Cleaner").transform;
+            cleaner.position = new Vector3(60f, 0f, 0f);
+
+            coin.RunCleanCatch(cleaner, new Vector2(0f, 200f));
+            coin.RunCatch(new Vector2(0f, 200f));
+            EngineHost.RunSeconds(2f);
+
+            Assert.Equal(40, Data.GoldAmount.Amount);
+        }
+
+        /// <summary>J5, J2: the coins left on a floor (FloorData.GoldListStr) come back on the next start.</summary>
+        [Fact]
+        public void CoinsLeftOnTheFloorComeBackOnTheNextStart()
+        {
+            Start();
+            Data.Museum.Current.GetFloor(1).GoldListStr.Value =
+                MoneyEntity.Create(9, new Vector2(12.7f, -30f), 101, MoneyType.MONEY).GetCsvString() + MoneyEntity.LINE_STR
+                + MoneyEntity.Create(250, new Vector2(-4f, 8f), 102, MoneyType.MONEY_BAG).GetCsvString();
+
+            Scene.Quit();
+            Start();
+            List<MoneyEntity> list = Data.Museum.Current.GetFloor(1).GetMoneyEtList();
+
+            Assert.Equal(2, list.Count);
+            Assert.Equal(9, list[0].Amount);
+            Assert.Equal(new Vector2(12f, -30f), list[0].LocalPos);
+            Assert.Equal(101, list[0].DispId);
+            Assert.Equal(MoneyType.MONEY_BAG, list[1].Type);
+        }
+
+        /// <summary>J6: the first tap on a visitor reserves the invite, the second invites; invited people pay x1.5, animals do not.</summary>
+        [Fact]
+        public void InvitedVisitorsPayMoreButAnimalsDoNot()
+        {
+            Start();
+            GamePerson adult = GamePerson.Create(PersonType.ADULT, 1, null);
+            GamePerson dog = GameAnimal.Create(PersonType.DOG, 1, null);
+
+            adult.RunInvate();
+            Assert.False(adult.GetIsInviteReward());
+            adult.RunInvate();
+            dog.RunInvate();
+            dog.RunInvate();
+
+            Assert.True(adult.GetIsInviteReward());
+            Assert.False(dog.GetIsInviteReward());
+        }
+
+        /// <summary>J8: while the bus pan holds the move lock, room moves (OnTapMoveFloor) wait until it is released.</summary>
+        [Fact]
+        public void RoomMovesWaitForTheMoveLock()
+        {
+            GameMuseum museum = Start().Museum;
+            museum.UpdateMoveType(MuseumMoveType.RUNNING, MuseumMoveLock.BUS);
+
+            Assert.False(museum.CanUpdateMoveType(MuseumMoveLock.NONE));
+            Assert.False(museum.UpdateMoveType(MuseumMoveType.AUTO));
+            Assert.True(museum.UpdateMoveType(MuseumMoveType.AUTO, MuseumMoveLock.BUS));
+            Assert.True(museum.CanUpdateMoveType(MuseumMoveLock.NONE));
+        }
+
+        /// <summary>
+        /// J39: a completed fossil on display stays flagged UPDATE across a restart, and the doctor,
+        /// made as GameMuseum.CreateDoctor makes him, is the one who pays for it and clears the flag.
+        /// </summary>
+        [Fact]
+        public void CompletedFossilWaitsForTheDoctor()
+        {
+            Start();
+            MuseumData museum = Data.Museum.Current;
+            OwnData<FossilData> own = museum.AddFossil((int)FossilId.ID_1201, true);
+            museum.GetDisplay(101).Own = own;
+
+            own.Target.AddCompCnt(true);
+            Scene.Quit();
+            Start();
+
+            Assert.Equal(InformationType.UPDATE, Data.Museum.Current.GetDisplay(101).Own.Info.Type);
+            Assert.True(GamePerson.Create(PersonType.MAIN, 2, null).IsDoctor);
+        }
+    }
+}
