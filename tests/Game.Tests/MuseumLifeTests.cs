@@ -135,5 +135,27 @@ namespace Game.Tests
             Assert.Equal(InformationType.UPDATE, Data.Museum.Current.GetDisplay(101).Own.Info.Type);
             Assert.True(GamePerson.Create(PersonType.MAIN, 2, null).IsDoctor);
         }
+
+        /// <summary>
+        /// J5, J7: visitors and cleaners walk on the room table that MuseumMaster lays out: from the
+        /// street through the door to the stairs; never into a wall.
+        /// </summary>
+        [Fact]
+        public void WalkersFindTheirRouteOverTheRoomTable()
+        {
+            int[] table = MuseumMaster.GetTileSettingArr(1);
+            int height = table.Length / 32;
+            var cells = new PathfindingCell[32, height];
+            for (int i = 0; i < table.Length; i++)
+            {
+                int x = i % 32, y = height - 1 - i / 32;
+                cells[x, y] = PathfindingCell.Create(x, y, table[i] == 1, table[i]);
+            }
+            Pathfinding finder = Pathfinding.Create().Init(cells);
+
+            Assert.True(finder.StartFinding(new Vector2Int(15, 8), new Vector2Int(15, 66)));
+            Assert.Contains(finder.Route, c => c.y == 23 && 13 <= c.x && c.x <= 18);
+            Assert.False(finder.StartFinding(new Vector2Int(15, 8), new Vector2Int(0, 30)));
+        }
     }
 }

@@ -20,6 +20,8 @@ namespace Game.Tests
             // A new player starts paused until the page resumes the game.
             Assert.Equal(0f, Time.timeScale);
             Assert.True(Time.unscaledTime > 1.9f);
+            // GameControl.Init ran through sound, ads and the page to its end.
+            Assert.True(Mivera.WebMediator.IsInstalled);
         }
 
         [Fact]
