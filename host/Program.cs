@@ -27,7 +27,6 @@ namespace Host
                 Console.Error.WriteLine("usage: --data DIR --seconds N [Type.Method[=arg,...]]...");
                 return 2;
             }
-            System.IO.Directory.CreateDirectory(data);
 
             Scene.Start(data);
             EngineHost.RunSeconds(seconds);

@@ -37,9 +37,9 @@ namespace Host
             {
                 Type type;
                 if (!_slotTypes.TryGetValue(field.Name, out type)) type = field.FieldType;
-                var root = EngineHost.AddRoot(field.Name, type == typeof(Transform) ? new Type[0] : new[] { type });
+                var root = EngineHost.AddRoot(field.Name, type);
                 if (field.Name == "Game") root.AddComponent(typeof(Mivera.FixUI));
-                field.SetValue(reference, type == typeof(Transform) ? (object)root.transform : root.GetComponent(type));
+                field.SetValue(reference, root.GetComponent(type));
                 PresentDialogType kind;
                 if (_slotKinds.TryGetValue(field.Name, out kind))
                 {

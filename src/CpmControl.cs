@@ -9,7 +9,6 @@ public class CpmControl
 	protected const double SPAN_SEC = 60.0;
 
 	protected List<KeyValuePair<DateTime, int>> _goldList = new List<KeyValuePair<DateTime, int>>();
-	protected long _sum = 0;
 
 	protected CpmControl()
 	{
@@ -30,10 +29,8 @@ public class CpmControl
 	{
 		DateTime now = DateTime.UtcNow;
 		_goldList.Add(new KeyValuePair<DateTime, int>(now, gold));
-		_sum += gold;
 		while (0 < _goldList.Count && SPAN_SEC < (now - _goldList[0].Key).TotalSeconds)
 		{
-			_sum -= _goldList[0].Value;
 			_goldList.RemoveAt(0);
 		}
 	}

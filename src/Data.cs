@@ -18,11 +18,6 @@ public abstract class Data : IVarId
 	/// </summary>
 	protected string _prefix = string.Empty;
 
-	/// <summary>
-	/// Key handed to InitData; kept as given.
-	/// </summary>
-	protected string _passKey = string.Empty;
-
 	protected string _fileName = string.Empty;
 
 	/// <summary>
@@ -72,7 +67,6 @@ public abstract class Data : IVarId
 	protected void InitData(string classId, string passKey, int id = 0)
 	{
 		_prefix = classId;
-		_passKey = passKey;
 		_fileName = classId;
 		Id = id;
 	}

@@ -29,8 +29,6 @@ public class GamePartition : ObjectBase
     public override bool Init()
     {
         if (JoinedRoom == null) { return false; }
-        if (!base.Init()) { return false; }
-
-        return true;
+        return base.Init();
     }
 }

@@ -15,7 +15,6 @@ public class GameSelectControl : ObjectBase
 
     [SerializeField] protected Transform _fossilContainer;
 
-    protected DisplayData _dt;
     protected List<SelectEntity> _list = new List<SelectEntity>();
     protected int _idx;
     protected Tween _tw;
@@ -40,16 +39,15 @@ public class GameSelectControl : ObjectBase
     {
         base.Show(isAnim);
 
-        _dt = dt;
         ClearList();
 
         MuseumData museum = DataManager.Instance.Museum.Current;
         // The fossil on show comes first, so the choice starts on it.
-        if (_dt.Own != null) { _list.Add(SelectEntity.Create(_dt.Own)); }
+        if (dt.Own != null) { _list.Add(SelectEntity.Create(dt.Own)); }
         for (int i = 0; i < museum.Fossil.List.Count; i++)
         {
             OwnData<FossilData> own = museum.Fossil.List[i];
-            if (own.Target == null || own.Target.StandType != _dt.StandType) { continue; }
+            if (own.Target == null || own.Target.StandType != dt.StandType) { continue; }
             if (IsOnDisplay(museum, own)) { continue; }
             _list.Add(SelectEntity.Create(own));
         }
@@ -135,13 +133,9 @@ public class GameSelectControl : ObjectBase
         public OwnData<FossilData> Data;
         public GameFossil Fossil;
 
-        public static SelectEntity Create(OwnData<FossilData> dt, GameFossil fossil = null)
+        public static SelectEntity Create(OwnData<FossilData> dt)
         {
-            return new SelectEntity
-            {
-                Data = dt,
-                Fossil = fossil
-            };
+            return new SelectEntity { Data = dt };
         }
     }
 }

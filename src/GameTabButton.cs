@@ -60,7 +60,6 @@ public class GameTabButton : WorldButton
     /// </summary>
     protected override Color GetColor()
     {
-        if (!_btnEnable) { return CLR_DISABLE; }
-        return (_state == TabButtonState.FRONT) ? Color.white : CLR_BACK;
+        return (_btnEnable && _state == TabButtonState.BACK) ? CLR_BACK : base.GetColor();
     }
 }

@@ -54,32 +54,32 @@ public class MuseumMaster
     public static int[] GetTileSettingArr(int roomId)
     {
         int[] arr = new int[TILE_W * TILE_H];
-        Fill(arr, TILE_H, 0, 0, TILE_W - 1, TILE_H - 1, TILE_WALL);
-        Fill(arr, TILE_H, 1, 28, TILE_W - 2, 66, TILE_FLOOR);
+        Fill(arr, 0, 0, TILE_W - 1, TILE_H - 1, TILE_WALL);
+        Fill(arr, 1, 28, TILE_W - 2, 66, TILE_FLOOR);
 
         switch (roomId)
         {
             case 1:
-                Fill(arr, TILE_H, 15, 5, 16, 5, TILE_FLOOR);
-                Fill(arr, TILE_H, 0, 6, TILE_W - 1, 21, TILE_FLOOR);
-                Fill(arr, TILE_H, 13, 22, 18, 25, TILE_FLOOR);
-                Fill(arr, TILE_H, 6, 26, 25, 27, TILE_FLOOR);
-                Fill(arr, TILE_H, 14, 66, 17, 66, TILE_UP);
-                Fill(arr, TILE_H, TILE_W - 1, 40, TILE_W - 1, 42, TILE_RIGHT);
-                Fill(arr, TILE_H, 0, 40, 0, 42, TILE_LEFT);
+                Fill(arr, 15, 5, 16, 5, TILE_FLOOR);
+                Fill(arr, 0, 6, TILE_W - 1, 21, TILE_FLOOR);
+                Fill(arr, 13, 22, 18, 25, TILE_FLOOR);
+                Fill(arr, 6, 26, 25, 27, TILE_FLOOR);
+                Fill(arr, 14, 66, 17, 66, TILE_UP);
+                Fill(arr, TILE_W - 1, 40, TILE_W - 1, 42, TILE_RIGHT);
+                Fill(arr, 0, 40, 0, 42, TILE_LEFT);
                 break;
             case 2:
             case 5:
-                Fill(arr, TILE_H, 0, 40, 0, 42, TILE_LEFT);
+                Fill(arr, 0, 40, 0, 42, TILE_LEFT);
                 break;
             case 3:
             case 6:
-                Fill(arr, TILE_H, TILE_W - 1, 40, TILE_W - 1, 42, TILE_RIGHT);
+                Fill(arr, TILE_W - 1, 40, TILE_W - 1, 42, TILE_RIGHT);
                 break;
             case 4:
-                Fill(arr, TILE_H, 14, 66, 17, 66, TILE_DOWN);
-                Fill(arr, TILE_H, TILE_W - 1, 40, TILE_W - 1, 42, TILE_RIGHT);
-                Fill(arr, TILE_H, 0, 40, 0, 42, TILE_LEFT);
+                Fill(arr, 14, 66, 17, 66, TILE_DOWN);
+                Fill(arr, TILE_W - 1, 40, TILE_W - 1, 42, TILE_RIGHT);
+                Fill(arr, 0, 40, 0, 42, TILE_LEFT);
                 break;
             // Unknown rooms keep the closed hall and are logged.
             default:
@@ -137,16 +137,16 @@ public class MuseumMaster
     }
 
     /// <summary>
-    /// Sets value on the rectangle minX..maxX, minY..maxY (y counted from the bottom) of a table
-    /// whose first row is the top.
+    /// Sets value on the rectangle minX..maxX, minY..maxY (y counted from the bottom) of a room
+    /// table, whose first row is the top.
     /// </summary>
-    protected static void Fill(int[] arr, int height, int minX, int minY, int maxX, int maxY, int value)
+    protected static void Fill(int[] arr, int minX, int minY, int maxX, int maxY, int value)
     {
         for (int y = minY; y <= maxY; y++)
         {
             for (int x = minX; x <= maxX; x++)
             {
-                arr[(height - 1 - y) * TILE_W + x] = value;
+                arr[(TILE_H - 1 - y) * TILE_W + x] = value;
             }
         }
     }

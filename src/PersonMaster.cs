@@ -95,8 +95,6 @@ public class PersonMaster
         groupPerDic = new Dictionary<FossilGroup, int>();
         groupPerDic.Add(FossilGroup.NONE, 0);
 
-        if (IsMain(person.Type)) { return; }
-
         switch (person.Type)
         {
             case PersonType.ADULT:

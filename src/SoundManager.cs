@@ -4,23 +4,17 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// BGM and sound effects: what plays, the volumes and the BGM pause. The clips come from
-/// GameResourceSound's lists; the engine's audio output is not here, so nothing is heard and this
-/// state is what a player would hear.
+/// BGM and sound effects: the BGM playing, the volumes and the BGM pause. The engine's audio
+/// output is not here, so nothing is heard and this state is what a player would hear.
 /// </summary>
 public class SoundManager : Singleton<SoundManager>
 {
     /// <summary>Fade time of PauseBgm/ResumeBgm with isFade.</summary>
     public const float FADE_SEC = 0.5f;
-    /// <summary>Number of last played sounds kept.</summary>
-    public const int LAST_SOUND_MAX = 16;
 
-    protected Dictionary<BgmType, BgmEntity> _bgmDic = new Dictionary<BgmType, BgmEntity>();
-    protected Dictionary<SoundType, SoundEntity> _soundDic = new Dictionary<SoundType, SoundEntity>();
-    protected List<SoundType> _loopList = new List<SoundType>();
-    protected List<SoundType> _lastSoundList = new List<SoundType>();
     protected Tween _fadeTw;
     protected Tween _pauseTw;
+    protected List<SoundType> _loopList = new List<SoundType>();
 
     protected SoundManager()
     {
@@ -34,16 +28,6 @@ public class SoundManager : Singleton<SoundManager>
     public bool IsBgmPlaying { get; protected set; }
     /// <summary>The BGM playing (meaningful while IsBgmPlaying).</summary>
     public BgmType CurrentBgm { get; protected set; }
-    /// <summary>The current BGM's entry (null when the list has none for it).</summary>
-    public BgmEntity CurrentBgmEt
-    {
-        get
-        {
-            BgmEntity et = null;
-            if (IsBgmPlaying) { _bgmDic.TryGetValue(CurrentBgm, out et); }
-            return et;
-        }
-    }
     public bool IsBgmPaused { get; protected set; }
     /// <summary>BGM volume rate 0..1 (settings).</summary>
     public float BgmVolume { get; protected set; }
@@ -53,39 +37,17 @@ public class SoundManager : Singleton<SoundManager>
     public float BgmFadeRate { get; protected set; }
     /// <summary>Rate of the pause fade: 0 paused, 1 playing.</summary>
     public float BgmPauseRate { get; protected set; }
-    /// <summary>Volume the BGM is heard at.</summary>
-    public float BgmOutputVolume { get { return IsBgmPlaying ? BgmVolume * BgmFadeRate * BgmPauseRate : 0f; } }
-    /// <summary>Looping sounds playing.</summary>
+    /// <summary>The looping sound effects playing.</summary>
     public List<SoundType> LoopSoundList { get { return _loopList; } }
-    /// <summary>Last played sounds, oldest first.</summary>
-    public List<SoundType> LastSoundList { get { return _lastSoundList; } }
 
     /// <summary>
-    /// Takes the clip lists and the saved volumes; nothing plays after it.
+    /// Takes the saved volumes; nothing plays after it. The clip lists are not kept, as there is no
+    /// audio output to play them on.
     /// </summary>
     public void Init(List<BgmEntity> bgmList, List<SoundEntity> seList)
     {
-        _bgmDic.Clear();
-        if (bgmList != null)
-        {
-            foreach (BgmEntity et in bgmList) { if (et != null) { _bgmDic[et.Type] = et; } }
-        }
-        _soundDic.Clear();
-        if (seList != null)
-        {
-            foreach (SoundEntity et in seList) { if (et != null) { _soundDic[et.Type] = et; } }
-        }
-
-        DOTweenEx.Clear(_fadeTw);
-        DOTweenEx.Clear(_pauseTw);
-        _fadeTw = null;
-        _pauseTw = null;
-        IsBgmPlaying = false;
-        IsBgmPaused = false;
-        BgmFadeRate = 1f;
-        BgmPauseRate = 1f;
+        StopBgm();
         _loopList.Clear();
-        _lastSoundList.Clear();
 
         GameData game = DataManager.Instance.Game;
         BgmVolume = game.SoundVol.Value / 100.0f;
@@ -98,9 +60,6 @@ public class SoundManager : Singleton<SoundManager>
     public void PlaySound(SoundType type, bool isLoop = false)
     {
         if (isLoop && !_loopList.Contains(type)) { _loopList.Add(type); }
-
-        _lastSoundList.Add(type);
-        if (LAST_SOUND_MAX < _lastSoundList.Count) { _lastSoundList.RemoveAt(0); }
     }
 
     /// <summary>
@@ -116,15 +75,9 @@ public class SoundManager : Singleton<SoundManager>
     /// </summary>
     public void PlayBgm(BgmType type)
     {
-        DOTweenEx.Clear(_fadeTw);
-        DOTweenEx.Clear(_pauseTw);
-        _fadeTw = null;
-        _pauseTw = null;
+        StopBgm();
         CurrentBgm = type;
         IsBgmPlaying = true;
-        IsBgmPaused = false;
-        BgmFadeRate = 1f;
-        BgmPauseRate = 1f;
     }
 
     /// <summary>

@@ -12,20 +12,15 @@ using UnityEngine;
 public static class CloudStore
 {
     /// <summary>Subfolder of the data folder holding the blobs.</summary>
-    public const string FOLDER = "cloud";
+    const string FOLDER = "cloud";
 
-    /// <summary>The one user of this stand-in.</summary>
-    public const string LOCAL_USER = "local";
-
-    /// <summary>Signed-in user id (null when signed out).</summary>
-    public static string UserId { get; private set; }
-
-    public static bool IsSignedIn { get { return UserId != null; } }
+    /// <summary>Whether the one local user is signed in.</summary>
+    static bool _isSignedIn;
 
     static CloudStore()
     {
         // A fresh world starts signed out; the blobs stay in the data folder.
-        EngineHost.WorldReset += () => { UserId = null; };
+        EngineHost.WorldReset += () => { _isSignedIn = false; };
     }
 
     /// <summary>
@@ -33,7 +28,7 @@ public static class CloudStore
     /// </summary>
     public static void SignIn(Action<bool, string> onComplete)
     {
-        UserId = LOCAL_USER;
+        _isSignedIn = true;
         if (onComplete != null) { onComplete(true, string.Empty); }
     }
 
@@ -42,7 +37,7 @@ public static class CloudStore
     /// </summary>
     public static void SignOut()
     {
-        UserId = null;
+        _isSignedIn = false;
     }
 
     /// <summary>
@@ -50,7 +45,7 @@ public static class CloudStore
     /// </summary>
     public static string Save(string name, string data)
     {
-        if (!IsSignedIn) { return "not signed in"; }
+        if (!_isSignedIn) { return "not signed in"; }
         Directory.CreateDirectory(GetFolder());
         File.WriteAllText(GetPath(name), data ?? string.Empty);
         return null;
@@ -62,7 +57,7 @@ public static class CloudStore
     public static string Load(string name, out string data)
     {
         data = null;
-        if (!IsSignedIn) { return "not signed in"; }
+        if (!_isSignedIn) { return "not signed in"; }
         string path = GetPath(name);
         if (File.Exists(path)) { data = File.ReadAllText(path); }
         return null;
@@ -73,7 +68,7 @@ public static class CloudStore
     /// </summary>
     public static bool Delete(string name)
     {
-        if (!IsSignedIn) { return false; }
+        if (!_isSignedIn) { return false; }
         string path = GetPath(name);
         if (!File.Exists(path)) { return false; }
         File.Delete(path);
@@ -86,7 +81,7 @@ public static class CloudStore
     public static List<string> List()
     {
         List<string> list = new List<string>();
-        if (!IsSignedIn || !Directory.Exists(GetFolder())) { return list; }
+        if (!_isSignedIn || !Directory.Exists(GetFolder())) { return list; }
         foreach (string path in Directory.GetFiles(GetFolder()))
         {
             list.Add(Path.GetFileName(path));

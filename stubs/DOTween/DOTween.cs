@@ -25,54 +25,40 @@ namespace DG.Tweening
         /// <summary>Pauses the tweens of that target or id; returns how many.</summary>
         public static int Pause(object targetOrId)
         {
-            int count = 0;
-            foreach (Tween t in TweenManager.Roots())
-            {
-                if (t.Matches(targetOrId) && t.isPlaying) { t.Pause(); count++; }
-            }
-            return count;
+            return Each(t => t.Matches(targetOrId) && t.isPlaying, t => t.Pause());
         }
 
         /// <summary>Resumes the tweens of that target or id; returns how many.</summary>
         public static int Play(object targetOrId)
         {
-            int count = 0;
-            foreach (Tween t in TweenManager.Roots())
-            {
-                if (t.Matches(targetOrId) && !t.isPlaying) { t.Play(); count++; }
-            }
-            return count;
+            return Each(t => t.Matches(targetOrId) && !t.isPlaying, t => t.Play());
         }
 
         /// <summary>Kills the tweens of that target or id (completing them first when asked); returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
-            int count = 0;
-            foreach (Tween t in TweenManager.Roots())
-            {
-                if (t.active && t.Matches(targetOrId)) { t.Kill(complete); count++; }
-            }
-            return count;
+            return Each(t => t.active && t.Matches(targetOrId), t => t.Kill(complete));
         }
 
         /// <summary>Pauses every tween; returns how many.</summary>
         public static int PauseAll()
         {
-            int count = 0;
-            foreach (Tween t in TweenManager.Roots())
-            {
-                if (t.isPlaying) { t.Pause(); count++; }
-            }
-            return count;
+            return Each(t => t.isPlaying, t => t.Pause());
         }
 
         /// <summary>Resumes every tween; returns how many.</summary>
         public static int PlayAll()
         {
+            return Each(t => !t.isPlaying, t => t.Play());
+        }
+
+        /// <summary>Runs the action on each root tween that pick accepts; returns how many.</summary>
+        private static int Each(Predicate<Tween> pick, Action<Tween> action)
+        {
             int count = 0;
             foreach (Tween t in TweenManager.Roots())
             {
-                if (!t.isPlaying) { t.Play(); count++; }
+                if (pick(t)) { action(t); count++; }
             }
             return count;
         }

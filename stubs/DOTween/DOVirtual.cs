@@ -25,7 +25,7 @@ namespace DG.Tweening
         public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
         {
             float value = from;
-            return Tweeners.FloatTo(() => value, x => { value = x; onVirtualUpdate(x); }, to, duration, false);
+            return Tweeners.FloatTo(() => value, x => { value = x; onVirtualUpdate(x); }, to, duration);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): Sequence, a timeline of nested tweens and callbacks.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace DG.Tweening
 {
@@ -41,7 +42,7 @@ namespace DG.Tweening
             t.elapsedDelay = 0f;
             t.delayComplete = true;
             _items.Add(new Item { tween = t, start = atPosition });
-            float end = atPosition + t.duration * t.loops;
+            float end = atPosition + t.FullDuration;
             if (duration < end) { duration = end; }
         }
 
@@ -69,13 +70,8 @@ namespace DG.Tweening
             {
                 if (isRelative && _items[i].tween != null) { _items[i].tween.isRelative = true; }
             }
-            var sorted = new List<Item>(_items.Count);
-            sorted.AddRange(_items);
-            // Stable by time: items at the same time keep their order.
-            var order = new Dictionary<Item, int>();
-            for (int i = 0; i < _items.Count; i++) { order[_items[i]] = i; }
-            sorted.Sort((a, b) => a.start != b.start ? a.start.CompareTo(b.start) : order[a].CompareTo(order[b]));
-            _items = sorted;
+            // OrderBy is stable: items at the same time keep their order.
+            _items = _items.OrderBy(it => it.start).ToList();
             return true;
         }
 
@@ -128,7 +124,7 @@ namespace DG.Tweening
                 else
                 {
                     Tween t = it.tween;
-                    float full = t.duration * t.loops;
+                    float full = t.FullDuration;
                     float local = System.Math.Min(b - it.start, full);
                     if (t.startupDone && t.FullPosition == local && (t.isComplete || local < full)) { continue; }
                     t.GoTo(local, isUpdate);
@@ -147,7 +143,7 @@ namespace DG.Tweening
             {
                 Tween t = _items[i].tween;
                 if (t == null || !t.startupDone) { continue; }
-                float full = t.duration * t.loops;
+                float full = t.FullDuration;
                 float local = System.Math.Max(0f, System.Math.Min(b - _items[i].start, full));
                 bool back = full <= 0f ? t.isComplete && b <= _items[i].start : local < t.FullPosition;
                 if (back) { t.GoTo(local, false, false); }

@@ -1,4 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the shortcut tweens on Transform and Material.
+using System;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -9,31 +10,21 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         /// <summary>Local position to the end value.</summary>
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return Target(Tweeners.Vector3To(() => target.localPosition, v => target.localPosition = v, endValue, duration, snapping), target);
+            return Target(Tweeners.Vector3To(() => target.localPosition, v => target.localPosition = v, endValue, duration, false), target);
         }
 
         /// <summary>Local x to the end value.</summary>
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return Target(Tweeners.FloatTo(() => target.localPosition.x, x =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = x;
-                target.localPosition = p;
-            }, endValue, duration, snapping), target);
+            return Axis(target, () => target.localPosition, p => target.localPosition = p, 0, endValue, duration);
         }
 
         /// <summary>Local y to the end value.</summary>
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return Target(Tweeners.FloatTo(() => target.localPosition.y, y =>
-            {
-                Vector3 p = target.localPosition;
-                p.y = y;
-                target.localPosition = p;
-            }, endValue, duration, snapping), target);
+            return Axis(target, () => target.localPosition, p => target.localPosition = p, 1, endValue, duration);
         }
 
         /// <summary>World position to the end value.</summary>
@@ -43,25 +34,15 @@ namespace DG.Tweening
         }
 
         /// <summary>World x to the end value.</summary>
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            return Target(Tweeners.FloatTo(() => target.position.x, x =>
-            {
-                Vector3 p = target.position;
-                p.x = x;
-                target.position = p;
-            }, endValue, duration, snapping), target);
+            return Axis(target, () => target.position, p => target.position = p, 0, endValue, duration);
         }
 
         /// <summary>World y to the end value.</summary>
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return Target(Tweeners.FloatTo(() => target.position.y, y =>
-            {
-                Vector3 p = target.position;
-                p.y = y;
-                target.position = p;
-            }, endValue, duration, snapping), target);
+            return Axis(target, () => target.position, p => target.position = p, 1, endValue, duration);
         }
 
         /// <summary>Local scale to the end value.</summary>
@@ -73,12 +54,7 @@ namespace DG.Tweening
         /// <summary>Local y scale to the end value.</summary>
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            return Target(Tweeners.FloatTo(() => target.localScale.y, y =>
-            {
-                Vector3 s = target.localScale;
-                s.y = y;
-                target.localScale = s;
-            }, endValue, duration, false), target);
+            return Axis(target, () => target.localScale, s => target.localScale = s, 1, endValue, duration);
         }
 
         /// <summary>Local rotation to the end euler angles.</summary>
@@ -91,10 +67,10 @@ namespace DG.Tweening
         /// Jumps (local position) to the end value: numJumps arcs jumpPower high. A sequence, eased
         /// as a whole.
         /// </summary>
-        public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             Sequence s = DOTween.Sequence();
-            s.Insert(0f, new JumpTweener(target, endValue, jumpPower, numJumps, duration, snapping));
+            s.Insert(0f, new JumpTweener(target, endValue, jumpPower, numJumps, duration));
             s.target = target;
             s.easeType = Ease.OutQuad;
             return s;
@@ -109,7 +85,7 @@ namespace DG.Tweening
         /// <summary>A float property of the material to the end value.</summary>
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
         {
-            return Target(Tweeners.FloatTo(() => target.GetFloat(property), v => target.SetFloat(property, v), endValue, duration, false), target);
+            return Target(Tweeners.FloatTo(() => target.GetFloat(property), v => target.SetFloat(property, v), endValue, duration), target);
         }
 
         /// <summary>The material's main colour to the end value.</summary>
@@ -128,6 +104,17 @@ namespace DG.Tweening
         {
             t.target = target;
             return t;
+        }
+
+        /// <summary>One axis (0 x, 1 y) of a vector of the target to the end value.</summary>
+        private static Tweener Axis(Transform target, Func<Vector3> getter, Action<Vector3> setter, int axis, float endValue, float duration)
+        {
+            return Target(Tweeners.FloatTo(() => axis == 0 ? getter().x : getter().y, v =>
+            {
+                Vector3 p = getter();
+                if (axis == 0) { p.x = v; } else { p.y = v; }
+                setter(p);
+            }, endValue, duration), target);
         }
     }
 
@@ -150,7 +137,7 @@ namespace DG.Tweening
                 Color c = target.color;
                 c.a = a;
                 target.color = c;
-            }, endValue, duration, false), target);
+            }, endValue, duration), target);
         }
 
         /// <summary>Drawn size (sliced or tiled sprite) to the end value.</summary>

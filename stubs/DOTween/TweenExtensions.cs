@@ -28,11 +28,5 @@ namespace DG.Tweening
         {
             return t != null && t.active && t.isPlaying;
         }
-
-        /// <summary>Whether the tween is alive (not killed nor ended).</summary>
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && t.active;
-        }
     }
 }

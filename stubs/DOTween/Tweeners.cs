@@ -135,18 +135,16 @@ namespace DG.Tweening
         private readonly Vector3 _endValue;
         private readonly float _jumpPower;
         private readonly int _numJumps;
-        private readonly bool _snapping;
         private Vector3 _start;
         private Vector3 _end;
 
-        internal JumpTweener(Transform tf, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping)
+        internal JumpTweener(Transform tf, Vector3 endValue, float jumpPower, int numJumps, float duration)
             : base(duration, Ease.Linear)
         {
             _tf = tf;
             _endValue = endValue;
             _jumpPower = jumpPower;
             _numJumps = Math.Max(1, numJumps);
-            _snapping = snapping;
             target = tf;
         }
 
@@ -163,11 +161,10 @@ namespace DG.Tweening
             int k = Math.Min((int)h, halves - 1);
             float f = h - k;
             float hop = _jumpPower * EaseCurve.Evaluate(Ease.OutQuad, k % 2 == 0 ? f : 1f - f);
-            Vector3 pos = new Vector3(
+            _tf.localPosition = new Vector3(
                 _start.x + (_end.x - _start.x) * eased,
                 _start.y + hop + (_end.y - _start.y) * EaseCurve.Evaluate(Ease.OutQuad, eased),
                 _start.z + (_end.z - _start.z) * eased);
-            _tf.localPosition = _snapping ? Tweeners.Round(pos) : pos;
         }
     }
 
@@ -176,11 +173,11 @@ namespace DG.Tweening
     /// </summary>
     internal static class Tweeners
     {
-        internal static Tweener FloatTo(Func<float> getter, Action<float> setter, float endValue, float duration, bool snapping)
+        internal static Tweener FloatTo(Func<float> getter, Action<float> setter, float endValue, float duration)
         {
             return new ValueTweener<float>(getter, setter, endValue, duration,
                 (a, b) => a + b,
-                (a, b, t) => snapping ? (float)Math.Round(a + (b - a) * t) : a + (b - a) * t);
+                (a, b, t) => a + (b - a) * t);
         }
 
         internal static Tweener Vector3To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration, bool snapping)
@@ -213,7 +210,7 @@ namespace DG.Tweening
             return d;
         }
 
-        internal static Vector3 Round(Vector3 v)
+        private static Vector3 Round(Vector3 v)
         {
             return new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z));
         }

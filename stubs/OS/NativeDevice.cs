@@ -1,6 +1,6 @@
 // Stand-in for the device behind OSManager (native alert dialogs, haptic feedback, status bar): no
 // device is here, so a dialog is recorded and answered at once with a default answer that a test
-// may set (DialogAnswerYes), feedback and status bar requests are recorded.
+// may set (DialogAnswerYes); feedback and the status bar have nothing to act on.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,14 +11,11 @@ using UnityEngine;
 public static class NativeDevice
 {
     /// <summary>
-    /// One alert that was asked: its texts, its button labels and the button index answered.
+    /// One alert that was asked.
     /// </summary>
     public class DialogRecord
     {
-        public string Title;
         public string Message;
-        public string[] Buttons;
-        public int Answer;
     }
 
     /// <summary>
@@ -30,22 +27,13 @@ public static class NativeDevice
     /// <summary>Alerts asked, oldest first.</summary>
     public static List<DialogRecord> Dialogs { get; private set; }
 
-    /// <summary>Haptic feedback requested, oldest first.</summary>
-    public static List<string> Feedbacks { get; private set; }
-
-    /// <summary>Last status bar state asked for.</summary>
-    public static bool IsStatusBarEnable { get; private set; }
-
     static NativeDevice()
     {
         Dialogs = new List<DialogRecord>();
-        Feedbacks = new List<string>();
         EngineHost.WorldReset += () =>
         {
             DialogAnswerYes = true;
             Dialogs.Clear();
-            Feedbacks.Clear();
-            IsStatusBarEnable = false;
         };
     }
 
@@ -54,7 +42,7 @@ public static class NativeDevice
     /// </summary>
     public static void ShowMessage(string title, string message, string okLabel, Action onClose)
     {
-        Record(title, message, new string[] { okLabel }, 0);
+        Record(title, message, okLabel);
         if (onClose != null) { onClose(); }
     }
 
@@ -64,7 +52,7 @@ public static class NativeDevice
     public static void ShowDialog(string title, string message, string yesLabel, string noLabel, Action<bool> onResult)
     {
         bool isYes = DialogAnswerYes;
-        Record(title, message, new string[] { yesLabel, noLabel }, isYes ? 0 : 1);
+        Record(title, message, isYes ? yesLabel : noLabel);
         if (onResult != null) { onResult(isYes); }
     }
 
@@ -73,7 +61,6 @@ public static class NativeDevice
     /// </summary>
     public static void RunFeedback(string kind)
     {
-        Feedbacks.Add(kind);
     }
 
     /// <summary>
@@ -81,12 +68,11 @@ public static class NativeDevice
     /// </summary>
     public static void SetStatusBarEnable(bool enable)
     {
-        IsStatusBarEnable = enable;
     }
 
-    static void Record(string title, string message, string[] buttons, int answer)
+    static void Record(string title, string message, string answer)
     {
-        Dialogs.Add(new DialogRecord { Title = title, Message = message, Buttons = buttons, Answer = answer });
-        Debug.Log(string.Format("NativeDevice: dialog \"{0}\" \"{1}\" -> {2}", title, message, buttons[answer]));
+        Dialogs.Add(new DialogRecord { Message = message });
+        Debug.Log(string.Format("NativeDevice: dialog \"{0}\" \"{1}\" -> {2}", title, message, answer));
     }
 }

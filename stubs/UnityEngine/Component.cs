@@ -17,7 +17,6 @@ namespace UnityEngine
         internal override void SetName(string value) { if (_gameObject != null) _gameObject.name = value; else base.SetName(value); }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -52,7 +51,6 @@ namespace UnityEngine
         internal bool _live;
         internal bool _started;
         internal int _order;
-        internal long _seq;
 
         /// <summary>Runs the routine up to its first yield now, then on later frames (it stops when the object is deactivated or destroyed).</summary>
         public Coroutine StartCoroutine(IEnumerator routine)

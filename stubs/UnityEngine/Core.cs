@@ -41,7 +41,7 @@ namespace UnityEngine
     /// <summary>Kind of a log message.</summary>
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
-    /// <summary>Log messages go to the console (errors to the error stream) and to Application.logMessageReceived.</summary>
+    /// <summary>Log messages go to the console (errors to the error stream).</summary>
     public static class Debug
     {
         public static void Log(object message) { Write(LogType.Log, Text(message), null); }
@@ -64,7 +64,6 @@ namespace UnityEngine
                 Console.Error.WriteLine(type + ": " + text);
                 if (stack != null) Console.Error.WriteLine(stack);
             }
-            Application.RaiseLog(text, stack ?? string.Empty, type);
         }
     }
 
@@ -90,71 +89,42 @@ namespace UnityEngine
         Unknown = 42
     }
 
-    /// <summary>The application: data folder, platform, version, URLs opened, log event.</summary>
+    /// <summary>The application: data folder, platform, version, URLs opened.</summary>
     public static class Application
     {
         static readonly List<string> _openedUrls = new List<string>();
-
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        /// <summary>Raised for every Debug.Log* message.</summary>
-        public static event LogCallback logMessageReceived;
 
         /// <summary>The data folder given to EngineHost.Reset.</summary>
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "UnityStandIn");
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string version { get { return "1.0.0"; } }
         public static bool runInBackground { get; set; }
-        /// <summary>Reachable unless a test sets otherwise (the cloud and time stand-ins are local).</summary>
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>Reachable (the cloud and time stand-ins are local).</summary>
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         /// <summary>Records the URL (nothing is opened); EngineHost.OpenedUrls lists them.</summary>
         public static void OpenURL(string url) { _openedUrls.Add(url); Debug.Log("Application.OpenURL: " + url); }
 
         internal static List<string> OpenedUrls { get { return _openedUrls; } }
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            LogCallback handler = logMessageReceived;
-            if (handler != null) handler(condition, stackTrace, type);
-        }
     }
 
     /// <summary>A fixed portrait screen.</summary>
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
     }
 
     /// <summary>Keys; only those the game asks for.</summary>
     public enum KeyCode { None = 0, Escape = 27 }
 
-    /// <summary>No input unless a test sets it (PressKey holds for the next frame).</summary>
+    /// <summary>No input device here: no key, button or touch is down, and the pointer rests at the origin.</summary>
     public static class Input
     {
-        static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> _keysNext = new HashSet<KeyCode>();
-        static readonly bool[] _mouseButtons = new bool[3];
-
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount { get; set; }
-        public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
-        public static bool GetMouseButton(int button) { return button >= 0 && button < _mouseButtons.Length && _mouseButtons[button]; }
-
-        /// <summary>The key counts as pressed down during the next frame.</summary>
-        public static void PressKey(KeyCode key) { _keysNext.Add(key); }
-        public static void SetMouseButton(int button, bool down) { _mouseButtons[button] = down; }
-
-        internal static void BeginFrame() { _keysDown.Clear(); _keysDown.UnionWith(_keysNext); _keysNext.Clear(); }
-
-        internal static void Reset()
-        {
-            _keysDown.Clear(); _keysNext.Clear();
-            Array.Clear(_mouseButtons, 0, _mouseButtons.Length);
-            mousePosition = Vector3.zero;
-            touchCount = 0;
-        }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static int touchCount { get { return 0; } }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetMouseButton(int button) { return false; }
     }
 
     /// <summary>Writes a blank PNG at the end of the frame (relative paths under persistentDataPath), as a capture would.</summary>

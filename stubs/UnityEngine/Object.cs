@@ -31,7 +31,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (o == null && other != null && !(other is Object)) return false;
+            if (other != null && !(other is Object)) return false;
             return CompareBaseObjects(this, o);
         }
 
@@ -74,13 +74,10 @@ namespace UnityEngine
     /// <summary>A data asset; made with CreateInstance or loaded by Resources.Load.</summary>
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-            World.SendToAsset(so, "Awake");
-            World.SendToAsset(so, "OnEnable");
+            World.AwakenAsset(so);
             return so;
         }
     }

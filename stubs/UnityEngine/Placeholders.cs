@@ -22,8 +22,6 @@ namespace UnityEngine
         static Type Concrete(Type t)
         {
             if (t == typeof(Renderer)) return typeof(SpriteRenderer);
-            if (t == typeof(Collider2D)) return typeof(BoxCollider2D);
-            if (t == typeof(Graphic)) return typeof(Image);
             if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) return null;
             return t;
         }

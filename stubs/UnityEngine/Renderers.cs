@@ -66,43 +66,32 @@ namespace UnityEngine
         public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
     }
 
-    /// <summary>A sprite: a rectangle of a texture with a pivot and pixels per unit.</summary>
+    /// <summary>A sprite: a rectangle of a texture and its pixels per unit.</summary>
     public class Sprite : Object
     {
-        [SerializeField] Texture2D m_Texture;
         [SerializeField] Rect m_Rect;
-        [SerializeField] Vector2 m_Pivot;
         [SerializeField] float m_PixelsPerUnit = 100f;
 
         internal Sprite() { }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             Sprite s = new Sprite();
-            s.m_Texture = texture;
             s.m_Rect = rect;
-            s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             s.m_PixelsPerUnit = pixelsPerUnit;
             return s;
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-
-        /// <summary>A blank 16x16 sprite (one unit at 16 pixels per unit), pivot in the centre.</summary>
+        /// <summary>A blank 16x16 sprite (one unit at 16 pixels per unit).</summary>
         internal static Sprite Blank(string name)
         {
-            Texture2D tex = new Texture2D(16, 16);
-            tex.name = name;
-            Sprite s = Create(tex, new Rect(0f, 0f, 16f, 16f), new Vector2(0.5f, 0.5f), 16f);
+            Sprite s = Create(null, new Rect(0f, 0f, 16f, 16f), new Vector2(0.5f, 0.5f), 16f);
             s.name = name;
             return s;
         }
 
-        public Texture2D texture { get { return m_Texture; } }
         public Rect rect { get { return m_Rect; } }
         public Rect textureRect { get { return m_Rect; } }
-        /// <summary>Pivot in pixels from the rect's bottom-left corner.</summary>
-        public Vector2 pivot { get { return m_Pivot; } }
         public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
     }
 
@@ -175,46 +164,21 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>The state an animator layer is in.</summary>
-    public struct AnimatorStateInfo
-    {
-        internal string _name;
-        internal float _normalizedTime;
-
-        public bool IsName(string name) { return _name == name; }
-        public float normalizedTime { get { return _normalizedTime; } }
-    }
-
-    /// <summary>An animator: Play records the state; parameters and speed are held.</summary>
+    /// <summary>An animator: controller and speed are held; no animation runs here, so Play and SetFloat have nothing to drive.</summary>
     public class Animator : Behaviour
     {
         [SerializeField] RuntimeAnimatorController m_Controller;
         [SerializeField] float m_Speed = 1f;
-        readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        readonly Dictionary<int, AnimatorStateInfo> _states = new Dictionary<int, AnimatorStateInfo>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
 
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+        /// <summary>The state last played.</summary>
+        public string StateName { get; private set; }
 
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            AnimatorStateInfo info = new AnimatorStateInfo();
-            info._name = stateName;
-            info._normalizedTime = float.IsInfinity(normalizedTime) ? 0f : normalizedTime;
-            _states[layer < 0 ? 0 : layer] = info;
-        }
+        public void Play(string stateName, int layer, float normalizedTime) { StateName = stateName; }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            AnimatorStateInfo info;
-            return _states.TryGetValue(layerIndex, out info) ? info : new AnimatorStateInfo();
-        }
-
-        public void SetFloat(string name, float value) { _floats[name] = value; }
-        public float GetFloat(string name) { float v; return _floats.TryGetValue(name, out v) ? v : 0f; }
+        public void SetFloat(string name, float value) { }
     }
 
     /// <summary>An orthographic camera: screen points convert to world points through its transform and size.</summary>
@@ -251,13 +215,8 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Base of 2D colliders; nothing collides here.</summary>
-    public class Collider2D : Behaviour
-    {
-    }
-
     /// <summary>A box collider; nothing collides here.</summary>
-    public class BoxCollider2D : Collider2D
+    public class BoxCollider2D : Behaviour
     {
     }
 

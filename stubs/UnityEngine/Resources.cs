@@ -51,8 +51,7 @@ namespace UnityEngine
                 if (asset is ScriptableObject)
                 {
                     Placeholders.FillAssets(asset);
-                    World.SendToAsset(asset, "Awake");
-                    World.SendToAsset(asset, "OnEnable");
+                    World.AwakenAsset(asset);
                 }
                 return asset;
             }

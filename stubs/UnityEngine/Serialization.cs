@@ -149,11 +149,7 @@ namespace UnityEngine
                 : (Object)Activator.CreateInstance(original.GetType(), true);
             if (!(original is Material)) CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
             copy.name = original.name + "(Clone)";
-            if (copy is ScriptableObject)
-            {
-                World.SendToAsset(copy, "Awake");
-                World.SendToAsset(copy, "OnEnable");
-            }
+            if (copy is ScriptableObject) World.AwakenAsset(copy);
             return copy;
         }
 

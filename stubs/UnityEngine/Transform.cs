@@ -69,8 +69,6 @@ namespace UnityEngine
 
         public int childCount { get { return _children.Count; } }
 
-        public void SetParent(Transform parent) { SetParent(parent, true); }
-
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             if (ReferenceEquals(parent, _parent)) return;

@@ -1,62 +1,36 @@
-// Plain stand-in for Unity's UI (Graphic, Image), UnityEvent and the event system (EventSystem, PointerEventData, pointer handlers).
+// Plain stand-in for Unity's UI Image, UnityEvent and the event system (EventSystem, PointerEventData, pointer handlers).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
-    /// <summary>Base of UI graphics: colour and RectTransform.</summary>
+    /// <summary>A UI image on a RectTransform; holds its colour and sprite.</summary>
     [RequireComponent(typeof(RectTransform))]
-    public class Graphic : MonoBehaviour
+    public class Image : MonoBehaviour
     {
         [SerializeField] Color m_Color = Color.white;
-
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
-    }
-
-    /// <summary>A UI image; holds its sprite.</summary>
-    public class Image : Graphic
-    {
         [SerializeField] Sprite m_Sprite;
 
+        public Color color { get { return m_Color; } set { m_Color = value; } }
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 }
 
 namespace UnityEngine.Events
 {
-    /// <summary>A callback without arguments.</summary>
-    public delegate void UnityAction();
-
-    /// <summary>An event with listeners added at run time (they are not copied by Instantiate, as in Unity).</summary>
+    /// <summary>An event whose listeners the scene would bind; the scene is not here and the code adds none, so Invoke calls nothing.</summary>
     [Serializable]
     public class UnityEvent
     {
-        [NonSerialized] readonly List<UnityAction> _listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { _listeners.Add(call); }
-
-        public void Invoke()
-        {
-            foreach (UnityAction a in _listeners.ToArray()) a();
-        }
+        public void Invoke() { }
     }
 
-    /// <summary>A callback with one argument.</summary>
-    public delegate void UnityAction<T0>(T0 arg0);
-
-    /// <summary>An event with one argument; listeners added at run time.</summary>
+    /// <summary>An event with one argument; as UnityEvent, Invoke calls nothing.</summary>
     [Serializable]
     public abstract class UnityEvent<T0>
     {
-        [NonSerialized] readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> a in _listeners.ToArray()) a(arg0);
-        }
+        public void Invoke(T0 arg0) { }
     }
 }
 
@@ -86,22 +60,15 @@ namespace UnityEngine.EventSystems
                 }
                 return _current;
             }
-            set { _current = value; }
         }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
     }
 
-    /// <summary>Data of an event.</summary>
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
     /// <summary>Data of a pointer event.</summary>
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
 
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }

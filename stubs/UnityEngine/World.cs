@@ -29,7 +29,6 @@ namespace UnityEngine
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         static readonly List<Object> _destroyQueue = new List<Object>();
         static readonly List<Action> _endOfFrame = new List<Action>();
-        static long _seq;
         static bool _inEndOfFrame;
 
         /// <summary>While true (between EngineHost.AddRoot and Awaken), scripts wait for their Awake.</summary>
@@ -93,9 +92,12 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendToAsset(Object target, string message)
+        /// <summary>Awake and OnEnable of a data asset (ScriptableObject) just made, copied or loaded.</summary>
+        internal static void AwakenAsset(Object asset)
         {
-            Send(target, Find(target.GetType(), message, Type.EmptyTypes));
+            Messages m = MessagesOf(asset.GetType());
+            Send(asset, m.Awake);
+            Send(asset, m.OnEnable);
         }
 
         // ----- components and activation -----
@@ -114,10 +116,8 @@ namespace UnityEngine
             }
             foreach (RequireComponent req in Attribute.GetCustomAttributes(type, typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && !t.IsAbstract && go.FindComponent(t) == null) AddComponent(go, t);
-                }
+                Type t = req.m_Type0;
+                if (t != null && !t.IsAbstract && go.FindComponent(t) == null) AddComponent(go, t);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             Attach(go, c);
@@ -134,7 +134,6 @@ namespace UnityEngine
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb == null) return;
             mb._order = MessagesOf(mb.GetType()).Order;
-            mb._seq = ++_seq;
             if (!go._isAsset) InsertBehaviour(mb);
         }
 
@@ -208,21 +207,18 @@ namespace UnityEngine
         {
             bool now = go.Live;
             if (wasLive == now) return;
-            List<MonoBehaviour> list = new List<MonoBehaviour>();
-            CollectBehaviours(go, list);
             if (now)
             {
-                if (HoldAwake) return;
-                foreach (MonoBehaviour b in list.OrderBy(x => x._order).ToArray()) Wake(b);
+                WakeTree(go);
+                return;
             }
-            else
+            List<MonoBehaviour> list = new List<MonoBehaviour>();
+            CollectBehaviours(go, list);
+            foreach (MonoBehaviour b in list)
             {
-                foreach (MonoBehaviour b in list)
-                {
-                    if (!b._live) continue;
-                    StopCoroutines(b);
-                    Disable(b);
-                }
+                if (!b._live) continue;
+                StopCoroutines(b);
+                Disable(b);
             }
         }
 
@@ -230,15 +226,8 @@ namespace UnityEngine
         {
             MonoBehaviour b = behaviour as MonoBehaviour;
             if (b == null || b._destroyed || !b._awoken || HoldAwake) return;
-            if (b.m_Enabled && !b._live && b._gameObject.Live)
-            {
-                b._live = true;
-                Send(b, MessagesOf(b.GetType()).OnEnable);
-            }
-            else if (!b.m_Enabled && b._live)
-            {
-                Disable(b);
-            }
+            if (b.m_Enabled) Wake(b);
+            else Disable(b);
         }
 
         static void CollectBehaviours(GameObject go, List<MonoBehaviour> list)
@@ -446,7 +435,6 @@ namespace UnityEngine
         internal static void RunFrame(float step, Action frameTick)
         {
             Time.Advance(step);
-            Input.BeginFrame();
 
             foreach (MonoBehaviour b in _behaviours.ToArray())
             {
@@ -455,22 +443,14 @@ namespace UnityEngine
                 IEnumerator routine = Send(b, MessagesOf(b.GetType()).Start) as IEnumerator;
                 if (routine != null && !b._destroyed && b._live) StartCoroutine(b, routine);
             }
-            foreach (MonoBehaviour b in _behaviours.ToArray())
-            {
-                if (b._destroyed || !b._live || !b._started) continue;
-                Send(b, MessagesOf(b.GetType()).Update);
-            }
+            SendToStarted(m => m.Update);
             RunCoroutines(false);
             if (frameTick != null)
             {
                 try { frameTick(); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            foreach (MonoBehaviour b in _behaviours.ToArray())
-            {
-                if (b._destroyed || !b._live || !b._started) continue;
-                Send(b, MessagesOf(b.GetType()).LateUpdate);
-            }
+            SendToStarted(m => m.LateUpdate);
 
             _inEndOfFrame = true;
             RunCoroutines(true);
@@ -487,6 +467,16 @@ namespace UnityEngine
             _destroyQueue.Clear();
             foreach (Object o in doomed) DestroyNow(o);
             Compact();
+        }
+
+        /// <summary>A message to every live script that has started.</summary>
+        static void SendToStarted(Func<Messages, MethodInfo> message)
+        {
+            foreach (MonoBehaviour b in _behaviours.ToArray())
+            {
+                if (b._destroyed || !b._live || !b._started) continue;
+                Send(b, message(MessagesOf(b.GetType())));
+            }
         }
 
         static void Compact()
