@@ -317,12 +317,34 @@ namespace Game.Tests
             Assert.True(_game.ShopDialog.Visible);
         }
 
+        /// <summary>The shop's button of that item (its buttons are laid out in the scene).</summary>
+        GameItemButton ItemButton(ItemId id)
+        {
+            GameObject go = new GameObject("item");
+            go.SetActive(false);
+            GameItemButton btn = go.AddComponent<GameItemButton>();
+            typeof(GameItemButton).GetField("_itemId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(btn, id);
+            typeof(GameItemButton).GetField("_priceTxt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(btn, new GameObject("price").AddComponent<WorldText>());
+            go.SetActive(true);
+            return btn;
+        }
+
         [Fact]
-        public void DrinkAddsTenStamina()
+        public void DrinkTakesOneFromTheStockAndAddsTenStaminaNoneAtZero()
         {
             StartWithGold(1000);
             DigAgain(1201);
-            _game.ResearchDialog.OnRewardSuccess(10);
+            Data.Player.GetItem(ItemId.DRINK).Add(1);
+            GameItemButton drink = ItemButton(ItemId.DRINK);
+            // As the shop opened over the dig shows its buttons.
+            drink.UpdateView(ItemUseType.DIG);
+
+            drink.OnUse();
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(0, Data.Player.GetItem(ItemId.DRINK).Amount);
+            Assert.Equal(20, Group.CountTotal);
+
+            drink.OnUse();
             EngineHost.RunSeconds(3f);
             Assert.Equal(20, Group.CountTotal);
         }
