@@ -60,6 +60,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UpgradedSaveBefore120ShowsTheNoticeAndClosingItMigrates()
+        {
+            Start();
+            Data.Game.IsUpgrade.Value = true;
+            Data.Game.IsVer1_2_0.Value = false;
+            Scene.Quit();
+
+            GameReference game = Start();
+            Assert.True(game.InfoDialog.Visible);
+            Assert.False(Data.Game.IsVer1_2_0.Value);
+            game.InfoDialog.Hide(true);
+            EngineHost.RunSeconds(2f);
+
+            Assert.True(Data.Game.IsVer1_2_0.Value);
+            Assert.Equal(0, ItemSum(Data));
+        }
+
+        [Fact]
         public void CompletingTheBookReservesTheEndingForOneStart()
         {
             Start();
