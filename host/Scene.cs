@@ -26,7 +26,7 @@ namespace Host
             { "PresentFirstDialog", PresentDialogType.FIRST },
         };
 
-        /// <summary>A fresh world on the data folder, with the roots built and awakened.</summary>
+        /// <summary>A fresh world on the data folder, with the roots built, laid out and awakened.</summary>
         public static GameReference Start(string dataPath)
         {
             EngineHost.Reset(dataPath);
@@ -49,6 +49,7 @@ namespace Host
             EngineHost.AddRoot("GameResource", typeof(GameResource));
             EngineHost.AddRoot("GameResourceSound", typeof(GameResourceSound));
 
+            Layout.Build(reference);
             EngineHost.FillPlaceholders();
             EngineHost.Awaken();
             return reference;

@@ -49,6 +49,31 @@ namespace UnityEngine
             return made;
         }
 
+        /// <summary>
+        /// A blank object under parent (a prefab's child when parent is one) with that component, its
+        /// null serialized references filled as the roots' are, except the fields named in keepEmpty.
+        /// </summary>
+        internal static Component AddObject(Transform parent, string name, Type type, string[] keepEmpty)
+        {
+            GameObject go = NewObject(name, parent);
+            bool hold = World.HoldAwake;
+            World.HoldAwake = true;
+            Component made;
+            try
+            {
+                int before = go._components.Count;
+                made = World.AddComponent(go, type);
+                List<Component> rootComponents = RootComponents();
+                for (int i = before; i < go._components.Count; i++) FillFields(go._components[i], rootComponents, 1, true, keepEmpty);
+            }
+            finally
+            {
+                World.HoldAwake = hold;
+            }
+            if (!hold) World.WakeTree(go);
+            return made;
+        }
+
         internal static GameObject NewObject(string name, Transform parent)
         {
             bool asset = parent != null && parent._gameObject._isAsset;
@@ -109,10 +134,11 @@ namespace UnityEngine
             return list;
         }
 
-        static void FillFields(Component owner, List<Component> rootComponents, int depth, bool links)
+        static void FillFields(Component owner, List<Component> rootComponents, int depth, bool links, string[] keepEmpty = null)
         {
             foreach (FieldInfo f in Serialized.FieldsOf(owner.GetType()))
             {
+                if (keepEmpty != null && Array.IndexOf(keepEmpty, f.Name) >= 0) continue;
                 Type t = f.FieldType;
                 object value = f.GetValue(owner);
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly)
