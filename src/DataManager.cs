@@ -124,6 +124,8 @@ public class DataManager : Singleton<DataManager>
 			|| !ES2.Exists(Game.GetFileName(false));
 
 		for (int i = 0; i < _saveList.Count; i++) { _saveList[i].Load(); }
+		// Play time counts from the start of this run, as GameUI.OnApplicationPause does on resume.
+		PlayTime.UpdateLastTime();
 
 		Security.Load();
 		if (IsDebug) DataValueController.OutputLoadLog();

@@ -7,7 +7,7 @@ namespace UnityEngine
     /// <summary>
     /// An object of the scene: a Transform, components, an active flag. A placeholder (a blank
     /// object made by the scene stand-in or Resources, or a copy of one) adds a missing component
-    /// on GetComponent&lt;T&gt;().
+    /// on GetComponent&lt;T&gt;() and GetComponentInChildren&lt;T&gt;().
     /// </summary>
     public sealed class GameObject : Object
     {
@@ -72,10 +72,12 @@ namespace UnityEngine
             return c;
         }
 
+        /// <summary>Depth first, self first; a placeholder with none below adds it to itself, as GetComponent does.</summary>
         public T GetComponentInChildren<T>()
         {
             List<T> list = new List<T>();
             Collect(this, typeof(T), false, list, true);
+            if (list.Count == 0 && _isPlaceholder) return GetComponent<T>();
             return list.Count > 0 ? list[0] : default(T);
         }
 

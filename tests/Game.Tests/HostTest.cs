@@ -26,6 +26,15 @@ namespace Game.Tests
             return reference;
         }
 
+        /// <summary>A start on the save of a player who has seen the opening.</summary>
+        protected GameReference StartReturning(float seconds = 1f)
+        {
+            Start(0f);
+            Data.Game.TutorialId.Value = 1;
+            Scene.Quit();
+            return Start(seconds);
+        }
+
         protected object Tap(string tap) { return Scene.Tap(tap); }
 
         public void Dispose()

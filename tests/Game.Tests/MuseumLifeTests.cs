@@ -65,24 +65,32 @@ namespace Game.Tests
             Assert.Equal(40, Data.GoldAmount.Amount);
         }
 
-        /// <summary>J5, J2: the coins left on a floor (FloorData.GoldListStr) come back on the next start.</summary>
+        /// <summary>
+        /// J5, J1, J2: visitors tour a stocked stand and drop coins there, none while its fossil is
+        /// at 0 %; the coins lying on the floor come back on the next start.
+        /// </summary>
         [Fact]
-        public void CoinsLeftOnTheFloorComeBackOnTheNextStart()
+        public void VisitorsDropCoinsAtStockedStandsAndTheyComeBack()
         {
-            Start();
-            Data.Museum.Current.GetFloor(1).GoldListStr.Value =
-                MoneyEntity.Create(9, new Vector2(12.7f, -30f), 101, MoneyType.MONEY).GetCsvString() + MoneyEntity.LINE_STR
-                + MoneyEntity.Create(250, new Vector2(-4f, 8f), 102, MoneyType.MONEY_BAG).GetCsvString();
-
+            StartReturning(0f);
+            Data.Museum.Current.GetDisplay(101).Own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
             Scene.Quit();
-            Start();
-            List<MoneyEntity> list = Data.Museum.Current.GetFloor(1).GetMoneyEtList();
+            GameMuseumRoom room = Start(0f).Museum.Root;
+            Tap("GameControl.ResumeAll");
+            EngineHost.RunSeconds(60f);
+            Assert.Empty(room.MoneyList);
 
-            Assert.Equal(2, list.Count);
-            Assert.Equal(9, list[0].Amount);
-            Assert.Equal(new Vector2(12f, -30f), list[0].LocalPos);
-            Assert.Equal(101, list[0].DispId);
-            Assert.Equal(MoneyType.MONEY_BAG, list[1].Type);
+            Data.Museum.Current.GetDisplay(101).Own.Target.OwnPercent.Value = 80;
+            Scene.Quit();
+            room = Start(0f).Museum.Root;
+            Tap("GameControl.ResumeAll");
+            EngineHost.RunSeconds(60f);
+            int coins = room.MoneyList.Count;
+            Assert.True(0 < coins);
+            Assert.All(room.MoneyList, money => Assert.Equal(101, money.JoinedDisplay.DisplayId));
+            Scene.Quit();
+
+            Assert.Equal(coins, Start().Museum.Root.MoneyList.Count);
         }
 
         /// <summary>J6: the first tap on a visitor reserves the invite, the second invites; invited people pay x1.5, animals do not.</summary>

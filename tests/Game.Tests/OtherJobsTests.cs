@@ -40,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void FirstLoginPresentArrivesOnce()
         {
-            GameReference game = Start();
+            GameReference game = StartReturning();
             Tap("GameControl.ResumeAll");
             Tap("GameUI.CheckLogin=0");
             Assert.False(game.PresentFirstDialog.Visible);
@@ -80,7 +80,7 @@ namespace Game.Tests
         [Fact]
         public void CompletingTheBookReservesTheEndingForOneStart()
         {
-            Start();
+            StartReturning();
             List<int> ids = Enum.GetValues(typeof(FossilId)).Cast<int>().Where(id => FossilMaster.UpgradeId(id) == id).ToList();
             foreach (int id in ids.Skip(1)) Data.Collection.AddCompCnt(id, true);
             Assert.False(Data.Game.IsReserveEnding.Value);
@@ -101,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void ReviewIsAskedOnceWithTwoFossilsComplete()
         {
-            GameReference game = Start();
+            GameReference game = StartReturning();
             Data.Collection.AddCompCnt(1201, true);
             Tap("GameUI.ShowReview");
             Assert.False(game.ReviewDialog.Visible);

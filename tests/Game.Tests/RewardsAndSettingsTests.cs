@@ -84,7 +84,7 @@ namespace Game.Tests
         [Fact]
         public void RewardPanelOffersTheRouletteOnlyAfterItsPeriod()
         {
-            GameReference game = Start();
+            GameReference game = StartReturning();
             Data.Collection.AddCompCnt(1201, true);
             Data.Network.UpdateUtcDate(DateTime.UtcNow);
             Data.Game.UpdateRouletteDate(DateTime.UtcNow.AddHours(-15));
