@@ -6,8 +6,9 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The start: `--data DIR --seconds N [Type.Method[=arg,...]]...`. Builds the scene, runs the
-    /// frames, delivers each tap with a second of frames after it, then quits so the game saves.
+    /// The start: `--data DIR --seconds N [tap]...`, each tap `Type[@Name].Method[=arg,...][@X,Y]`,
+    /// `@X,Y` or `key:Name` (Scene.Tap). Builds the scene, runs the frames, delivers each tap with a
+    /// second of frames after it, then quits so the game saves.
     /// </summary>
     public static class Program
     {
@@ -24,7 +25,7 @@ namespace Host
             }
             if (data == null)
             {
-                Console.Error.WriteLine("usage: --data DIR --seconds N [Type.Method[=arg,...]]...");
+                Console.Error.WriteLine("usage: --data DIR --seconds N [Type[@Name].Method[=arg,...][@X,Y] | @X,Y | key:Name]...");
                 return 2;
             }
 

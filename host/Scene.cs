@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace Host
@@ -55,14 +57,44 @@ namespace Host
             return reference;
         }
 
-        /// <summary>A tap `Type.Method[=arg,...]` as a bound button delivers it, then a second of frames.</summary>
+        /// <summary>A screen point at the end of a tap: `@X,Y`.</summary>
+        static readonly Regex _point = new Regex(@"@(-?\d+(?:\.\d+)?),(-?\d+(?:\.\d+)?)$");
+
+        /// <summary>
+        /// A tap as a finger or a key gives it, then a second of frames: `Type[@Name].Method[=arg,...]`
+        /// as a bound button delivers it; with `@X,Y` at its end, a press at that screen point for the
+        /// second (Input reports it, a PointerEventData parameter gets it), released afterwards;
+        /// `@X,Y` alone, only the press; `key:Name`, a key down for one frame.
+        /// </summary>
         public static object Tap(string tap)
         {
-            int eq = tap.IndexOf('=');
-            string target = eq < 0 ? tap : tap.Substring(0, eq);
-            string[] args = eq < 0 ? new string[0] : tap.Substring(eq + 1).Split(',');
-            object result = EngineHost.Tap(target, args);
+            object result = null;
+            Vector2? point = null;
+            if (tap.StartsWith("key:", StringComparison.Ordinal))
+            {
+                KeyCode key;
+                if (Enum.TryParse(tap.Substring(4), out key)) EngineHost.PressKey(key);
+                else Debug.LogError("Tap: no key " + tap.Substring(4));
+            }
+            else
+            {
+                Match m = _point.Match(tap);
+                if (m.Success)
+                {
+                    point = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+                    tap = tap.Substring(0, m.Index);
+                    EngineHost.Press(point.Value);
+                }
+                if (tap.Length > 0 || point == null)
+                {
+                    int eq = tap.IndexOf('=');
+                    string target = eq < 0 ? tap : tap.Substring(0, eq);
+                    string[] args = eq < 0 ? new string[0] : tap.Substring(eq + 1).Split(',');
+                    result = EngineHost.Tap(target, args, point);
+                }
+            }
             EngineHost.RunSeconds(1f);
+            if (point != null) EngineHost.Release();
             return result;
         }
 

@@ -118,13 +118,35 @@ namespace UnityEngine
     /// <summary>Keys; only those the game asks for.</summary>
     public enum KeyCode { None = 0, Escape = 27 }
 
-    /// <summary>No input device here: no key, button or touch is down, and the pointer rests at the origin.</summary>
+    /// <summary>
+    /// The finger and the keys as the host's taps give them (EngineHost.Press, Release, PressKey):
+    /// one touch, reported also as mouse button 0, at a screen point; a key down for one frame.
+    /// </summary>
     public static class Input
     {
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
+        static bool _press;
+        static Vector3 _position;
+        static KeyCode _key;
+        static int _keyFrame;
+
+        /// <summary>The last point pressed; it stays there after the release, as a pointer does.</summary>
+        public static Vector3 mousePosition { get { return _position; } }
+        public static int touchCount { get { return _press ? 1 : 0; } }
+        public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == _key && Time.frameCount == _keyFrame; }
+        public static bool GetMouseButton(int button) { return button == 0 && _press; }
+
+        internal static void Press(Vector2 point) { _press = true; _position = point; }
+        internal static void Release() { _press = false; }
+        /// <summary>Down in the next frame only.</summary>
+        internal static void PressKey(KeyCode key) { _key = key; _keyFrame = Time.frameCount + 1; }
+
+        internal static void Reset()
+        {
+            _press = false;
+            _position = Vector3.zero;
+            _key = KeyCode.None;
+            _keyFrame = 0;
+        }
     }
 
     /// <summary>Writes a blank PNG at the end of the frame (relative paths under persistentDataPath), as a capture would.</summary>

@@ -215,9 +215,22 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A box collider; nothing collides here.</summary>
+    /// <summary>A box collider: its box is only hit by the event system's raycasts; nothing collides here.</summary>
     public class BoxCollider2D : Behaviour
     {
+        [SerializeField] Vector2 m_Size = new Vector2(1f, 1f);
+        [SerializeField] Vector2 m_Offset;
+
+        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
+        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
+
+        /// <summary>Whether the world point lies in the box: offset and size in local units, scaled as the transform is.</summary>
+        internal bool Contains(Vector2 point)
+        {
+            Transform tf = transform;
+            Vector2 centre = tf.TransformPoint(m_Offset), half = Vector3.Scale(tf.lossyScale, m_Size) * 0.5f;
+            return Mathf.Abs(point.x - centre.x) <= Mathf.Abs(half.x) && Mathf.Abs(point.y - centre.y) <= Mathf.Abs(half.y);
+        }
     }
 
     /// <summary>A particle system; draws nothing.</summary>

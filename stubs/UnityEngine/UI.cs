@@ -19,18 +19,31 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Events
 {
-    /// <summary>An event whose listeners the scene would bind; the scene is not here and the code adds none, so Invoke calls nothing.</summary>
+    /// <summary>
+    /// An event whose listeners the scene would bind; the scene is not here and the code adds none.
+    /// Invoke calls only the handler that EngineHost.Tap binds while it clicks the tap's button.
+    /// </summary>
     [Serializable]
     public class UnityEvent
     {
-        public void Invoke() { }
+        /// <summary>The handler of the tap being delivered to its button; called once.</summary>
+        internal static Action _tapListener;
+
+        public void Invoke() { Fire(); }
+
+        internal static void Fire()
+        {
+            Action listener = _tapListener;
+            _tapListener = null;
+            if (listener != null) listener();
+        }
     }
 
-    /// <summary>An event with one argument; as UnityEvent, Invoke calls nothing.</summary>
+    /// <summary>An event with one argument; as UnityEvent.</summary>
     [Serializable]
     public abstract class UnityEvent<T0>
     {
-        public void Invoke(T0 arg0) { }
+        public void Invoke(T0 arg0) { UnityEvent.Fire(); }
     }
 }
 
@@ -43,7 +56,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
-    /// <summary>The scene's event system; nothing is under the pointer here, so raycasts find nothing.</summary>
+    /// <summary>The scene's event system; its raycasts hit the box colliders under the pointer.</summary>
     public class EventSystem : MonoBehaviour
     {
         static EventSystem _current;
@@ -62,7 +75,19 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+        /// <summary>The enabled box colliders of active objects under the pointer's position, through the main camera.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            Camera camera = Camera.main;
+            if (camera == null) return;
+            Vector2 point = camera.ScreenToWorldPoint(eventData.position);
+            foreach (Object o in World.LiveObjects(typeof(BoxCollider2D), false))
+            {
+                BoxCollider2D collider = (BoxCollider2D)o;
+                if (collider.enabled && collider.Contains(point)) raycastResults.Add(new RaycastResult { gameObject = collider.gameObject });
+            }
+        }
     }
 
     /// <summary>Data of a pointer event.</summary>
