@@ -61,9 +61,9 @@ public class GameVolume : ObjectBase, IPointerDownHandler, IPointerUpHandler
         Camera cam = Camera.main;
         if (cam == null || _width <= 0f) { return; }
 
-        Vector3 worldPos = cam.ScreenToWorldPoint(screenPos);
-        float left = transform.position.x - _width * 0.5f;
-        float rate = Mathf.Clamp01((worldPos.x - left) / _width);
+        // _width is in the bar's own units, as the knob's position is.
+        Vector3 localPos = transform.InverseTransformPoint(cam.ScreenToWorldPoint(screenPos));
+        float rate = Mathf.Clamp01((localPos.x + _width * 0.5f) / _width);
         if (Mathf.Approximately(rate, _rate)) { return; }
 
         Rate = rate;
