@@ -187,6 +187,7 @@ namespace Game.Tests
         public void LevelupsPayTheMastersPricesAndAreRefusedWithoutGoldOrAtTheTop()
         {
             GameReference game = Start();
+            Tap("GameControl.ResumeAll");
             Tap("GameUI.OnTapStatus");
             GameMuseumStatusDialog dialog = game.MuseumStatusDialog;
             // Level 2 costs 400: the museum pays 1.5 times, the player 1, the tool 1.25.
@@ -194,19 +195,20 @@ namespace Game.Tests
 
             foreach (string part in new[] { "_muLvPart", "_plLvPart", "_tlLvPart" })
             {
-                GameLevelPart lvPart = Field<GameLevelPart>(dialog, part);
-                lvPart.OnLevelup(Field<WorldButton>(lvPart, "_lvupBtn"));
+                Tap("GameLevelPart@" + part + ".OnLevelup=_lvupBtn");
             }
             Assert.Equal(0, Data.GoldAmount.Amount);
             Assert.Equal(5, Data.Museum.Current.VisitorNum.Percent);
             Assert.Equal(13, Data.Player.Stamina.Value);
             Assert.Equal(2, Data.Tool.Default.Target.Level.Value);
 
-            GameLevelPart muPart = Field<GameLevelPart>(dialog, "_muLvPart");
-            WorldButton btn = Field<WorldButton>(muPart, "_lvupBtn");
-            muPart.OnLevelup(btn);
+            Tap("GameLevelPart@_muLvPart.OnLevelup=_lvupBtn");
             Assert.Equal(2, Data.Museum.Current.Level.Value);
-            Assert.Equal(ButtonSoundStatus.BEEP, btn.SoundStatus);
+            Assert.Equal(ButtonSoundStatus.BEEP, Field<WorldButton>(Field<GameLevelPart>(dialog, "_muLvPart"), "_lvupBtn").SoundStatus);
+            Scene.Quit();
+            Start();
+            Assert.Equal(2, Data.Player.Level.Value);
+            Assert.Equal(2, Data.Tool.Default.Target.Level.Value);
 
             Data.GoldAmount.Add(1000000);
             Data.Museum.Current.Level.Value = 30;

@@ -165,12 +165,10 @@ namespace Game.Tests
             Assert.True(config.Visible);
             Assert.Equal("V" + Application.version, Part<WorldText>(config, "_verTxt").Text);
             Assert.Matches(@"^0:00:\d\d$", Part<WorldText>(config, "_playTimeTxt").Text);
-            // The sliders report a drag as GameVolume does: Rate set, then OnUpdate.
-            GameVolume bgm = Part<GameVolume>(config, "_bgmVol"), se = Part<GameVolume>(config, "_seVol");
-            bgm.Rate = 0.3f;
-            bgm.OnUpdate(bgm);
-            se.Rate = 0.55f;
-            se.OnUpdate(se);
+            // Both bars (100 of their units, 1/32 world unit each) lie across the screen's middle:
+            // x 472.5 is 30 % along, x 557 about 55 %.
+            Tap("GameVolume@_bgmVol.OnPointerDown@472.5,900");
+            Tap("GameVolume@_seVol.OnPointerDown@557,1000");
             Part<GameSwitch>(config, "_performSw").OnTap();
             Assert.Equal(0.3f, SoundManager.Instance.BgmVolume, 3);
             Assert.Equal(0.55f, SoundManager.Instance.SEVolume, 3);

@@ -72,18 +72,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TapsThatCantBeMadeOrWhoseButtonIsDisabledDeliverNothingAndTheStartGoesOn()
+        {
+            Start();
+            Tap("GameUI.OnTapStatus");
+            Data.GoldAmount.Add(100000);
+            // Paused (a new player), the level-up button stays disabled until its refresh on game time.
+            Tap("GameLevelPart@_plLvPart.OnLevelup=_lvupBtn");
+            Tap("GameLevelPart@_plLvPart.OnLevelup=_lvupBtn");
+            Tap("GameDigDialog.ShowSelect=101,1201,true");
+            Tap("GameVolume.OnPointerDown@x,1");
+            Scene.Quit();
+
+            Start();
+            Assert.Equal(2, Data.Player.Level.Value);
+            Assert.Equal(100000 - 400, Data.GoldAmount.Amount);
+        }
+
+        [Fact]
         public void BackButtonClosesTheTopDialogThenQuits()
         {
             GameReference game = Start();
             Tap("GameUI.OnTapSettring");
             Assert.True(game.ConfigDialog.Visible);
 
-            Tap("GameUI.OnClickBackBtn");
+            Data.GoldAmount.Add(77);
+
+            Tap("key:Escape");
             Assert.False(game.ConfigDialog.Visible);
             Assert.Equal(0, Mivera.WebMediator.QuitCount);
 
+            // With no dialog open, GameUI.Update stops in CheckTap (the museum's rooms are not laid
+            // out yet) before it reads the key: the key's handler is tapped.
             Tap("GameUI.OnClickBackBtn");
             Assert.Equal(1, Mivera.WebMediator.QuitCount);
+            Start();
+            Assert.Equal(77, Data.GoldAmount.Amount);
         }
     }
 }
