@@ -84,10 +84,13 @@ namespace Game.Tests
         [Fact]
         public void RewardPanelOffersTheRouletteOnlyAfterItsPeriod()
         {
-            GameReference game = StartReturning();
-            Data.Collection.AddCompCnt(1201, true);
+            Start(0f);
+            Data.Game.TutorialId.Value = 1;
             Data.Network.UpdateUtcDate(DateTime.UtcNow);
             Data.Game.UpdateRouletteDate(DateTime.UtcNow.AddHours(-15));
+            Scene.Quit();
+            GameReference game = Start(1.5f);
+            Data.Collection.AddCompCnt(1201, true);
             EngineHost.RunSeconds(2f);
             ObjectBase visitor = Part<ObjectBase>(game.UI, "_rewardPersonContents");
             ObjectBase roulette = Part<ObjectBase>(game.UI, "_rewardRouletteContents");

@@ -102,9 +102,7 @@ namespace Game.Tests
             Assert.False(game.ConfigDialog.Visible);
             Assert.Equal(0, Mivera.WebMediator.QuitCount);
 
-            // With no dialog open, GameUI.Update stops in CheckTap (the museum's rooms are not laid
-            // out yet) before it reads the key: the key's handler is tapped.
-            Tap("GameUI.OnClickBackBtn");
+            Tap("key:Escape");
             Assert.Equal(1, Mivera.WebMediator.QuitCount);
             Start();
             Assert.Equal(77, Data.GoldAmount.Amount);
