@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Host;
 using UnityEngine;
@@ -33,6 +34,25 @@ namespace Game.Tests
             Data.Game.TutorialId.Value = 1;
             Scene.Quit();
             return Start(seconds);
+        }
+
+        /// <summary>The screen point `X,Y` (for a tap's `@X,Y`) where the main camera shows that position.</summary>
+        protected static string ScreenPoint(Vector3 position)
+        {
+            Camera camera = Camera.main;
+            float h = camera.orthographicSize, w = h * Screen.width / Screen.height;
+            Vector3 p = position - camera.transform.position;
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1}", (p.x / w + 1f) * 0.5f * Screen.width, (p.y / h + 1f) * 0.5f * Screen.height);
+        }
+
+        /// <summary>The screen point of the edit panel's button of that kind that matches (a display's or a floor door's).</summary>
+        protected static string EditButtonPoint<T>(Func<T, bool> which) where T : Component
+        {
+            foreach (T button in GameReference.Instance.SelectDialog.BtnContainer.GetComponentsInChildren<T>())
+            {
+                if (which(button)) return ScreenPoint(button.transform.position);
+            }
+            throw new InvalidOperationException("no such button in the edit panel");
         }
 
         protected object Tap(string tap) { return Scene.Tap(tap); }

@@ -28,41 +28,57 @@ namespace Game.Tests
             return own;
         }
 
+        /// <summary>A returning player's start, running, on a save that the seed set up before it.</summary>
+        GameReference StartSeeded(Action seed)
+        {
+            StartReturning(0f);
+            seed();
+            Scene.Quit();
+            GameReference game = Start(0f);
+            Tap("GameControl.ResumeAll");
+            return game;
+        }
+
+        /// <summary>J9, J10: the edit panel's button of an empty stand opens the make dialog, whose OK builds it only with its price.</summary>
         [Fact]
         public void SelectButtonBuildsTheNextStandOnlyWithItsPrice()
         {
-            GameReference game = Start();
+            // Stand 102's button shows once fossil 1201 was completed (the first login's present taken).
+            GameReference game = StartSeeded(() =>
+            {
+                Data.Collection.AddCompCnt(1201, true);
+                Data.Game.UpdateLoginDate(Data.Network.UtcDateNow);
+                Data.GoldAmount.Add(100);
+            });
             DisplayData disp = Data.Museum.Current.GetDisplay(102);
-            GameSelectButton btn = GameSelectButton.Create(game.SelectDialog.BtnContainer);
-            btn.Data = disp;
-            Data.GoldAmount.Add(100);
 
-            Tap("GameSelectButton.OnSelect");
+            Tap("GameUI.OnTapEdit");
+            Tap("GameSelectButton.OnSelect@" + EditButtonPoint<GameSelectButton>(b => b.Data == disp));
             Assert.True(game.MakeDialog.Visible);
-            WorldButton okBtn = Field<WorldButton>(game.MakeDialog, "_okBtn");
-            game.MakeDialog.OnOk(okBtn);
+            Tap("GameMakeDialog.OnOk=_okBtn");
             Assert.False(disp.IsRelease);
             Assert.Equal(100, Data.GoldAmount.Amount);
-            Assert.Equal(ButtonSoundStatus.BEEP, okBtn.SoundStatus);
+            Assert.Equal(ButtonSoundStatus.BEEP, Field<WorldButton>(game.MakeDialog, "_okBtn").SoundStatus);
 
             Data.GoldAmount.Add(100);
-            Tap("GameMakeDialog.OnOk");
+            Tap("GameMakeDialog.OnOk=_okBtn");
             Assert.True(disp.IsRelease);
             Assert.Equal(0, Data.GoldAmount.Amount);
         }
 
+        /// <summary>J9, J10: once stand 106 stands, the door to room 2 gets its button, which opens the room through its first stand.</summary>
         [Fact]
         public void FloorButtonOpensTheClosedFloorForItsFirstStand()
         {
-            GameReference game = Start();
-            GamePartitionFloor door = new GameObject("door").AddComponent<GamePartitionFloor>();
-            door.TargetFloorId = 2;
-            GameFloorButton btn = GameFloorButton.Create(game.SelectDialog.BtnContainer);
-            btn.Partition = door;
-            Data.GoldAmount.Add(10000);
+            StartSeeded(() =>
+            {
+                Data.Museum.Current.GetDisplay(106).MakeStand();
+                Data.GoldAmount.Add(10000);
+            });
 
-            Tap("GameFloorButton.OnSelect");
-            Tap("GameMakeDialog.OnOk");
+            Tap("GameUI.OnTapEdit");
+            Tap("GameFloorButton.OnSelect@" + EditButtonPoint<GameFloorButton>(b => b.Partition.TargetFloorId == 2));
+            Tap("GameMakeDialog.OnOk=_okBtn");
 
             MuseumData museum = Data.Museum.Current;
             Assert.True(museum.GetFloor(2).IsRelease);
@@ -71,63 +87,69 @@ namespace Game.Tests
             Assert.True(museum.GetCleaner(CleanerId.FLOOR_2).IsRelease);
         }
 
+        /// <summary>J11, J12: a built stand's button shows its status, where another owned fossil is chosen for it.</summary>
         [Fact]
         public void StatusDialogShowsTheDisplayAndPlacesAnotherFossil()
         {
-            GameReference game = Start();
+            GameReference game = StartSeeded(() =>
+            {
+                Data.Museum.Current.GetDisplay(101).Own = Stock(1201, 6);
+                Stock(1202, 1);
+            });
             DisplayData disp = Data.Museum.Current.GetDisplay(101);
-            disp.Own = Stock(1201, 6);
-            OwnData<FossilData> other = Stock(1202, 1);
-            GameDisplayStatusDialog dialog = game.DisplayStatusDialog;
 
-            game.Game.OnShowStatusDialog(disp);
+            Tap("GameUI.OnTapEdit");
+            Tap("GameSelectButton.OnSelect@" + EditButtonPoint<GameSelectButton>(b => b.Data == disp));
             Assert.Same(disp, Data.Museum.Current.Display.Selected);
-            Assert.Equal(100, dialog.GetOwnPercent());
+            Assert.Equal(100, game.DisplayStatusDialog.GetOwnPercent());
 
-            dialog.OnSelectStart(Field<WorldButton>(dialog, "_selectStartBtn"));
-            Tap("GameDisplayStatusDialog.OnNext");
-            dialog.OnSelectOk(Field<WorldButton>(dialog, "_selectOkBtn"));
-            EngineHost.RunSeconds(1f);
+            Tap("GameDisplayStatusDialog.OnSelectStart=_selectStartBtn");
+            Tap("GameDisplayStatusDialog.OnNext=_nextBtn");
+            Tap("GameDisplayStatusDialog.OnSelectOk=_selectOkBtn");
+            Scene.Quit();
 
-            Assert.Same(other, disp.Own);
+            Start();
+            Assert.Equal(1202, Data.Museum.Current.GetDisplay(101).Own.Target.Id);
         }
 
+        /// <summary>J13: the sell button works only with two fossils in the museum and pays the sell price.</summary>
         [Fact]
         public void SaleNeedsTwoFossilsAndPaysTheSellPrice()
         {
-            GameReference game = Start();
-            DisplayData disp = Data.Museum.Current.GetDisplay(101);
             // All 6 parts and 10 more: 110 %, sold at (6 / 2 * 100 + 50 * 100 * 10 %) * 0.7.
-            disp.Own = Stock(1201, 16);
-            GameDisplayStatusDialog dialog = game.DisplayStatusDialog;
-            game.Game.OnShowStatusDialog(disp);
+            GameReference game = StartSeeded(() => Data.Museum.Current.GetDisplay(101).Own = Stock(1201, 16));
+            DisplayData disp = Data.Museum.Current.GetDisplay(101);
+            Tap("GameUI.OnTapEdit");
+            Tap("GameSelectButton.OnSelect@" + EditButtonPoint<GameSelectButton>(b => b.Data == disp));
 
-            dialog.OnSell(Field<WorldButton>(dialog, "_sellBtn"));
+            Tap("GameDisplayStatusDialog.OnSell=_sellBtn");
             Assert.False(game.SellDialog.Visible);
 
             Stock(1202, 1);
-            dialog.UpdateView(false);
-            dialog.OnSell(Field<WorldButton>(dialog, "_sellBtn"));
+            game.DisplayStatusDialog.UpdateView(false);
+            Tap("GameDisplayStatusDialog.OnSell=_sellBtn");
             Assert.True(game.SellDialog.Visible);
-            game.SellDialog.OnOk(Field<WorldButton>(game.SellDialog, "_sellBtn"));
+            Tap("GameSellDialog.OnOk=_sellBtn");
 
             Assert.Equal(560, Data.GoldAmount.Amount);
             Assert.Null(disp.Own);
             Assert.Single(Data.Museum.Current.Fossil.List);
         }
 
+        /// <summary>J22: a start two hours after the close pays twenty visitors a stocked stand, and the claim pays it.</summary>
         [Fact]
         public void TimeAwayPaysTwentyVisitorsAStandAndTheClaimPaysIt()
         {
-            GameReference game = Start();
+            StartReturning(0f);
             // 110 % of charge 12 at 80 %: 10 gold a visitor.
             Data.Museum.Current.GetDisplay(101).Own = Stock(1201, 16);
-            Data.Network.CloseUtcDate.Value = DateTime.UtcNow.AddHours(-2);
+            // The time server is two hours past the close that the quit stamps with this clock.
+            Data.Network.UpdateUtcDate(DateTime.UtcNow.AddHours(2));
+            Scene.Quit();
 
-            EngineHost.ApplicationPause(false);
+            Start();
             Assert.Equal(200, Data.Game.CloseReward.Value);
-
-            game.UI.OnTapRewardClose(Field<WorldButton>(game.UI, "_rewardCloseBtn"));
+            Tap("GameUI.OnTapRewardClose=_rewardCloseBtn");
             EngineHost.RunSeconds(2f);
             Assert.Equal(0, Data.Game.CloseReward.Value);
             Assert.Equal(200, Data.GoldAmount.Amount);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -16,34 +17,42 @@ namespace Game.Tests
         [Fact]
         public void TutorialStepMovesOnlyOnItsOwnTrigger()
         {
-            Start();
+            GameReference game = StartReturning();
+            Tap("GameControl.ResumeAll");
             Data.Game.TutorialId.Value = 2;
 
             Tap("GameUI.OnTapStatus");
             Assert.Equal(2, Data.Game.TutorialId.Value);
-            Tap("GameUI.OnTapEdit");
+            Tap("key:Escape");
             Tap("GameUI.OnTapEdit");
             Assert.Equal(3, Data.Game.TutorialId.Value);
 
-            GameSelectButton button = GameSelectButton.Create(null);
-            button.Data = Data.Museum.Current.GetDisplay(101);
-            button.OnSelect();
+            Tap("GameSelectButton.OnSelect@" + EditButtonPoint<GameSelectButton>(b => b.Data.Id == 101));
             Assert.Equal(4, Data.Game.TutorialId.Value);
+            Assert.True(game.DisplayStatusDialog.Visible);
         }
 
-        /// <summary>J3, J6: the opening's bag, caught as GameMuseumRoom.CatchMoney catches it, pays its gold, which is saved.</summary>
+        /// <summary>
+        /// J3, J6, J4: the opening, skipped, ends with the doctor's 1000-gold bag and tutorial step 1;
+        /// a press on the bag catches it, which pays its gold, moves the tutorial on and is saved.
+        /// </summary>
         [Fact]
-        public void CaughtBagPaysItsGoldAndItIsSaved()
+        public void SkippedOpeningLeavesTheBagThatAPressCatches()
         {
-            Start();
-            GameMoney bag = GameMoney.Create(1000, MoneyType.MONEY_BAG, null);
-            bag.RunShow(false);
+            GameReference game = Start();
+            Tap("GameControl.ResumeAll");
+            EngineHost.RunSeconds(10f);
+            Tap("GameTutorial.OnSkipOpening");
+            EngineHost.RunSeconds(30f);
+            Assert.Equal(1, Data.Game.TutorialId.Value);
+            GameMoney bag = Assert.Single(game.Museum.Root.MoneyList);
 
-            bag.RunCatch(new Vector2(0f, 200f));
-            EngineHost.RunSeconds(1f);
+            Tap("@" + ScreenPoint(bag.transform.position));
+            EngineHost.RunSeconds(2f);
             Assert.Equal(1000, Data.GoldAmount.Amount);
-
+            Assert.Equal(2, Data.Game.TutorialId.Value);
             Scene.Quit();
+
             Start();
             Assert.Equal(1000, Data.GoldAmount.Amount);
         }
@@ -91,6 +100,53 @@ namespace Game.Tests
             Scene.Quit();
 
             Assert.Equal(coins, Start().Museum.Root.MoneyList.Count);
+        }
+
+        /// <summary>J25, J7: a cleaner hired from the status panel sweeps the coins that visitors dropped into the gold.</summary>
+        [Fact]
+        public void HiredCleanerSweepsTheCoinsIntoTheGold()
+        {
+            StartReturning(0f);
+            OwnData<FossilData> own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
+            own.Target.OwnPercent.Value = 80;
+            Data.Museum.Current.GetDisplay(101).Own = own;
+            Data.GoldAmount.Add(20000);
+            Scene.Quit();
+            GameMuseumRoom room = Start(0f).Museum.Root;
+            Tap("GameControl.ResumeAll");
+            EngineHost.RunSeconds(60f);
+            List<GameMoney> coins = room.MoneyList.ToList();
+            Assert.NotEmpty(coins);
+
+            Tap("GameUI.OnTapStatus");
+            Tap("GameLevelCleanerPart@_cleaner1Part.OnLevelup=_lvupBtn");
+            Assert.Equal(0, Data.GoldAmount.Amount);
+            EngineHost.RunSeconds(150f);
+
+            Assert.Empty(room.MoneyList.Intersect(coins));
+            Assert.True(coins.Sum(money => (long)money.Gold) <= Data.GoldAmount.Amount);
+            Assert.Equal(1, Data.Museum.Current.GetCleaner(CleanerId.FLOOR_1).Level.Value);
+        }
+
+        /// <summary>J8: the floor buttons move the view to the open rooms beside and above; a closed room's button does nothing.</summary>
+        [Fact]
+        public void FloorButtonsMoveToOpenRoomsOnly()
+        {
+            StartReturning(0f);
+            Data.Museum.Current.GetDisplay(201).MakeStand();
+            Data.Museum.Current.GetDisplay(401).MakeStand();
+            Scene.Quit();
+            GameMuseum museum = Start(0f).Museum;
+            Tap("GameControl.ResumeAll");
+
+            Tap("GameUI.OnTapMoveFloorLeft=_floorLeftBtn");
+            Assert.Equal(1, museum.Current.Id);
+            foreach (var move in new[] { ("Right", 2), ("Left", 1), ("Up", 4), ("Down", 1) })
+            {
+                Tap("GameUI.OnTapMoveFloor" + move.Item1 + "=_floor" + move.Item1 + "Btn");
+                EngineHost.RunSeconds(3f);
+                Assert.Equal(move.Item2, museum.Current.Id);
+            }
         }
 
         /// <summary>J6: the first tap on a visitor reserves the invite, the second invites; invited people pay x1.5, animals do not.</summary>

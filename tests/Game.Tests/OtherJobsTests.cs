@@ -91,6 +91,16 @@ namespace Game.Tests
             GameReference game = Start(2f);
             Assert.True(game.EndingDialog.Visible);
             Assert.False(Data.Game.IsReserveEnding.Value);
+            // The balloon's clips end steps 1, 2 and 5 with an animation event.
+            Tap("GameControl.ResumeAll");
+            foreach (float clip in new[] { 2f, 1f, 8f })
+            {
+                EngineHost.RunSeconds(clip);
+                Tap("GameOpenningBalloon@_balloonAnim.RunEvent=0");
+            }
+            EngineHost.RunSeconds(15f);
+            Assert.False(game.EndingDialog.Visible);
+            Assert.Equal(MuseumMoveType.AUTO, game.Museum.MoveType);
             Data.Collection.AddCompCnt(ids[0], true);
             Scene.Quit();
 

@@ -116,7 +116,7 @@ namespace Game.Tests
         [Fact]
         public void VisitorAdRewardBringsTheBus()
         {
-            GameReference game = Start();
+            GameReference game = StartReturning();
             Tap("GameControl.ResumeAll");
 
             Tap("GameUI.OnTapReward");
@@ -129,6 +129,8 @@ namespace Game.Tests
             GameBus bus = UnityEngine.Object.FindObjectOfType<GameBus>();
             Assert.True(bus.Visible);
             Assert.Equal(-30f, bus.transform.localPosition.x, 1);
+            EngineHost.RunSeconds(10f);
+            Assert.Contains(game.Museum.Root.PersonList, person => person.IsBus);
         }
 
         [Fact]
