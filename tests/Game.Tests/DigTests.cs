@@ -26,27 +26,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The scene's research lists hold a background, a frame and a block side per stage; blank
-        /// prefabs of those names stand in for them.
-        /// </summary>
-        static void PlaceResearchPrefabs(int fossilId)
-        {
-            int bg, frame;
-            FossilMaster.GetResearchBgId(fossilId, out bg, out frame);
-            GameResource res = GameResource.Instance;
-            res.ResearchBgPrefabList.Add(Resources.Load<GameObject>("AreaBg" + bg));
-            res.ResearchFramePrefabList.Add(Resources.Load<GameObject>("GameResearchFrame" + frame));
-            res.BlockSidePrefabList.Add(Resources.Load<GameObject>("GameBlockSide" + frame));
-        }
-
-        /// <summary>
         /// The display's own fossil (put there first when it has none) dug again from its status
         /// panel (DIG), paid with OK; the blocks are in place after.
         /// </summary>
         void DigAgain(int fossilId)
         {
             if (Display.Own == null) Display.Own = Data.Museum.Current.AddFossil(fossilId, true);
-            PlaceResearchPrefabs(fossilId);
             _game.DisplayStatusDialog.Show(Display, true);
             Tap("GameDisplayStatusDialog.OnDig");
             Tap("GameDigDialog.OnOk=_okBtn");
@@ -74,19 +59,40 @@ namespace Game.Tests
 
         GameBlock Surface(int x, int y) { return Group.GetBlock(x, y, 0); }
 
+        /// <summary>The map of the new player's stand 101, from its status panel (DIG).</summary>
+        void OpenStandMap()
+        {
+            _game.DisplayStatusDialog.Show(Display, true);
+            Tap("GameDisplayStatusDialog.OnDig");
+        }
+
+        /// <summary>The stand's map, its first point (1201) and OK on the dig dialog.</summary>
+        void Select()
+        {
+            OpenStandMap();
+            Tap("GameMapPoint.OnTap");
+            Tap("GameDigDialog.OnOk=_okBtn");
+        }
+
         // J14
         [Fact]
         public void MapOpensFromTheTabAndForAnEmptyStand()
         {
             _game = Start();
+            for (int i = 0; i < 11; i++) Data.Collection.AddPieceCnt(1402, 1401, true);
             Tap("GameUI.OnTapMap");
             Assert.Equal(StandType.TYPE_2, _game.MapDialog.StandType);
+            Tap("GameMapDialog.OnChangePoint=4");
+            // The pieces opened their fossil's point; the point of the display not yet made stays hidden.
+            Assert.True(_game.MapDialog.GetPoint(1402).Visible);
+            Assert.False(_game.MapDialog.GetPoint(1401).Visible);
+            Tap("GameMapPoint.OnTap");
+            Assert.False(_game.DigDialog.Visible);
 
-            // The points are tapped for the stand the map was opened for; the maps and their
-            // points are laid out in the scene (GameMapDialog._mapList is empty here).
-            _game.DisplayStatusDialog.Show(Display, true);
-            Tap("GameDisplayStatusDialog.OnDig");
+            OpenStandMap();
             Assert.Same(Display, _game.MapDialog.Data);
+            Tap("GameMapPoint.OnTap");
+            Assert.True(_game.DigDialog.Visible);
         }
 
         // J15
@@ -94,9 +100,7 @@ namespace Game.Tests
         public void SelectPaysTheDigPriceAndAddsThePickedFossil()
         {
             StartWithGold(1000);
-            PlaceResearchPrefabs(1201);
-            _game.DigDialog.ShowSelect(Display, 1201, true);
-            Tap("GameDigDialog.OnOk=_okBtn");
+            Select();
 
             Assert.Equal(900, Data.GoldAmount.Amount);
             Assert.Equal(1201, Display.Own.Target.Id);
@@ -123,8 +127,7 @@ namespace Game.Tests
         public void DigIsRefusedForWantOfGold()
         {
             StartWithGold(99);
-            _game.DigDialog.ShowSelect(Display, 1201, true);
-            Tap("GameDigDialog.OnOk=_okBtn");
+            Select();
             WorldButton okBtn = _game.DigDialog.GetComponentInChildren<WorldButton>();
 
             Assert.Equal(99, Data.GoldAmount.Amount);
@@ -140,7 +143,6 @@ namespace Game.Tests
             StartWithGold(100000);
             Data.Collection.AddPieceCnt(1402, 1401, true);
             int partId = Data.Collection.GetById(1402).PieceTargetPartId;
-            PlaceResearchPrefabs(1402);
             _game.DigDialog.ShowSelect(Display, 1402, true);
             Tap("GameDigDialog.OnOk=_okBtn");
 
@@ -153,9 +155,7 @@ namespace Game.Tests
         public void DigRunsUntilTheStaminaIsSpent()
         {
             StartWithGold(1000);
-            PlaceResearchPrefabs(1201);
-            _game.DigDialog.ShowSelect(Display, 1201, true);
-            Tap("GameDigDialog.OnOk=_okBtn");
+            Select();
             EngineHost.RunSeconds(2f);
             Assert.Equal(ResearchStatus.PLAYING, Group.Status);
             DigOut();
@@ -294,6 +294,8 @@ namespace Game.Tests
             Assert.True(_game.StudyDialog.GetIsExists());
             Tap("GameStudyDialog.Show=true");
             Assert.True(_game.StudyDialog.Visible);
+            // One piece of 1402's ten.
+            Assert.Equal(10, RewardsAndSettingsTests.Part<GameGauge>(_game.StudyDialog, "_gauge").Value);
         }
 
         [Fact]
@@ -309,35 +311,14 @@ namespace Game.Tests
 
         // J19
         [Fact]
-        public void DigItemButtonOpensTheShopOverTheDig()
-        {
-            StartWithGold(1000);
-            DigAgain(1201);
-            Tap("GameResearchDialog.OnShowItem");
-            Assert.True(_game.ShopDialog.Visible);
-        }
-
-        /// <summary>The shop's button of that item (its buttons are laid out in the scene).</summary>
-        GameItemButton ItemButton(ItemId id)
-        {
-            GameObject go = new GameObject("item");
-            go.SetActive(false);
-            GameItemButton btn = go.AddComponent<GameItemButton>();
-            typeof(GameItemButton).GetField("_itemId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(btn, id);
-            typeof(GameItemButton).GetField("_priceTxt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(btn, new GameObject("price").AddComponent<WorldText>());
-            go.SetActive(true);
-            return btn;
-        }
-
-        [Fact]
         public void DrinkTakesOneFromTheStockAndAddsTenStaminaNoneAtZero()
         {
             StartWithGold(1000);
             DigAgain(1201);
             Data.Player.GetItem(ItemId.DRINK).Add(1);
-            GameItemButton drink = ItemButton(ItemId.DRINK);
-            // As the shop opened over the dig shows its buttons.
-            drink.UpdateView(ItemUseType.DIG);
+            Tap("GameResearchDialog.OnShowItem");
+            Assert.True(_game.ShopDialog.Visible);
+            GameItemButton drink = _game.ShopDialog.transform.Find("DRINK").GetComponent<GameItemButton>();
 
             drink.OnUse();
             EngineHost.RunSeconds(3f);

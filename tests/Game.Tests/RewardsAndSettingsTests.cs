@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -31,13 +29,6 @@ namespace Game.Tests
         {
             GameReference game = Start();
             Tap("GameControl.ResumeAll");
-            Data.Museum.Current.Display.List[0].MakeStand();
-            // The wheel's eight slices are scene objects.
-            var parts = (List<GameRoulettePart>)typeof(GameRouletteDialog)
-                .GetField("_partList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.RouletteDialog);
-            for (int i = 0; i < 8; i++) parts.Add(EngineHost.AddRoot("Part" + i, typeof(GameRoulettePart)).GetComponent<GameRoulettePart>());
-            EngineHost.FillPlaceholders();
-            EngineHost.Awaken();
             long gold = Data.GoldAmount.Amount, items = ItemSum(Data);
 
             Tap("GameUI.OnTapRoulette");
@@ -134,12 +125,6 @@ namespace Game.Tests
             GameReference game = Start();
             Tap("GameControl.ResumeAll");
             Data.GoldAmount.Add(10000);
-            int bg, frame;
-            FossilMaster.GetResearchBgId(1201, out bg, out frame);
-            GameResource res = GameResource.Instance;
-            res.ResearchBgPrefabList.Add(Resources.Load<GameObject>("AreaBg" + bg));
-            res.ResearchFramePrefabList.Add(Resources.Load<GameObject>("GameResearchFrame" + frame));
-            res.BlockSidePrefabList.Add(Resources.Load<GameObject>("GameBlockSide" + frame));
             DisplayData display = Data.Museum.Current.Display.List[0];
             game.DigDialog.ShowSelect(display, 1201, true);
             Tap("GameDigDialog.OnOk");
@@ -196,16 +181,14 @@ namespace Game.Tests
             Tap("GameUI.OnTapSettring");
             Tap("GameConfigDialog.OnShowLanguage");
             Assert.True(game.LanguageDialog.Visible);
-            // Each button's code is set in the scene.
-            Part<GameLanguageButton>(game.LanguageDialog, "_btnDef").LangCode = "ja";
 
             Tap("GameLanguageButton.OnTap");
-            Assert.Equal("ja", I2.Loc.LocalizationManager.CurrentLanguageCode);
+            Assert.Equal("zh-CN", I2.Loc.LocalizationManager.CurrentLanguageCode);
 
             Scene.Quit();
             Start();
-            Assert.Equal("ja", Data.Game.LangCode.Value);
-            Assert.Equal("ja", I2.Loc.LocalizationManager.CurrentLanguageCode);
+            Assert.Equal("zh-CN", Data.Game.LangCode.Value);
+            Assert.Equal(SystemLanguage.ChineseSimplified, WorldText.GetLanguage());
         }
 
         [Fact]
@@ -213,9 +196,7 @@ namespace Game.Tests
         {
             GameReference game = Start();
             Tap("GameUI.OnTapSettring");
-            // The scene holds the panel hidden.
             GameObject panel = game.ConfigDialog.transform.Find("_debugObj").gameObject;
-            panel.SetActive(false);
             const string code = "0001111111000010000011";
 
             foreach (char c in code.Substring(0, code.Length - 1) + "0") game.ConfigDialog.OnClickDebug(c - '0');
