@@ -7,7 +7,7 @@ namespace Host
 {
     /// <summary>
     /// The dialogs' lists: the map and its dig points with the map's tabs, the dig's research prefab
-    /// lists, the study's piece prefabs, the shop's item buttons, the wheel's slices, the language
+    /// lists and block collider, the study's piece prefabs, the shop's item buttons, the wheel's slices, the language
     /// buttons and the config's hidden debug panel.
     /// </summary>
     public static partial class Layout
@@ -33,6 +33,8 @@ namespace Host
                 res.ResearchFramePrefabList.Add(Resources.Load<GameObject>("GameResearchFrame" + id));
                 res.BlockSidePrefabList.Add(Resources.Load<GameObject>("GameBlockSide" + id));
             }
+            // A dig block is hit over its own size (GameBlockGroup.BLOCK_SIZE).
+            Resources.Load<GameObject>("Prefabs/World/GameBlockPrefab").GetComponent<BoxCollider2D>().size = new Vector2(24f, 22f);
 
             foreach (string item in new[] { "BUS", "DRINK", "OIL", "RADAR" })
             {

@@ -59,6 +59,15 @@ namespace Game.Tests
 
         GameBlock Surface(int x, int y) { return Group.GetBlock(x, y, 0); }
 
+        /// <summary>A finger on the block: the screen point over its top face (the pick looks 2 units above a block's centre).</summary>
+        void Press(GameBlock ctl)
+        {
+            Camera cam = Camera.main;
+            Vector3 p = Group.transform.TransformPoint(Group.transform.InverseTransformPoint(ctl.transform.position) + new Vector3(0f, 2f, 0f)) - cam.transform.position;
+            float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+            Tap(FormattableString.Invariant($"GameBlock.OnPointerDown@{(p.x / w + 1f) * Screen.width / 2f},{(p.y / h + 1f) * Screen.height / 2f}"));
+        }
+
         /// <summary>The map of the new player's stand 101, from its status panel (DIG).</summary>
         void OpenStandMap()
         {
@@ -91,6 +100,7 @@ namespace Game.Tests
 
             OpenStandMap();
             Assert.Same(Display, _game.MapDialog.Data);
+            Assert.True(_game.MapDialog.GetPoint(1201).Visible);
             Tap("GameMapPoint.OnTap");
             Assert.True(_game.DigDialog.Visible);
         }
@@ -158,6 +168,9 @@ namespace Game.Tests
             Select();
             EngineHost.RunSeconds(2f);
             Assert.Equal(ResearchStatus.PLAYING, Group.Status);
+            GameBlock first = Surface(2, 2);
+            Press(first);
+            Assert.True(first.IsCrushedRaw || first.LifeRaw < first.LifeMax);
             DigOut();
 
             Assert.Equal(ResearchStatus.RESULT, Group.Status);
@@ -318,15 +331,14 @@ namespace Game.Tests
             Data.Player.GetItem(ItemId.DRINK).Add(1);
             Tap("GameResearchDialog.OnShowItem");
             Assert.True(_game.ShopDialog.Visible);
-            GameItemButton drink = _game.ShopDialog.transform.Find("DRINK").GetComponent<GameItemButton>();
 
-            drink.OnUse();
-            EngineHost.RunSeconds(3f);
+            Tap("GameItemButton@DRINK.OnUse");
+            EngineHost.RunSeconds(2f);
             Assert.Equal(0, Data.Player.GetItem(ItemId.DRINK).Amount);
             Assert.Equal(20, Group.CountTotal);
 
-            drink.OnUse();
-            EngineHost.RunSeconds(3f);
+            Tap("GameResearchDialog.OnShowItem");
+            Tap("GameItemButton@DRINK.OnUse");
             Assert.Equal(20, Group.CountTotal);
         }
 

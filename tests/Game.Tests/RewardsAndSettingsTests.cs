@@ -180,13 +180,13 @@ namespace Game.Tests
             Tap("GameConfigDialog.OnShowLanguage");
             Assert.True(game.LanguageDialog.Visible);
 
-            Tap("GameLanguageButton.OnTap");
-            Assert.Equal("zh-CN", I2.Loc.LocalizationManager.CurrentLanguageCode);
+            Tap("GameLanguageButton@ko.OnTap");
+            Assert.Equal("ko", I2.Loc.LocalizationManager.CurrentLanguageCode);
 
             Scene.Quit();
             Start();
-            Assert.Equal("zh-CN", Data.Game.LangCode.Value);
-            Assert.Equal(SystemLanguage.ChineseSimplified, WorldText.GetLanguage());
+            Assert.Equal("ko", Data.Game.LangCode.Value);
+            Assert.Equal(SystemLanguage.Korean, WorldText.GetLanguage());
         }
 
         [Fact]
