@@ -66,11 +66,14 @@ namespace Game.Tests
             Assert.Equal(0, Data.GoldAmount.Amount);
         }
 
-        /// <summary>J9, J10: once stand 106 stands, the door to room 2 gets its button, which opens the room through its first stand.</summary>
+        /// <summary>
+        /// J9, J10: once stand 106 stands, the door to room 2 gets its button, which opens the room
+        /// through its first stand; its new dig points show, and once they are seen the museum moves on its own again.
+        /// </summary>
         [Fact]
         public void FloorButtonOpensTheClosedFloorForItsFirstStand()
         {
-            StartSeeded(() =>
+            GameReference game = StartSeeded(() =>
             {
                 Data.Museum.Current.GetDisplay(106).MakeStand();
                 Data.GoldAmount.Add(10000);
@@ -85,6 +88,12 @@ namespace Game.Tests
             Assert.Equal(StandStatus.MADE, museum.GetDisplay(201).StandStatus);
             Assert.Equal(0, Data.GoldAmount.Amount);
             Assert.True(museum.GetCleaner(CleanerId.FLOOR_2).IsRelease);
+            EngineHost.RunSeconds(3f);
+            Assert.True(game.MapDialog.Visible);
+            Assert.Equal(MuseumMoveType.MANUAL, game.Museum.MoveType);
+            Tap("key:Escape");
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(MuseumMoveType.AUTO, game.Museum.MoveType);
         }
 
         /// <summary>J11, J12: a built stand's button shows its status, where another owned fossil is chosen for it.</summary>

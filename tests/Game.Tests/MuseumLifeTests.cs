@@ -102,7 +102,7 @@ namespace Game.Tests
             Assert.Equal(coins, Start().Museum.Root.MoneyList.Count);
         }
 
-        /// <summary>J25, J7: a cleaner hired from the status panel sweeps the coins that visitors dropped into the gold.</summary>
+        /// <summary>J25, J7: a cleaner hired from the status panel sweeps the coins that visitors dropped into the gold; the panel levels it up.</summary>
         [Fact]
         public void HiredCleanerSweepsTheCoinsIntoTheGold()
         {
@@ -110,7 +110,7 @@ namespace Game.Tests
             OwnData<FossilData> own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
             own.Target.OwnPercent.Value = 80;
             Data.Museum.Current.GetDisplay(101).Own = own;
-            Data.GoldAmount.Add(20000);
+            Data.GoldAmount.Add(20000 + 12000);
             Scene.Quit();
             GameMuseumRoom room = Start(0f).Museum.Root;
             Tap("GameControl.ResumeAll");
@@ -120,12 +120,16 @@ namespace Game.Tests
 
             Tap("GameUI.OnTapStatus");
             Tap("GameLevelCleanerPart@_cleaner1Part.OnLevelup=_lvupBtn");
-            Assert.Equal(0, Data.GoldAmount.Amount);
+            Assert.Equal(12000, Data.GoldAmount.Amount);
             EngineHost.RunSeconds(150f);
-
             Assert.Empty(room.MoneyList.Intersect(coins));
-            Assert.True(coins.Sum(money => (long)money.Gold) <= Data.GoldAmount.Amount);
-            Assert.Equal(1, Data.Museum.Current.GetCleaner(CleanerId.FLOOR_1).Level.Value);
+            long gold = Data.GoldAmount.Amount;
+            Assert.True(12000 + coins.Sum(money => (long)money.Gold) <= gold);
+
+            Tap("GameUI.OnTapStatus");
+            Tap("GameLevelCleanerPart@_cleaner1Part.OnLevelup=_lvupBtn");
+            Assert.True(Data.GoldAmount.Amount < gold);
+            Assert.Equal(2, Data.Museum.Current.GetCleaner(CleanerId.FLOOR_1).Level.Value);
         }
 
         /// <summary>J8: the floor buttons move the view to the open rooms beside and above; a closed room's button does nothing.</summary>
@@ -181,23 +185,28 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// J39: a completed fossil on display stays flagged UPDATE across a restart, and the doctor,
-        /// made as GameMuseum.CreateDoctor makes him, is the one who pays for it and clears the flag.
+        /// J39: a completed fossil on display calls the doctor, who tours it, drops a bag and clears
+        /// its flag, which is saved.
         /// </summary>
         [Fact]
-        public void CompletedFossilWaitsForTheDoctor()
+        public void DoctorPaysForACompletedFossil()
         {
-            Start();
-            MuseumData museum = Data.Museum.Current;
-            OwnData<FossilData> own = museum.AddFossil((int)FossilId.ID_1201, true);
-            museum.GetDisplay(101).Own = own;
-
+            StartReturning(0f);
+            OwnData<FossilData> own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
+            own.Target.OwnPercent.Value = 100;
             own.Target.AddCompCnt(true);
+            Data.Museum.Current.GetDisplay(101).Own = own;
             Scene.Quit();
-            Start();
+            GameMuseum museum = Start(0f).Museum;
+            Tap("GameControl.ResumeAll");
+            Assert.True(museum.Doctor.IsDoctor);
 
-            Assert.Equal(InformationType.UPDATE, Data.Museum.Current.GetDisplay(101).Own.Info.Type);
-            Assert.True(GamePerson.Create(PersonType.MAIN, 2, null).IsDoctor);
+            EngineHost.RunSeconds(40f);
+            Assert.Contains(museum.Root.MoneyList, money => money.Type == MoneyType.MONEY_BAG);
+            Scene.Quit();
+
+            Start();
+            Assert.Equal(InformationType.NONE, Data.Museum.Current.GetDisplay(101).Own.Info.Type);
         }
 
         /// <summary>
