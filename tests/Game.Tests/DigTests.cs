@@ -38,16 +38,10 @@ namespace Game.Tests
             EngineHost.RunSeconds(2f);
         }
 
-        /// <summary>
-        /// GameBlock.OnPointerDown once it has picked the surface block under the finger (the pick
-        /// raycasts through the scene's camera).
-        /// </summary>
+        /// <summary>A finger on the block: the screen point over its top face (the pick looks 2 units above a block's centre), </summary>
         void TapBlock(GameBlock ctl)
         {
-            if (Group.Status != ResearchStatus.PLAYING || Group.IsItemRuning) return;
-            if (Group.ToolType == GameBlockGroup.OwnToolType.MACHINE_1) ctl = Group.GetBlock(0, ctl.y, 0);
-            if (ctl.RunCrush()) Group.RunDig(ctl);
-            EngineHost.RunSeconds(0.5f);
+            Tap("GameBlock.OnPointerDown@" + ScreenPoint(Group.transform.TransformPoint(Group.transform.InverseTransformPoint(ctl.transform.position) + new Vector3(0f, 2f, 0f))));
         }
 
         /// <summary>Taps the blocks that hide nothing until the dig ends, and waits for the result.</summary>
@@ -58,15 +52,6 @@ namespace Game.Tests
         }
 
         GameBlock Surface(int x, int y) { return Group.GetBlock(x, y, 0); }
-
-        /// <summary>A finger on the block: the screen point over its top face (the pick looks 2 units above a block's centre).</summary>
-        void Press(GameBlock ctl)
-        {
-            Camera cam = Camera.main;
-            Vector3 p = Group.transform.TransformPoint(Group.transform.InverseTransformPoint(ctl.transform.position) + new Vector3(0f, 2f, 0f)) - cam.transform.position;
-            float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
-            Tap(FormattableString.Invariant($"GameBlock.OnPointerDown@{(p.x / w + 1f) * Screen.width / 2f},{(p.y / h + 1f) * Screen.height / 2f}"));
-        }
 
         /// <summary>The map of the new player's stand 101, from its status panel (DIG).</summary>
         void OpenStandMap()
@@ -169,7 +154,7 @@ namespace Game.Tests
             EngineHost.RunSeconds(2f);
             Assert.Equal(ResearchStatus.PLAYING, Group.Status);
             GameBlock first = Surface(2, 2);
-            Press(first);
+            TapBlock(first);
             Assert.True(first.IsCrushedRaw || first.LifeRaw < first.LifeMax);
             DigOut();
 
