@@ -93,8 +93,15 @@ namespace Host
                     result = EngineHost.Tap(target, args, point);
                 }
             }
-            EngineHost.RunSeconds(1f);
-            if (point != null) EngineHost.Release();
+            if (point == null)
+            {
+                EngineHost.RunSeconds(1f);
+                return result;
+            }
+            // The finger lifts for the second's last frame, so the next tap's press is a new one.
+            EngineHost.RunSeconds(1f - EngineHost.FrameStep);
+            EngineHost.Release();
+            EngineHost.RunFrame();
             return result;
         }
 

@@ -34,7 +34,8 @@ namespace Game.Tests
 
         /// <summary>
         /// J3, J6, J4: the opening, skipped, ends with the doctor's 1000-gold bag and tutorial step 1;
-        /// a press on the bag catches it, which pays its gold, moves the tutorial on and is saved.
+        /// a press beside the bag catches nothing, a press on it catches it, which pays its gold,
+        /// moves the tutorial on and is saved.
         /// </summary>
         [Fact]
         public void SkippedOpeningLeavesTheBagThatAPressCatches()
@@ -46,6 +47,8 @@ namespace Game.Tests
             EngineHost.RunSeconds(30f);
             Assert.Equal(1, Data.Game.TutorialId.Value);
             GameMoney bag = Assert.Single(game.Museum.Root.MoneyList);
+            Tap("@" + ScreenPoint(bag.transform.position + new Vector3(0f, 100f, 0f)));
+            Assert.Equal(0, Data.GoldAmount.Amount);
 
             Tap("@" + ScreenPoint(bag.transform.position));
             EngineHost.RunSeconds(2f);
@@ -151,6 +154,24 @@ namespace Game.Tests
                 EngineHost.RunSeconds(3f);
                 Assert.Equal(move.Item2, museum.Current.Id);
             }
+        }
+
+        /// <summary>J6: a press on a passer-by in the street invites it in, to pay x1.5.</summary>
+        [Fact]
+        public void PressOnAPasserByInvitesIt()
+        {
+            GameMuseum museum = StartReturning(0f).Museum;
+            Tap("GameControl.ResumeAll");
+            GamePerson passer = null;
+            for (int i = 0; i < 30 && passer == null; i++)
+            {
+                EngineHost.RunSeconds(1f);
+                passer = museum.Root.PersonList.FirstOrDefault(person => person.CanTap && Mathf.Abs(person.transform.position.x) < 120f);
+            }
+
+            Tap("@" + ScreenPoint(passer.transform.position));
+            EngineHost.RunSeconds(3f);
+            Assert.True(passer.GetIsInviteReward());
         }
 
         /// <summary>J6: the first tap on a visitor reserves the invite, the second invites; invited people pay x1.5, animals do not.</summary>
