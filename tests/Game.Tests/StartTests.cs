@@ -39,6 +39,20 @@ namespace Game.Tests
             Assert.Equal(4, Data.Game.TutorialId.Value);
         }
 
+        /// <summary>J1: play time counts the time the game runs, not the time it was closed.</summary>
+        [Fact]
+        public void PlayTimeLeavesOutTheTimeClosed()
+        {
+            Start(0f);
+            Scene.Quit();
+            System.Threading.Thread.Sleep(2500);
+
+            Start(0f);
+            Scene.Quit();
+            Start(0f);
+            Assert.InRange(Data.PlayTime.SecRaw(), 0, 1);
+        }
+
         [Fact]
         public void OlderSaveIsUpgradedOnStart()
         {
