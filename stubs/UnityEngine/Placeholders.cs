@@ -33,20 +33,7 @@ namespace UnityEngine
         internal static Component AddMissing(GameObject go, Type type)
         {
             Type t = Concrete(type);
-            if (t == null) return null;
-            bool hold = World.HoldAwake;
-            World.HoldAwake = true;
-            Component made;
-            try
-            {
-                made = AddAndFill(go, t, RootComponents(), 1, false);
-            }
-            finally
-            {
-                World.HoldAwake = hold;
-            }
-            if (!hold) World.WakeTree(go);
-            return made;
+            return t == null ? null : AddHeld(go, t, false, null);
         }
 
         /// <summary>
@@ -55,16 +42,18 @@ namespace UnityEngine
         /// </summary>
         internal static Component AddObject(Transform parent, string name, Type type, string[] keepEmpty)
         {
-            GameObject go = NewObject(name, parent);
+            return AddHeld(NewObject(name, parent), type, true, keepEmpty);
+        }
+
+        /// <summary>Adds and fills the component while scripts wait, then wakes the object unless they still wait.</summary>
+        static Component AddHeld(GameObject go, Type type, bool links, string[] keepEmpty)
+        {
             bool hold = World.HoldAwake;
             World.HoldAwake = true;
             Component made;
             try
             {
-                int before = go._components.Count;
-                made = World.AddComponent(go, type);
-                List<Component> rootComponents = RootComponents();
-                for (int i = before; i < go._components.Count; i++) FillFields(go._components[i], rootComponents, 1, true, keepEmpty);
+                made = AddAndFill(go, type, RootComponents(), 1, links, keepEmpty);
             }
             finally
             {
@@ -190,11 +179,11 @@ namespace UnityEngine
         }
 
         /// <summary>Adds the component (with those it requires) and fills the fields of each one added.</summary>
-        static Component AddAndFill(GameObject go, Type type, List<Component> rootComponents, int depth, bool links)
+        static Component AddAndFill(GameObject go, Type type, List<Component> rootComponents, int depth, bool links, string[] keepEmpty = null)
         {
             int before = go._components.Count;
             Component made = World.AddComponent(go, type);
-            for (int i = before; i < go._components.Count; i++) FillFields(go._components[i], rootComponents, depth, links);
+            for (int i = before; i < go._components.Count; i++) FillFields(go._components[i], rootComponents, depth, links, keepEmpty);
             return made;
         }
 

@@ -36,6 +36,17 @@ namespace Game.Tests
             return Start(seconds);
         }
 
+        /// <summary>A returning player's start, running, on a save that the seed set up before it.</summary>
+        protected GameReference StartSeeded(Action seed)
+        {
+            StartReturning(0f);
+            seed();
+            Scene.Quit();
+            GameReference game = Start(0f);
+            Tap("GameControl.ResumeAll");
+            return game;
+        }
+
         /// <summary>The screen point `X,Y` (for a tap's `@X,Y`) where the main camera shows that position.</summary>
         protected static string ScreenPoint(Vector3 position)
         {

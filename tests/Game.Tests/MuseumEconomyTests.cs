@@ -28,17 +28,6 @@ namespace Game.Tests
             return own;
         }
 
-        /// <summary>A returning player's start, running, on a save that the seed set up before it.</summary>
-        GameReference StartSeeded(Action seed)
-        {
-            StartReturning(0f);
-            seed();
-            Scene.Quit();
-            GameReference game = Start(0f);
-            Tap("GameControl.ResumeAll");
-            return game;
-        }
-
         /// <summary>J9, J10: the edit panel's button of an empty stand opens the make dialog, whose OK builds it only with its price.</summary>
         [Fact]
         public void SelectButtonBuildsTheNextStandOnlyWithItsPrice()

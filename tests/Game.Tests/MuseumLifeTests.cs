@@ -84,11 +84,7 @@ namespace Game.Tests
         [Fact]
         public void VisitorsDropCoinsAtStockedStandsAndTheyComeBack()
         {
-            StartReturning(0f);
-            Data.Museum.Current.GetDisplay(101).Own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
-            Scene.Quit();
-            GameMuseumRoom room = Start(0f).Museum.Root;
-            Tap("GameControl.ResumeAll");
+            GameMuseumRoom room = StartSeeded(() => Data.Museum.Current.GetDisplay(101).Own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true)).Museum.Root;
             EngineHost.RunSeconds(60f);
             Assert.Empty(room.MoneyList);
 
@@ -109,14 +105,13 @@ namespace Game.Tests
         [Fact]
         public void HiredCleanerSweepsTheCoinsIntoTheGold()
         {
-            StartReturning(0f);
-            OwnData<FossilData> own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
-            own.Target.OwnPercent.Value = 80;
-            Data.Museum.Current.GetDisplay(101).Own = own;
-            Data.GoldAmount.Add(20000 + 12000);
-            Scene.Quit();
-            GameMuseumRoom room = Start(0f).Museum.Root;
-            Tap("GameControl.ResumeAll");
+            GameMuseumRoom room = StartSeeded(() =>
+            {
+                OwnData<FossilData> own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
+                own.Target.OwnPercent.Value = 80;
+                Data.Museum.Current.GetDisplay(101).Own = own;
+                Data.GoldAmount.Add(20000 + 12000);
+            }).Museum.Root;
             EngineHost.RunSeconds(60f);
             List<GameMoney> coins = room.MoneyList.ToList();
             Assert.NotEmpty(coins);
@@ -139,12 +134,11 @@ namespace Game.Tests
         [Fact]
         public void FloorButtonsMoveToOpenRoomsOnly()
         {
-            StartReturning(0f);
-            Data.Museum.Current.GetDisplay(201).MakeStand();
-            Data.Museum.Current.GetDisplay(401).MakeStand();
-            Scene.Quit();
-            GameMuseum museum = Start(0f).Museum;
-            Tap("GameControl.ResumeAll");
+            GameMuseum museum = StartSeeded(() =>
+            {
+                Data.Museum.Current.GetDisplay(201).MakeStand();
+                Data.Museum.Current.GetDisplay(401).MakeStand();
+            }).Museum;
 
             Tap("GameUI.OnTapMoveFloorLeft=_floorLeftBtn");
             Assert.Equal(1, museum.Current.Id);
@@ -212,14 +206,13 @@ namespace Game.Tests
         [Fact]
         public void DoctorPaysForACompletedFossil()
         {
-            StartReturning(0f);
-            OwnData<FossilData> own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
-            own.Target.OwnPercent.Value = 100;
-            own.Target.AddCompCnt(true);
-            Data.Museum.Current.GetDisplay(101).Own = own;
-            Scene.Quit();
-            GameMuseum museum = Start(0f).Museum;
-            Tap("GameControl.ResumeAll");
+            GameMuseum museum = StartSeeded(() =>
+            {
+                OwnData<FossilData> own = Data.Museum.Current.AddFossil((int)FossilId.ID_1201, true);
+                own.Target.OwnPercent.Value = 100;
+                own.Target.AddCompCnt(true);
+                Data.Museum.Current.GetDisplay(101).Own = own;
+            }).Museum;
             Assert.True(museum.Doctor.IsDoctor);
 
             EngineHost.RunSeconds(40f);
