@@ -701,7 +701,7 @@ public class GameBlockGroup : ObjectBase {
             var ctl = _partList[i] as GameResearchMoney;
             if (ctl != null && !ctl.IsRelease) {
               delay += 0.3f;
-              ctl.GetPartAndCatch(delay);
+              ctl.GetPartAndCatch(delay, true);
             }
           }
         }

@@ -89,7 +89,7 @@ public class GameResearchMoney : GameResearchPartBase
 		return true;
 	}
 
-	public void GetPartAndCatch(float delay, bool isForce = false)
+	public void GetPartAndCatch(float delay, bool isForce)
 	{
 		// A coin that is removed or released is never caught, so its gold is never added twice.
 		if(IsRemove){ return; }

@@ -231,6 +231,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FindingEveryFossilCatchesTheCoinsStillBuried()
+        {
+            StartWithGold(5000);
+            for (int dig = 0; dig < 10; dig++)
+            {
+                long gold = Data.GoldAmount.Amount;
+                DigAgain(1201);
+                GameResearchMoney[] coins = Group.PartList.OfType<GameResearchMoney>().ToArray();
+                while (Group.Status == ResearchStatus.PLAYING)
+                {
+                    TapBlock(Group.BlockList.First(b => b.Part is GameResearchFossil && !b.Part.IsRelease && !b.IsCrushedRaw));
+                }
+                bool buried = coins.Any(c => !c.IsRelease);
+                EngineHost.RunSeconds(6f);
+                Assert.Equal(ResearchStatus.RESULT, Group.Status);
+                Assert.All(coins, c => Assert.True(c.IsRemove));
+                Assert.Equal(gold - 100 + coins.Sum(c => c.Amount), Data.GoldAmount.Amount);
+                if (buried) return;
+                Tap("GameResultDialog.Hide=true");
+            }
+            Assert.Fail("no dig ended with a coin still buried");
+        }
+
+        [Fact]
         public void ClosingBeforeTheFirstTapRefunds()
         {
             StartWithGold(1000);
