@@ -203,6 +203,25 @@ namespace Game.Tests
             Assert.True(game.Museum.enabled);
         }
 
+        /// <summary>J24: with a cleaner hired, the status panel's tabs switch between the base contents and the cleaners'.</summary>
+        [Fact]
+        public void StatusTabsSwitchTheBaseAndCleanerContents()
+        {
+            StartSeeded(() =>
+            {
+                Data.GoldAmount.Add(20000);
+                Assert.True(Data.Museum.Current.GetCleaner(CleanerId.FLOOR_1).Levelup());
+            });
+            Tap("GameUI.OnTapStatus");
+            Tap("GameTabButton@_cleanerBtn.OnTap");
+            Assert.True((bool)Tap("GameTabContent@_cleanerTabContents.get_Visible"));
+            Assert.False((bool)Tap("GameTabContent@_baseTabContents.get_Visible"));
+
+            Tap("GameTabButton@_baseBtn.OnTap");
+            Assert.True((bool)Tap("GameTabContent@_baseTabContents.get_Visible"));
+            Assert.False((bool)Tap("GameTabContent@_cleanerTabContents.get_Visible"));
+        }
+
         [Fact]
         public void LevelupsPayTheMastersPricesAndAreRefusedWithoutGoldOrAtTheTop()
         {
