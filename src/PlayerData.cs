@@ -96,8 +96,6 @@ public class PlayerData : LevelData<PlayerData>, ISave, ISecurityData
     /// </summary>
     public void Load()
     {
-        // Prefs mode also loads items; the ES2 file branch only loads the player fields, leaving
-        // items at their defaults.
         if (DataManager.Instance.IsPrefsSave)
         {
             // StringでPrefsで読み込み
@@ -121,6 +119,10 @@ public class PlayerData : LevelData<PlayerData>, ISave, ISecurityData
                     PlayerMaster.SetData(this, Level.Value);
                     if (DataManager.IsDebug) Debug.Log("PlayerData: データを読み込みました。");
                 }
+            }
+            for (int i = 0; i < ItemList.Count; i++)
+            {
+                ItemList[i].Load();
             }
         }
     }

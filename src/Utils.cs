@@ -195,10 +195,12 @@ public class Utils
 
     public static string GetShaHash(byte[] byteArr)
     {
-        var sha = System.Security.Cryptography.SHA1.Create();
-        var hash = sha.ComputeHash(byteArr);
-        var ans = BitConverter.ToString(hash).Replace("-", String.Empty).ToLower();
-        return ans;
+        using (var sha = System.Security.Cryptography.SHA1.Create())
+        {
+            var hash = sha.ComputeHash(byteArr);
+            var ans = BitConverter.ToString(hash).Replace("-", String.Empty).ToLower();
+            return ans;
+        }
     }
     public static string GetShaHash(string str)
     {

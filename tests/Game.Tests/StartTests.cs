@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,26 @@ namespace Game.Tests
             Assert.Equal(1234, Data.GoldAmount.Amount);
             Assert.Equal(3, Data.Player.GetItem(ItemId.BUS).Amount);
             Assert.Equal(4, Data.Game.TutorialId.Value);
+        }
+
+        /// <summary>An older save, in ES2 files and never written to the prefs, loads the player's items too.</summary>
+        [Fact]
+        public void OlderFileSaveLoadsThePlayersItems()
+        {
+            Start(0f);
+            LongAmountData bus = Data.Player.GetItem(ItemId.BUS);
+            Scene.Quit();
+            File.Delete(Path.Combine(DataPath, "PlayerPrefs.json"));
+            using (ES2Writer writer = ES2Writer.Create(new ES2Settings(Data.Game.GetFileName(false)))) { writer.Save(); }
+            using (ES2Writer writer = ES2Writer.Create(new ES2Settings(bus.GetFileName(false))))
+            {
+                writer.Write(3L, bus.CreateVarId(bus.AmountValue.Key));
+                writer.Save();
+            }
+
+            Start(0f);
+            Assert.False(Data.IsPrefsSave);
+            Assert.Equal(3, Data.Player.GetItem(ItemId.BUS).Amount);
         }
 
         /// <summary>J1: play time counts the time the game runs, not the time it was closed.</summary>
