@@ -649,6 +649,8 @@ public class GameDisplayStatusDialog : GameHorizonDialog
 
         _dt.Own = _selectCtl.SelectedEntity.Data;
         _isComp = (_dt.Own != null) ? _dt.Own.Target.IsComplete : false;
+        CollectionData collection = (_dt.Own != null) ? DataManager.Instance.Collection.GetById(_dt.Own.Target.Id) : null;
+        _isCllComp = collection != null && collection.Target.IsComplete;
         _isSelectOk = true;
         DataManager.Instance.Save(DataType.BASE);
         // Goes through Hide, which closes the selection and applies the choice instead of closing

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -214,6 +215,44 @@ namespace Game.Tests
             Assert.Equal(1, own.Target.CompCnt.Value);
             Assert.Equal(1, Data.Collection.GetById(1201).Target.CompCnt.Value);
             Assert.Equal(100, own.Target.OwnPercent.Value);
+        }
+
+        /// <summary>
+        /// A fossil chosen in the status panel, then completed, is reserved for its map release when
+        /// the panel next shows it (here on leaving the choice), though the one shown at the panel's
+        /// opening was complete in the collection. The map the start lays out has no release by
+        /// fossil, so the reservation is read.
+        /// </summary>
+        [Fact]
+        public void FossilChosenInThePanelAndCompletedIsReservedForItsRelease()
+        {
+            StartWithGold(1000);
+            OwnData<FossilData> shown = Data.Museum.Current.AddFossil(1201, true);
+            for (int id = 1; id <= 6; id++) shown.Target.AddPartCnt(id, true);
+            Display.Own = shown;
+            OwnData<FossilData> own = Data.Museum.Current.AddFossil(1202, true);
+            for (int id = 2; id <= own.Target.PartList.Count; id++) own.Target.AddPartCnt(id, true);
+            own.Target.AddPlayCnt(0, true);
+
+            _game.DisplayStatusDialog.Show(Display, true);
+            EngineHost.RunSeconds(1f);
+            Tap("GameDisplayStatusDialog.OnSelectStart=_selectStartBtn");
+            Tap("GameDisplayStatusDialog.OnNext=_nextBtn");
+            Tap("GameDisplayStatusDialog.OnSelectOk=_selectOkBtn");
+            EngineHost.RunSeconds(2f);
+            Tap("GameDisplayStatusDialog.OnDig");
+            Tap("GameDigDialog.OnOk=_okBtn");
+            EngineHost.RunSeconds(2f);
+            TapBlock(Group.PartList.OfType<GameResearchFossil>().First(p => p.Data.Id == 1).RootBlock);
+            DigOut();
+            Tap("GameResultDialog.Hide=true");
+            EngineHost.RunSeconds(10f);
+            Assert.True(own.Target.IsComplete);
+
+            Tap("GameDisplayStatusDialog.OnSelectStart=_selectStartBtn");
+            Tap("key:Escape");
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(1202, typeof(GameDisplayStatusDialog).GetField("_reservedCompFossilId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_game.DisplayStatusDialog));
         }
 
         [Fact]
