@@ -60,7 +60,7 @@ public class GameBus : ObjectBase
         else
         {
             // Without animation the bus jumps straight to its stop position, already open.
-            transform.LocalPositionX(30);
+            transform.LocalPositionX(-30);
             _anim.Play("BusDoorOpen", 1f);
             if (onComplete != null) onComplete();
         }

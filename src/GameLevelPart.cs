@@ -68,6 +68,7 @@ public class GameLevelPart : ObjectBase
 		}
 
 		DataManager.Instance.GoldAmount.OnUpdate	-= OnUpdateGold;
+		DOTweenEx.Clear(_newTw, false);
 	}
 
 

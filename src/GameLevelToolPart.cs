@@ -25,6 +25,7 @@ public class GameLevelToolPart : GameLevelPart
 	protected override void OnDestroy(){
 		ClassEx.DestroySprite(_patternRdr.Renderer);
 		ClassEx.DestroySprite(_dmgRdr.Renderer);
+		DOTweenEx.Clear(_ptnTw, false);
 		
 		base.OnDestroy();
 	}

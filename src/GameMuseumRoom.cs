@@ -67,6 +67,7 @@ public class GameMuseumRoom : ObjectBase, ITilePart
 
 	protected Material _moneyMt = null;
 	protected Tween _moneyTw = null;
+	protected Tween _orderTw = null;
 
 	public GameMuseum Parent { get; protected set; }
 
@@ -194,9 +195,9 @@ public class GameMuseumRoom : ObjectBase, ITilePart
 		}
 
 		RestoreGolds(Data.GetMoneyEtList());
-		// Repeats every 0.1 s without end, and while paused it skips the order refresh. The final
-		// true ignores Time.timeScale.
-		DOVirtual.DelayedCall(0.1f, () => { if (!_isPause) { ObjectOrder.UpdateOrder(); } }, true).SetLoops(-1);
+		// Repeats every 0.1 s until the room is destroyed, and while paused it skips the order
+		// refresh. The final true ignores Time.timeScale.
+		_orderTw = DOVirtual.DelayedCall(0.1f, () => { if (!_isPause) { ObjectOrder.UpdateOrder(); } }, true).SetLoops(-1);
 
 		UpdateCleaner(false);
 
@@ -206,8 +207,8 @@ public class GameMuseumRoom : ObjectBase, ITilePart
 	}
 
 	/// <summary>
-	/// Kills the looping coin shimmer tween and detaches from the stand events so that no callback
-	/// reaches the destroyed room.
+	/// Kills the looping coin shimmer and order tweens and detaches from the stand events so that
+	/// no callback reaches the destroyed room.
 	/// </summary>
 	protected void OnDestroy()
 	{
@@ -217,6 +218,7 @@ public class GameMuseumRoom : ObjectBase, ITilePart
 		{
 			_moneyTw.Kill(); _moneyTw = null;
 		}
+		DOTweenEx.Clear(_orderTw, false);
 
 		// UnRegister.
 		for (int i = 0; i < _displayList.Count; i++)
@@ -605,10 +607,10 @@ public class GameMuseumRoom : ObjectBase, ITilePart
 				GameDisplay disp = GetDisplay(list[i].DispId);
 				GameMoney rest = CreateGold(list[i].Amount, (MoneyType)list[i].Type, list[i].LocalPos, false, time);
 
-				if (rest != null)
+				// disp is null for a DispId that this room does not hold; that coin joins no
+				// display, and the coins after it are still restored.
+				if (rest != null && disp != null)
 				{
-					// disp can be null for an unknown DispId. The exception is caught and logged,
-					// which ends the restore loop.
 					disp.JoinGold(rest);
 				}
 			}

@@ -183,9 +183,7 @@ public class Pathfinding
         return true;
     }
     /// <summary>
-    /// Builds an L-shaped route, moving along x first and then along y, with no wall checks. The
-    /// corner cell is added twice because each loop overshoots by one step before the next loop
-    /// starts.
+    /// Builds an L-shaped route, moving along x first and then along y, with no wall checks.
     /// </summary>
     public bool StartFindingLight(Vector2Int startCellPos, Vector2Int goalCellPos)
     {
@@ -212,7 +210,7 @@ public class Pathfinding
         };
         if (_startCellPos.x <= _goalCellPos.x)
         {
-            while (x <= _goalCellPos.x)
+            while (x < _goalCellPos.x)
             {
                 movingPath(x, y);
                 x++;
@@ -221,7 +219,7 @@ public class Pathfinding
         }
         else
         {
-            while (_goalCellPos.x <= x)
+            while (_goalCellPos.x < x)
             {
                 movingPath(x, y);
                 x--;
