@@ -427,7 +427,7 @@ public class GameMuseum : ObjectBase
 		// makes this infinite and no arrival is queued.
 		double cooltimeSec = 60f / personPer;
 		DateTime nowDt = DateTime.UtcNow;
-		DateTime lastDt = _lastPersonDate.AddSeconds(cooltimeSec);
+		DateTime lastDt = _lastPersonDate;
 		var ts = nowDt.Subtract(lastDt);
 		// Only one side arrival is queued at a time; the 0.1 s loop in Init spends it.
 		if (cooltimeSec <= ts.TotalSeconds && _personCnt <= 0)

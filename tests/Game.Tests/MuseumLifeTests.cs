@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -99,6 +100,23 @@ namespace Game.Tests
             Scene.Quit();
 
             Assert.Equal(coins, Start().Museum.Root.MoneyList.Count);
+        }
+
+        /// <summary>
+        /// J5: visitors come in at the museum's rate, VisitorNum a minute of the clock, not of the
+        /// frames (a level-30 museum: 20 at +145 %, one every 1.2 s).
+        /// </summary>
+        [Fact]
+        public void VisitorsComeInAtTheMuseumsRate()
+        {
+            StartSeeded(() => Data.Museum.Current.Level.Value = 30);
+            MuseumData museum = Data.Museum.Current;
+            double perSecond = museum.VisitorNum.Value * (100 + museum.VisitorNum.Percent) * 0.01 / 60;
+            long before = museum.VistorCnt.Value;
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < 8) EngineHost.RunSeconds(0.1f);
+
+            Assert.True(0.75 * perSecond * clock.Elapsed.TotalSeconds < museum.VistorCnt.Value - before);
         }
 
         /// <summary>J25, J7: a cleaner hired from the status panel sweeps the coins that visitors dropped into the gold; the panel levels it up.</summary>
