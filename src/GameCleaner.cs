@@ -246,7 +246,7 @@ public class GameCleaner : ObjectBase, IMuseumOrder
                     // Level 2 visits displays from top to bottom in world space.
                     _dispList.Sort((GameDisplay a, GameDisplay b) =>
                     {
-                        return Mathf.CeilToInt(b.transform.position.y - a.transform.position.y);
+                        return b.transform.position.y.CompareTo(a.transform.position.y);
                     });
                 }
                 else

@@ -236,7 +236,7 @@ public class GameSelectDialog : GameDialog
 		}
 		
 		_lightMask.Renderer.Alpha( 0.0f );
-		_lightMask.Renderer.DOFade( 0.5f, 0.2f );
+		_selectTw = _lightMask.Renderer.DOFade( 0.5f, 0.2f );
 	}
 	public void StopSelect ()
 	{
@@ -249,7 +249,7 @@ public class GameSelectDialog : GameDialog
 		Transform        dispCont = GameReference.Instance.Museum.Current.DisplayContainer;
 		// Layers are restored only after the mask fades out, so displays do not pop behind it
 		// mid-fade.
-		_lightMask.Renderer.DOFade( 0.0f, 0.2f ).OnComplete( () => {
+		_selectTw = _lightMask.Renderer.DOFade( 0.0f, 0.2f ).OnComplete( () => {
 			for( int i=0; i<dispList.Count; i++ ){
 				dispList[i].Stand.OrderEnable = true;
 				dispList[i].Sorting.UpdateLayer( SortingLayerName.Default, MaskInteraction.VisibleInsideMask );
