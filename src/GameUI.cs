@@ -833,6 +833,8 @@ public class GameUI : ObjectBase
 					{
 						// 人を招待する
 						prsCtl.RunInvate();
+
+						isCatchPerson = true;
 					}
 				}
 
@@ -857,9 +859,7 @@ public class GameUI : ObjectBase
 					// 人をキャッチした場合
 					else if( isCatchPerson )
 					{
-						// isCatchPerson is never set to true, so this branch is never taken and
-						// inviting a person on the first press falls through to the scroll check
-						// below.
+						// A press that invites a person stays a tap and does not scroll.
 						_dragType = DragType.NONE;
 					}
 					// 下端ではじめてタッチした場合
