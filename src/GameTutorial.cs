@@ -102,7 +102,7 @@ public class GameTutorial : ObjectBase
     }
     protected void NextTutorial(float delay)
     {
-        DOVirtual.DelayedCall(delay, () =>
+        _tw = DOVirtual.DelayedCall(delay, () =>
         {
             NextTutorial();
         });

@@ -60,6 +60,27 @@ namespace Game.Tests
             Assert.Equal(1000, Data.GoldAmount.Amount);
         }
 
+        /// <summary>
+        /// J3: a skip in the second's pause between the walk back to the door and the title ends the
+        /// opening without the title.
+        /// </summary>
+        [Fact]
+        public void OpeningSkippedJustBeforeTheTitleShowsNoTitle()
+        {
+            GameReference game = Start();
+            Tap("GameControl.ResumeAll");
+            EngineHost.RunSeconds(20f);
+            Transform player = game.Museum.Player.transform;
+            float doorX = player.position.x;
+            EngineHost.RunSeconds(15f);
+            for (int i = 0; i < 100 && Mathf.Abs(player.position.x - doorX) > 0.01f; i++) EngineHost.RunSeconds(0.1f);
+            Tap("GameTutorial.OnSkipOpening");
+            EngineHost.RunSeconds(30f);
+
+            Assert.Equal(1, Data.Game.TutorialId.Value);
+            Assert.False(game.TitleDialog.Visible);
+        }
+
         /// <summary>J7: a coin a cleaner sweeps pays once, even if a tap reaches it in flight.</summary>
         [Fact]
         public void CoinSweptByACleanerPaysOnce()
