@@ -57,6 +57,10 @@ public class GameAdDialog : GameDialog {
         // The last argument is ignoreTimeScale false, so the delay follows Time.timeScale.
         DOVirtual.DelayedCall( delay, () =>
           {
+            // A hide before the delay ends leaves the dialog hidden.
+            if ( !this.Visible ) {
+              return;
+            }
             this._cover.Show( isAnim );
             if ( isPlayers ) {
               this.ShowPlayers( isAnim );
@@ -65,6 +69,7 @@ public class GameAdDialog : GameDialog {
         , false );
       }
       else {
+        this._cover.Show( isAnim );
         if ( isPlayers ) {
           this.ShowPlayers( isAnim );
         }
