@@ -276,6 +276,8 @@ public class GameCollectionDialog : GameDialog {
       _secretRdr.Hide(false);
     }
 
+    // A new page shows its info panel, so the next tap hides it again.
+    _isInfoVisible = true;
     _info.Show(false);
     _info.UpdateView(_cllEtList.Count, et.Idx + 1, cllDt);
 

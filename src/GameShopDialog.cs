@@ -55,7 +55,7 @@ public class GameShopDialog : GameFrameDialog
 	
 	protected void OnDestroy ()
 	{
-		
+		DOTweenEx.Clear( _rouletteTimeTw, false );
 	}
 	
 	
@@ -144,7 +144,7 @@ public class GameShopDialog : GameFrameDialog
 	protected void UpdateAdsView ()
 	{
 		DOTweenEx.Clear( _rouletteTimeTw, false );
-		// Polls every 0.1 s and loops until Hide or the next call clears it.
+		// Polls every 0.1 s and loops until Hide, OnDestroy or the next call clears it.
 		_rouletteTimeTw = DOVirtual.DelayedCall( 0.1f, () => {
 			int rouletteSecLeft = DataManager.Instance.Game.GetRouletteSecLeft();
 			if( 0 < rouletteSecLeft ){
