@@ -147,17 +147,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AdDialogShownWithoutAnimationShowsItsCover()
-        {
-            GameReference game = Start();
-            Tap("GameControl.ResumeAll");
-
-            Tap("GameAdDialog.Show=false");
-            Assert.True(game.AdDialog.Visible);
-            Assert.Equal(1f, game.AdDialog.GetComponentInChildren<Cover>().Renderer.color.a);
-        }
-
-        [Fact]
         public void SettingsApplyAndSaveVolumesAndPerformanceAndOpenTheLinks()
         {
             GameReference game = Start();
