@@ -468,7 +468,7 @@ public class GameMapDialog : GameHorizonDialog
 		// 化石点滅をリセット
 		SelectedMap.InitShow();
 
-		SelectedMap.ShowPoints(type,false,0);
+		SelectedMap.ShowPoints(type,_mapControllable,0);
 	}
 
 	/// <summary>

@@ -90,6 +90,18 @@ namespace Game.Tests
             Assert.True(_game.DigDialog.Visible);
         }
 
+        [Fact]
+        public void StandMapPointsStayTappableAfterATabSwitch()
+        {
+            _game = Start();
+            OpenStandMap();
+            Tap("GameMapDialog.OnChangePoint=3");
+            Tap("GameMapDialog.OnChangePoint=2");
+            Assert.True(_game.MapDialog.GetPoint(1201).Visible);
+            Tap("GameMapPoint@Point1201.OnTap");
+            Assert.True(_game.DigDialog.Visible);
+        }
+
         // J15
         [Fact]
         public void SelectPaysTheDigPriceAndAddsThePickedFossil()
