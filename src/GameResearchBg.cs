@@ -68,11 +68,14 @@ public class GameResearchBg : ObjectBase
 
     person.AnimDig(PersonDigPattern.RANDOM);
 
-    // Only the first delay is stored; the tweens made by later rounds are dropped, so ClearTw
-    // cannot kill them and the _isStart check is what stops them.
-    var tw = DOVirtual.DelayedCall(Utils.GetRandom(2, 4), () =>
+    // Each later round's delay takes the place of the one that ran, in _playerTw or _twList, so
+    // ClearTw and the player's fades always kill the pending one.
+    Tween tw = null;
+    tw = DOVirtual.DelayedCall(Utils.GetRandom(2, 4), () =>
     {
-      UpdateDig(person);
+      var next = UpdateDig(person);
+      if (person == _player) _playerTw = next;
+      else { _twList.Remove(tw); if (next != null) _twList.Add(next); }
       return;
     }, false);
 
