@@ -202,13 +202,13 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 	
 	public void OnPointerDown(PointerEventData eventData){
 		if(!Controllable){ return; }
-		// Pressing moves the point to 0 and releasing moves it to 4, which matches only the
-		// default height; TYPE_3 and TYPE_4 end at 4 after a tap.
+		// Pressing moves the point to 0 and releasing moves it back to its stand type's height
+		// as UpdateView sets it: 8 for TYPE_4, 6 for TYPE_3, else 4.
 		ClassEx.LocalPositionY(_point.transform, 0.0f);
 	}
 	public void OnPointerUp(PointerEventData eventData){
 		if(!Controllable){ return; }
-		ClassEx.LocalPositionY(_point.transform, 4.0f);
+		ClassEx.LocalPositionY(_point.transform, (StandType == StandType.TYPE_4)? 8.0f: (StandType == StandType.TYPE_3)? 6.0f: 4.0f);
 	}
 	public void OnPointerClick(PointerEventData eventData){
 		if(!Controllable){ return; }
