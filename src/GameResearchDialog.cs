@@ -436,6 +436,7 @@ public class GameResearchDialog : GameDialog
 		{
 				DataManager db = DataManager.Instance;
 				_footerTw.Clear();
+				_itemTw.Clear();
 
 				// control
 				_footerContents.Show(false);

@@ -60,6 +60,8 @@ public class GameResearchPartBase : ObjectBase
       Destroy(_partGrp.gameObject);
       _partGrp = null;
     }
+    // The material copy made in Init goes with the part.
+    Destroy(_mat);
     base.Remove();
   }
   
