@@ -170,8 +170,8 @@ public class GameFossilPiece : ObjectBase
         
         Sequence act1 = DOTween.Sequence();
         act1.Append(_mat.DOFloat(1f, "_ColorRate", 0.2f).SetEase(Ease.Linear));
-        // The highlight lasts for the whole move and the pause, then fades out in step with the
-        // alpha fade.
+        // The highlight lasts for the whole move, then fades out over the pause and into the
+        // alpha fade, as the dig's parts do (GameResearchFossilBase.RunOverlay).
         act1.AppendInterval(duration - 0.2f);
         act1.Append(_mat.DOFloat(0f, "_ColorRate", 0.5f).SetEase(Ease.Linear));
 
