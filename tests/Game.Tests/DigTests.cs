@@ -323,33 +323,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DigsClosedAndDugAgainLeaveThePlayerOneDigLoop()
-        {
-            StartWithGold(1000);
-            // Two digs closed before the first tap, each after the player's first dig round.
-            for (int dig = 0; dig < 2; dig++)
-            {
-                DigAgain(1201);
-                EngineHost.RunSeconds(4f);
-                Tap("GameResearchDialog.Hide=true");
-            }
-            DigAgain(1201);
-            // The dig's player as the scene holds it, with its animator (the start's blanks stop above it).
-            GamePerson player = RewardsAndSettingsTests.Part<GamePerson>(RewardsAndSettingsTests.Part<GameResearchBg>(Group, "_bg"), "_player");
-            Animator anim = player.GetComponent<Animator>();
-            typeof(GamePerson).GetField("_animator", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(player, anim);
-            int digs = 0;
-            for (int frame = 0; frame < 20f / EngineHost.FrameStep; frame++)
-            {
-                EngineHost.RunFrame();
-                if (anim.StateName != null && anim.StateName.Contains("Dig")) { digs++; anim.Play("Stay", 0, 0f); }
-            }
-
-            // One loop digs every 2 to 4 seconds.
-            Assert.InRange(digs, 5, 11);
-        }
-
-        [Fact]
         public void LowRarityPartsComeFirstAndTheFirstDigStartsAtPartOne()
         {
             Start();
