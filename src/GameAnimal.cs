@@ -183,7 +183,7 @@ public class GameAnimal : GamePerson
             });
 
             OSManager.Instance.RunFeedback(FeedbackType.Light);
-            Singleton<SoundManager>.Instance.PlaySound(_invateSoundType);
+            SoundManager.Instance.PlaySound(_invateSoundType);
         };
 
         // Cancels the rest timer so its completion does not resume the walk during the reaction.

@@ -37,14 +37,14 @@ public class GameBus : ObjectBase
             seq.AppendCallback(() =>
             {
                 _anim.Play("BusStop", 1f);
-                Singleton<SoundManager>.Instance.StopSound(SoundType.BusMove);
-                Singleton<SoundManager>.Instance.PlaySound(SoundType.BusStop);
+                SoundManager.Instance.StopSound(SoundType.BusMove);
+                SoundManager.Instance.PlaySound(SoundType.BusStop);
             });
             seq.AppendInterval(0.5f);
             seq.AppendCallback(() =>
             {
                 _anim.Play("BusDoorOpen", 1f);
-                Singleton<SoundManager>.Instance.PlaySound(SoundType.BusOpen);
+                SoundManager.Instance.PlaySound(SoundType.BusOpen);
             });
             seq.AppendInterval(1.2f);
             seq.OnComplete(() =>
@@ -55,7 +55,7 @@ public class GameBus : ObjectBase
             // The run animation and looping engine sound start alongside the drive-in; the engine
             // sound is stopped when the bus halts.
             _anim.Play("BusRun", 1f);
-            Singleton<SoundManager>.Instance.PlaySound(SoundType.BusMove, true);
+            SoundManager.Instance.PlaySound(SoundType.BusMove, true);
         }
         else
         {
@@ -70,14 +70,14 @@ public class GameBus : ObjectBase
         if (isAnim)
         {
             _anim.Play("BusDoorClose", 1f);
-            Singleton<SoundManager>.Instance.PlaySound(SoundType.BusOpen);
+            SoundManager.Instance.PlaySound(SoundType.BusOpen);
 
             Sequence seq = DOTween.Sequence().SetId(GamePerson.ID_TWEEN);
             seq.AppendInterval(1.5f);
             seq.AppendCallback(() =>
             {
                 _anim.Play("BusRun", 1f);
-                Singleton<SoundManager>.Instance.PlaySound(SoundType.BusMove, true);
+                SoundManager.Instance.PlaySound(SoundType.BusMove, true);
             });
             seq.AppendInterval(0.2f);
             // The bus drives well past the left edge before it is reset.
@@ -87,7 +87,7 @@ public class GameBus : ObjectBase
                 // Returns to the right-hand start position so the next fade-in begins from 176.
                 transform.LocalPositionX(176);
                 _anim.Play("BusStop", 1f);
-                Singleton<SoundManager>.Instance.StopSound(SoundType.BusMove);
+                SoundManager.Instance.StopSound(SoundType.BusMove);
                 Hide(false);
 
                 if (onComplete != null) onComplete();

@@ -146,7 +146,7 @@ public class GameLevelPart : ObjectBase
 			});
 		}
 
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.Levelup, false);
+		SoundManager.Instance.PlaySound(SoundType.Levelup, false);
 		
 		// After 0.1 s the view refreshes, then the value text is set back to the old value for the
 		// balloon to count up from.

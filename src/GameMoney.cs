@@ -119,7 +119,7 @@ public class GameMoney : ObjectBase
 		AnimRoll(time);
 		
 		if(isSound){
-			Singleton<SoundManager>.Instance.PlaySound(SoundType.MoneyAppear, false);
+			SoundManager.Instance.PlaySound(SoundType.MoneyAppear, false);
 		}
 	}
 	/// <summary>
@@ -172,7 +172,7 @@ public class GameMoney : ObjectBase
 				}
 			}
 			if(isPlaySnd){
-				Singleton<SoundManager>.Instance.PlaySound(SoundType.MoneyUpdate, false);
+				SoundManager.Instance.PlaySound(SoundType.MoneyUpdate, false);
 			}
 			Remove();
 			// The status is set after Remove, so CATCHED marks the point where onComplete is about
@@ -211,7 +211,7 @@ public class GameMoney : ObjectBase
 			Sorting.AddOrder(100);
 		}).SetId(ID_TWEEN);
 		AnimRoll();
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.MoneyAppear, false);
+		SoundManager.Instance.PlaySound(SoundType.MoneyAppear, false);
 
 		CanTap = false;
 	}

@@ -310,7 +310,7 @@ public class GameMuseum : ObjectBase
 			UpdateRewardClose();
 
 			//BGM再生
-			Singleton<SoundManager>.Instance.PlayBgm(BgmType.Game);
+			SoundManager.Instance.PlayBgm(BgmType.Game);
 		}
 
 
@@ -587,7 +587,7 @@ public class GameMuseum : ObjectBase
 					centerAct();
 				});
 
-			Singleton<SoundManager>.Instance.PlaySound(SoundType.Step, false);
+			SoundManager.Instance.PlaySound(SoundType.Step, false);
 
 			// Set after the tween starts; further MoveRoom calls are ignored until the centering
 			// completes and clears it.
@@ -1097,7 +1097,7 @@ public class GameMuseum : ObjectBase
 		var mgr = DataManager.Instance;
 
 		//放置終了時間チェック
-		Singleton<NetworkManager>.Instance.GetCloseSec((sec) =>
+		NetworkManager.Instance.GetCloseSec((sec) =>
 		{
 			// Offline reward is applied only for a positive time away.
 			if (0 < sec)

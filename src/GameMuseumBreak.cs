@@ -103,7 +103,7 @@ public class GameMuseumBreak : ObjectBase {
 		}
 
 		if( isBreakSound ) {
-			Singleton<SoundManager>.Instance.PlaySound( SoundType.CleanBreak, false );
+			SoundManager.Instance.PlaySound( SoundType.CleanBreak, false );
 		}
 	}
 }

@@ -11,32 +11,32 @@ public class GameOpenningBalloon : ObjectAnimator
 
 	public void PlaySoundResearchDig()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.ResearchDig);
+		SoundManager.Instance.PlaySound(SoundType.ResearchDig);
 	}
 
 	public void PlaySoundFossilGet()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilGet);
+		SoundManager.Instance.PlaySound(SoundType.FossilGet);
 	}
 
 	public void PlaySoundFossilMove()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilMove);
+		SoundManager.Instance.PlaySound(SoundType.FossilMove);
 	}
 
 	public void PlaySoundFossilComplete()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilCompleteEff);
+		SoundManager.Instance.PlaySound(SoundType.FossilCompleteEff);
 	}
 
 	public void PlaySoundCleanDust()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.CleanDust);
+		SoundManager.Instance.PlaySound(SoundType.CleanDust);
 	}
 
 	public void PlaySoundOpenningLive()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.OpenningLive);
+		SoundManager.Instance.PlaySound(SoundType.OpenningLive);
 	}
 
 	/// <summary>

@@ -382,7 +382,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 				RunStartToExit(EntranceType.MANUAL);
 			});
 			OSManager.Instance.RunFeedback(FeedbackType.Light);
-			Singleton<SoundManager>.Instance.PlaySound(_invateSoundType);
+			SoundManager.Instance.PlaySound(_invateSoundType);
 		});
 
 		// While a timed wait is running, the invite fires at once. Otherwise it is reserved and
@@ -1562,7 +1562,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 		Mivera.Utils.Play(_animator, animName);
 		DOVirtual.DelayedCall(1.36f, () =>
 		{
-			Singleton<SoundManager>.Instance.PlaySound(SoundType.EndingTheEnd);
+			SoundManager.Instance.PlaySound(SoundType.EndingTheEnd);
 		});
 	}
 	public void AnimPanic()
@@ -1634,11 +1634,11 @@ public class GamePerson : ObjectBase, IMuseumOrder
 
 	public void PlaySoundDrill()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.StandDrill);
+		SoundManager.Instance.PlaySound(SoundType.StandDrill);
 	}
 
 	public void PlaySoundHammer()
 	{
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.StandHammer);
+		SoundManager.Instance.PlaySound(SoundType.StandHammer);
 	}
 }
