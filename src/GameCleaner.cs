@@ -78,7 +78,7 @@ public class GameCleaner : ObjectBase, IMuseumOrder
     }
     protected void OnDestroy()
     {
-        DOTweenEx.Clear(_checkTw);
+        _checkTw.Clear();
         _checkTw = null;
     }
     public override void Remove()
@@ -105,10 +105,10 @@ public class GameCleaner : ObjectBase, IMuseumOrder
     }
     public void ClearTw()
     {
-        DOTweenEx.Clear(_tw);
+        _tw.Clear();
         _tw = null;
 
-        DOTweenEx.Clear(_checkTw);
+        _checkTw.Clear();
         _checkTw = null;
     }
     protected void CatchMoney()

@@ -123,11 +123,11 @@ public class GameDisplayStatusDialog : GameHorizonDialog
     {
         _gauge.OnUpdate -= OnGaugeUpdate;
 
-        ClassEx.DestroySprite(_standIconRdr.Renderer);
+        _standIconRdr.Renderer.DestroySprite();
         for (int i = 0; i < _digBtnSprList.Count; i++)
         {
             var rdr = _digBtnSprList[i];
-            ClassEx.DestroySprite(rdr);
+            rdr.DestroySprite();
         }
     }
 
@@ -419,7 +419,7 @@ public class GameDisplayStatusDialog : GameHorizonDialog
             UpdateInfoGauge(per, isAnim);
         });
 
-        ClassEx.DestroySprite(_standIconRdr.Renderer);
+        _standIconRdr.Renderer.DestroySprite();
         var standIconSprName = string.Format("game_status_stand{0}_icon", (int)_dt.StandType);
         _standIconRdr.Renderer.sprite = _uiAtlas.GetSprite(standIconSprName);
 
@@ -532,7 +532,7 @@ public class GameDisplayStatusDialog : GameHorizonDialog
         for (int i = 0; i < _digBtnSprList.Count; i++)
         {
             var rdr = _digBtnSprList[i];
-            ClassEx.DestroySprite(rdr);
+            rdr.DestroySprite();
 
             // The label reads map for an empty display and dig for an owned fossil.
             if (_dt.Own == null) { rdr.sprite = GameResource.Instance.UIAtlas.GetSprite("game_label_map"); }

@@ -16,9 +16,9 @@ public class GameLevelCleanerPart : GameLevelPart
 
 	
 	protected override void OnDestroy(){
-		ClassEx.DestroySprite(_btnLblRdr.Renderer);
-		ClassEx.DestroySprite(_btnUpRdr.Renderer);
-		ClassEx.DestroySprite(_btnDownRdr.Renderer);
+		_btnLblRdr.Renderer.DestroySprite();
+		_btnUpRdr.Renderer.DestroySprite();
+		_btnDownRdr.Renderer.DestroySprite();
 		base.OnDestroy();
 	}
 
@@ -56,24 +56,24 @@ public class GameLevelCleanerPart : GameLevelPart
 			_valueTxt.Hide(false);
 			// The old sprite is destroyed before each reassignment so repeated UpdateView calls do
 			// not pile up sprites.
-			ClassEx.DestroySprite(_btnLblRdr.Renderer);
+			_btnLblRdr.Renderer.DestroySprite();
 			_btnLblRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("game_label_unlock");
-			ClassEx.DestroySprite(_btnUpRdr.Renderer);
+			_btnUpRdr.Renderer.DestroySprite();
 			_btnUpRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("game_btn_green");
 			_btnUpRdr.Renderer.size = new Vector2(56.0f, 26.0f);
-			ClassEx.DestroySprite(_btnDownRdr.Renderer);
+			_btnDownRdr.Renderer.DestroySprite();
 			_btnDownRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("game_btn_green_push");
 			_btnDownRdr.Renderer.size = new Vector2(56.0f, 26.0f);
 		} else {
 			_lockRdr.Hide(false);
 			_valueUnitRdr.Show(false);
 			_valueTxt.Show(false);
-			ClassEx.DestroySprite(_btnLblRdr.Renderer);
+			_btnLblRdr.Renderer.DestroySprite();
 			_btnLblRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("game_label_levelup");
-			ClassEx.DestroySprite(_btnUpRdr.Renderer);
+			_btnUpRdr.Renderer.DestroySprite();
 			_btnUpRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("game_btn_blue");
 			_btnUpRdr.Renderer.size = new Vector2(56.0f, 26.0f);
-			ClassEx.DestroySprite(_btnDownRdr.Renderer);
+			_btnDownRdr.Renderer.DestroySprite();
 			_btnDownRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("game_btn_blue_push");
 			_btnDownRdr.Renderer.size = new Vector2(56.0f, 26.0f);
 		}

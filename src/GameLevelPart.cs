@@ -68,7 +68,7 @@ public class GameLevelPart : ObjectBase
 		}
 
 		DataManager.Instance.GoldAmount.OnUpdate	-= OnUpdateGold;
-		DOTweenEx.Clear(_newTw, false);
+		_newTw.Clear(false);
 	}
 
 
@@ -90,7 +90,7 @@ public class GameLevelPart : ObjectBase
 
 		// Places the "/max" text 3 units right of the current level text's bounds, so it follows
 		// the number's width.
-		ClassEx.LocalPositionX(_lvMaxTxt.transform, _lvTxt.LocalBounds.max.x + 3.0f);
+		_lvMaxTxt.transform.LocalPositionX(_lvTxt.LocalBounds.max.x + 3.0f);
 		
 		UpdateBtn();
 		_lvupBtn.BtnControllable	= true;
@@ -189,7 +189,7 @@ public class GameLevelPart : ObjectBase
 		};
 
 		// Stops any previous blink before a new one starts so only one loop runs.
-		DOTweenEx.Clear(_newTw, false);
+		_newTw.Clear(false);
 		if(_newRdr != null){ _newRdr.Hide(false); }
 		if(_upRdr  != null){ _upRdr.Hide(false); }
 		switch(_lvDt.Info.Type){

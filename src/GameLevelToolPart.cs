@@ -23,9 +23,9 @@ public class GameLevelToolPart : GameLevelPart
 
 	
 	protected override void OnDestroy(){
-		ClassEx.DestroySprite(_patternRdr.Renderer);
-		ClassEx.DestroySprite(_dmgRdr.Renderer);
-		DOTweenEx.Clear(_ptnTw, false);
+		_patternRdr.Renderer.DestroySprite();
+		_dmgRdr.Renderer.DestroySprite();
+		_ptnTw.Clear(false);
 		
 		base.OnDestroy();
 	}
@@ -36,7 +36,7 @@ public class GameLevelToolPart : GameLevelPart
 	/// The endless pattern blink is stopped on hide.
 	/// </summary>
 	public override void Hide(bool isAnim){
-		DOTweenEx.Clear(_ptnTw, false);
+		_ptnTw.Clear(false);
 		
 		base.Hide(isAnim);
 	}
@@ -47,8 +47,8 @@ public class GameLevelToolPart : GameLevelPart
 		DataManager		dmg	= DataManager.Instance;
 		OwnData<ToolData>	tlOwnDt	= dmg.Tool.Default;
 		
-		DOTweenEx.Clear(_ptnTw, false);
-		ClassEx.DestroySprite(_patternRdr.Renderer);
+		_ptnTw.Clear(false);
+		_patternRdr.Renderer.DestroySprite();
 		// Sprite name is built from the tool id and its pattern, e.g. id 2 and pattern 1 give
 		// "tool_pattern_2_1".
 		string	name1	= string.Format("tool_pattern_{0}_{1}", tlOwnDt.Target.Id, tlOwnDt.Target.ImgPattern);
@@ -58,7 +58,7 @@ public class GameLevelToolPart : GameLevelPart
 			DelayedCall(1.0f, delegate{
 				_togglePtn = !_togglePtn;
 				// Toggles pattern alpha between 1 and 0 each second.
-				ClassEx.Alpha(_patternRdr.Renderer, _togglePtn ? 1.0f : 0.0f);
+				_patternRdr.Renderer.Alpha(_togglePtn ? 1.0f : 0.0f);
 			}, false).
 			SetLoops(-1);
 		
@@ -71,7 +71,7 @@ public class GameLevelToolPart : GameLevelPart
 			// First digit is always 1; the others clamp damage to at most 1, e.g. damages 5,0,3
 			// give "tool_pattern_unit_101".
 			string	name2	= string.Format("tool_pattern_unit_{0}{1}{2}", 1, Mathf.Min(dmgList[1], 1), Mathf.Min(dmgList[2], 1));
-			ClassEx.DestroySprites(_dmgRdr);
+			_dmgRdr.DestroySprites();
 			_dmgRdr.Renderer.sprite	= GameResource.Instance.UIAtlas.GetSprite(name2);
 			{
 				int	idx					= 0;

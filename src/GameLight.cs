@@ -24,7 +24,7 @@ public class GameLight : ObjectRenderer
 	public override bool Init(){
 		if(!base.Init()){ return false; }
 		// Starts invisible so nothing flashes before Show runs.
-		ClassEx.Alpha(Renderer, 0.0f);
+		Renderer.Alpha(0.0f);
 		return true;
 	}
 	
@@ -52,10 +52,10 @@ public class GameLight : ObjectRenderer
 		base.Show(false);
 		
 		if(isAnim){
-			ClassEx.Alpha(Renderer, 0.0f);
+			Renderer.Alpha(0.0f);
 			_fadeTw 	= Renderer.DOFade(FadeinAlpha, 0.2f);
 		} else {
-			ClassEx.Alpha(Renderer, FadeinAlpha);
+			Renderer.Alpha(FadeinAlpha);
 		}
 
 		// Turns -180 degrees relative every 10 s, linear and endless, so the spin is continuous.

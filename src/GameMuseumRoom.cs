@@ -218,7 +218,7 @@ public class GameMuseumRoom : ObjectBase, ITilePart
 		{
 			_moneyTw.Kill(); _moneyTw = null;
 		}
-		DOTweenEx.Clear(_orderTw, false);
+		_orderTw.Clear(false);
 
 		// UnRegister.
 		for (int i = 0; i < _displayList.Count; i++)

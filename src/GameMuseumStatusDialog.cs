@@ -184,7 +184,7 @@ public class GameMuseumStatusDialog : GameFrameDialog
     /// </summary>
     protected void UpdateCloseBtn(float closeBtnPosY)
     {
-		ClassEx.LocalPositionY(_closeBtn.transform,closeBtnPosY);
+		_closeBtn.transform.LocalPositionY(closeBtnPosY);
 
 		Vector2 s=_frameRdr.size;
 		// Frame height follows the close button: at -149 the frame is 181 high, 32 units of margin
@@ -226,8 +226,8 @@ public class GameMuseumStatusDialog : GameFrameDialog
 		_cleaner6Part.UpdateView(isAnim);
 
 		// With four or more floors the list is moved up from -3 to -22 to fit.
-		if(_cleaner4Part.IsRelease){ ClassEx.LocalPositionY(_cleanerTabContents.transform,-22); }
-		else{ ClassEx.LocalPositionY(_cleanerTabContents.transform,-3); }
+		if(_cleaner4Part.IsRelease){ _cleanerTabContents.transform.LocalPositionY(-22); }
+		else{ _cleanerTabContents.transform.LocalPositionY(-3); }
 
 		// 各床H+ステータスパーツ底辺位置
 		float posY=-149;

@@ -180,7 +180,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 
 	public void ClearTw()
 	{
-		DOTweenEx.Clear(_tw, false);
+		_tw.Clear(false);
 		_tw = null;
 	}
 
@@ -1169,7 +1169,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 	protected Action<bool> _lastMoveAct = null;
 	public void RunMove(Vector2Int goalTile, bool isRun, Action<bool> onComplete)
 	{
-		DOTweenEx.Clear(_moveTw, false);
+		_moveTw.Clear(false);
 		// A pending invite takes over at the next move request. The move is dropped and its
 		// onComplete is never called, so the pattern chain stops there.
 		if (_isReserveInvite)

@@ -71,7 +71,7 @@ public class GameSelectDialog : GameDialog
 			_btnList[i].Remove();
 		}
 		_btnList.Clear();
-		DOTweenEx.Clear( _updateTw, false );
+		_updateTw.Clear( false );
 		
 		GameMuseumRoom museVw = GameReference.Instance.Museum.Current;
 		List<GameDisplay> dispList = museVw.DisplayList;
@@ -126,7 +126,7 @@ public class GameSelectDialog : GameDialog
 	{
 		DataManager dtMgr = DataManager.Instance;
 		
-		DOTweenEx.Clear( _updateTw, false );
+		_updateTw.Clear( false );
 		if( isAnim ){
 			for( int i=0; i<_btnList.Count; i++ ){
 				_btnList[i].Hide( true );
@@ -157,7 +157,7 @@ public class GameSelectDialog : GameDialog
 	
 	protected void ShowUIContents (bool isAnim)
 	{
-		DOTweenEx.Clear( _closeTw, false );
+		_closeTw.Clear( false );
 		
 		_closeContents.Show( false );
 		_closeBtn.BtnControllable = false;
@@ -173,7 +173,7 @@ public class GameSelectDialog : GameDialog
 	}
 	protected void HideUIContents (bool isAnim)
 	{
-		DOTweenEx.Clear( _closeTw, false );
+		_closeTw.Clear( false );
 		
 		_closeBtn.BtnControllable = false;
 		if( isAnim ){
@@ -224,7 +224,7 @@ public class GameSelectDialog : GameDialog
 	
 	public void StartSelect ()
 	{
-		DOTweenEx.Clear( _selectTw, false );
+		_selectTw.Clear( false );
 		
 		List<GameDisplay> dispList = GameReference.Instance.Museum.Current.DisplayList;
 		Transform dispCont = _displayContainer;
@@ -275,7 +275,7 @@ public class GameSelectDialog : GameDialog
 		
 		
 		
-		DOTweenEx.Clear( _updateTw, false );
+		_updateTw.Clear( false );
 		
 		
 		_updateRdr.Hide( false );

@@ -23,7 +23,7 @@ public class GameStairsCover : ObjectBase
 
 	public void FadeIn (float dur, System.Action onComp = null)
 	{
-		DOTweenEx.Clear( _tw, false );
+		_tw.Clear( false );
 		Show( false );
 		// Turned 180 degrees on the way in, so the same sweep runs in the opposite visual
 		// direction.
@@ -35,7 +35,7 @@ public class GameStairsCover : ObjectBase
 	}
 	public void FadeOut (float dur, System.Action onComp = null)
 	{
-		DOTweenEx.Clear( _tw, false );
+		_tw.Clear( false );
 		Show( false );
 		transform.rotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, 0.0f));
 		transform.LocalPositionY( 400.0f );
