@@ -9,10 +9,7 @@ public class GameBus : ObjectBase
     protected Animator _anim;
     public override bool Init()
     {
-        if (base.Init())
-        {
-        }
-        else
+        if (!base.Init())
         {
             return false;
         }

@@ -62,10 +62,7 @@ public class GameCleaner : ObjectBase, IMuseumOrder
     }
     public override bool Init()
     {
-        if (base.Init())
-        {
-        }
-        else
+        if (!base.Init())
         {
             return false;
         }
