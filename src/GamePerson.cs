@@ -195,8 +195,8 @@ public class GamePerson : ObjectBase, IMuseumOrder
 		Dictionary<FossilId, int> chargePerDic;
 		Dictionary<FossilGroup, int> groupPerDic;
 		PersonMaster.GetChargePercentDic(this, out chargePerDic, out groupPerDic);
-		List<int> dispList3 = PersonMaster.GetDispPerList(this);
-		var Func = new System.Func<FossilId, FossilGroup, int> ((fossilId, fossilGrp) =>
+		List<int> dispPerList = PersonMaster.GetDispPerList(this);
+		var getChargePercent = new System.Func<FossilId, FossilGroup, int> ((fossilId, fossilGrp) =>
 		{
 			// 化石が優先
 			if (chargePerDic.ContainsKey(fossilId))
@@ -229,7 +229,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 					_dispEtList.Add(DispEntity.Create(data.Id,
 													  data.RoomId,
 													  data.Own.Target.Id,
-													  Func((FossilId)(data.Own.Target.Id), data.Own.Target.Group)));
+													  getChargePercent((FossilId)(data.Own.Target.Id), data.Own.Target.Group)));
 				}
 			}
 			// その他一般来館者
@@ -241,7 +241,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 					_dispEtList.Add(DispEntity.Create(data.Id,
 													  data.RoomId,
 													  data.Own.Target.Id,
-													  Func((FossilId)(data.Own.Target.Id), data.Own.Target.Group)));
+													  getChargePercent((FossilId)(data.Own.Target.Id), data.Own.Target.Group)));
 				}
 			}
 		}
@@ -255,19 +255,19 @@ public class GamePerson : ObjectBase, IMuseumOrder
 
 		string text = string.Empty;
 		bool isDisp = false;
-		// Each rank i keeps its entry with probability dispList3[i]%. The first failed roll drops
-		// that entry and every lower-ranked one, and any ranks past dispList3's length are cut
+		// Each rank i keeps its entry with probability dispPerList[i]%. The first failed roll drops
+		// that entry and every lower-ranked one, and any ranks past dispPerList's length are cut
 		// too.
 		for (int i = 0; i < _dispEtList.Count; ++i)
 		{
-			if (dispList3.Count <= i)
+			if (dispPerList.Count <= i)
 			{
 				_dispEtList.RemoveRange(i, _dispEtList.Count - i);
 				break; ;
 			}
 
 			var et = _dispEtList[i];
-			var per = dispList3[i];
+			var per = dispPerList[i];
 			if (per < Utils.GetRandom(1, 100))
 			{
 				_dispEtList.RemoveRange(i, _dispEtList.Count - i);
@@ -362,8 +362,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 
 	protected virtual Vector2Int GetEntranceTilePos(EntranceType type)
 	{
-		var os = JoinedRoom.Parent.GetEntranceTypePos(type);
-		return os;
+		return JoinedRoom.Parent.GetEntranceTypePos(type);
 	}
 
 	public virtual void RunInvate()
@@ -659,9 +658,9 @@ public class GamePerson : ObjectBase, IMuseumOrder
 	protected void RunEntry(EntranceType type, Action onComplete)
 	{
 		var tileCtl = JoinedRoom.Tile;
-		var os = JoinedRoom.Data.IsRoot ? GetEntranceTilePos(type) : JoinedRoom.Parent.GetMoveTilePos(JoinedRoom, MoveCellType.MUSEUM);
+		var startTile = JoinedRoom.Data.IsRoot ? GetEntranceTilePos(type) : JoinedRoom.Parent.GetMoveTilePos(JoinedRoom, MoveCellType.MUSEUM);
 		// The middle column is random, 13 to 18, so visitors spread out. The row then goes to 27.
-		var middleTile = new Vector2Int(Utils.GetRandom(13, 18), os.y);
+		var middleTile = new Vector2Int(Utils.GetRandom(13, 18), startTile.y);
 		var middleTile2 = new Vector2Int(middleTile.x, 27);
 		if (type == EntranceType.MANUAL)
 		{
@@ -670,13 +669,13 @@ public class GamePerson : ObjectBase, IMuseumOrder
 		}
 		else
 		{
-			transform.localPosition = WorldToLocalPos(tileCtl.TileToWorldPos(os) + _offsetPos);
-			_lastTilePos = os;
+			transform.localPosition = WorldToLocalPos(tileCtl.TileToWorldPos(startTile) + _offsetPos);
+			_lastTilePos = startTile;
 		}
 		switch (type)
 		{
 			case EntranceType.BUS:
-				var busTile = new Vector2Int(os.x, os.y + 2);
+				var busTile = new Vector2Int(startTile.x, startTile.y + 2);
 				middleTile.y = busTile.y;
 				RunMove(busTile, false, (isSuccess0) =>
 				{
@@ -1022,18 +1021,18 @@ public class GamePerson : ObjectBase, IMuseumOrder
 		// The display is dequeued before the path check, so a display that cannot be reached is
 		// skipped rather than retried.
 		_dispEtList.RemoveAt(0);
-		var finder = JoinedRoom.GetDisplayRelayEt(transform.position, dispEt.Id, this.IsBus);
+		var standEt = JoinedRoom.GetDisplayRelayEt(transform.position, dispEt.Id, this.IsBus);
 		// 到達可能な陳列物が見つからなかったら移動終了
-		if (finder != null)
+		if (standEt != null)
 		{
-			var goal = finder.CellPosition;
+			var goal = standEt.CellPosition;
 			// Bus visitors never claim a stand, which lets several share one and keeps the release
 			// code from freeing stands they did not take.
 			if (!this.IsBus)
 			{
-				finder.IsPerson = true;
+				standEt.IsPerson = true;
 			}
-			_lastStandEt = finder;
+			_lastStandEt = standEt;
 			RunMove(goal, isRun, (isSuccess) =>
 			{
 				if (isSuccess)
@@ -1041,16 +1040,16 @@ public class GamePerson : ObjectBase, IMuseumOrder
 					UpdateDirection(PersonDirection.UP, PersonStatus.KEEP);
 					var data = _lastStandEt.Display.Data;
 					int per = 0;
-					int bae = 10;
+					int chargeBase = 10;
 					if (data != null && data.Own != null && data.Own.Target != null)
 					{
 						// Interest is the fossil's OwnPercent plus this visitor's charge percent,
 						// clamped at 0. Without owned data the defaults give base 10 at 0%, which
 						// shows no emote and pays nothing.
 						per = Mathf.Max(data.Own.Target.OwnPercent.Value + dispEt.ChargePercent, 0);
-						bae = data.Own.Target.ChargeBase;
+						chargeBase = data.Own.Target.ChargeBase;
 					}
-					RunEmote(bae, per, compAct);
+					RunEmote(chargeBase, per, compAct);
 					if (OnDisplay != null)
 					{
 						OnDisplay(this, data);
@@ -1361,7 +1360,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 		{
 			// Reads _lastStandEt when the emote ends, so the stand set in RunMoveDisplay must not
 			// be replaced while the emote plays.
-			var darg = _lastStandEt.Display;
+			var disp = _lastStandEt.Display;
 
 			var posV2 = (Vector2)transform.localPosition;
 			// さすがにベースチャージの景品でマイナスはない
@@ -1372,10 +1371,10 @@ public class GamePerson : ObjectBase, IMuseumOrder
 			// payout clears the flag to NONE, so each flag pays once.
 			if (IsDoctor)
 			{
-				if (darg != null)
+				if (disp != null)
 				{
-					if (darg.Data.Own == null ||
-						darg.Data.Own.Info.Type != InformationType.UPDATE)
+					if (disp.Data.Own == null ||
+						disp.Data.Own.Info.Type != InformationType.UPDATE)
 					{
 						isPosInvite = false;
 					}
@@ -1387,7 +1386,7 @@ public class GamePerson : ObjectBase, IMuseumOrder
 
 				if (isPosInvite)
 				{
-					darg.Data.Own.Info.Type = InformationType.NONE;
+					disp.Data.Own.Info.Type = InformationType.NONE;
 				}
 			}
 			if (isPosInvite)
@@ -1413,14 +1412,14 @@ public class GamePerson : ObjectBase, IMuseumOrder
 					{
 						gold = Mathf.FloorToInt(gold * 1.5f);
 					}
-					var gs = JoinedRoom.CreateGold(gold,
-												   moneyType,
-												   posV2 + SC.Vec2Y(12),
-												   isPlay,
-												   0);
+					var money = JoinedRoom.CreateGold(gold,
+													  moneyType,
+													  posV2 + SC.Vec2Y(12),
+													  isPlay,
+													  0);
 					if(IsAnimal)
 					{
-						var moneyBag = gs as GameMoneyBag;
+						var moneyBag = money as GameMoneyBag;
 						switch (Type)
 						{
 							case PersonType.DOG:
@@ -1431,17 +1430,17 @@ public class GamePerson : ObjectBase, IMuseumOrder
 								break;
 						}
 					}
-					if (darg != null)
+					if (disp != null)
 					{
-						darg.JoinGold(gs);
+						disp.JoinGold(money);
 					}
 
 					// Only coins from non-bus visitors feed the Cpm tally; money bags and bus
 					// visitors are left out.
-					if (gs.Type == MoneyType.COIN &&
+					if (money.Type == MoneyType.COIN &&
 						!IsBus)
 					{
-						DataManager.Instance.Game.Cpm.Add(gs.Gold);
+						DataManager.Instance.Game.Cpm.Add(money.Gold);
 					}
 				}
 			}
