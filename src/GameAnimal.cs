@@ -11,10 +11,10 @@ public class GameAnimal : GamePerson
     public static GameAnimal Create(PersonType type, int id, Transform parent)
     {
         GameObject gObj = Instantiate(GameResource.Instance.AnimalPrefab, parent);
-        GameAnimal ctr = gObj.GetComponent<GameAnimal>();
-        ctr.Init(type, id);
+        GameAnimal ctl = gObj.GetComponent<GameAnimal>();
+        ctl.Init(type, id);
 
-        return ctr;
+        return ctl;
     }
 
     public override bool Init()

@@ -52,9 +52,9 @@ public class GameCleaner : ObjectBase, IMuseumOrder
     public CleanerData Data { get; protected set; }
     public static GameCleaner Create(CleanerData dt, Transform parent)
     {
-        GameObject gmj = UnityEngine.Object.Instantiate(GameResource.Instance.CleanerPrefab, parent);
+        GameObject obj = UnityEngine.Object.Instantiate(GameResource.Instance.CleanerPrefab, parent);
 
-        GameCleaner comp = gmj.GetComponent<GameCleaner>();
+        GameCleaner comp = obj.GetComponent<GameCleaner>();
 
         comp.Data = dt;
         comp.Init();
@@ -164,10 +164,10 @@ public class GameCleaner : ObjectBase, IMuseumOrder
             Sorting.AddOrder(JoinedRoom.BaseOrder + 8000);
 
             float dur = 2;
-            Vector2 wk = transform.localPosition;
+            Vector2 pos = transform.localPosition;
             // Starts 12 units up and drops down over 2 s; cleaning begins only on landing.
-            transform.LocalPositionY(wk.y + 12);
-            transform.DOLocalMoveY(wk.y, dur).OnComplete(() =>
+            transform.LocalPositionY(pos.y + 12);
+            transform.DOLocalMoveY(pos.y, dur).OnComplete(() =>
             {
                 RunClean();
             });
@@ -193,12 +193,12 @@ public class GameCleaner : ObjectBase, IMuseumOrder
     protected void OnRunClean()
     {
         bool isForceRefresh = false;
-        int levelPri = this.Data.Level.Value;
+        int dataLevel = this.Data.Level.Value;
         // Stats reload only when the level in the data changes. Level starts at 0, so the first
         // run always loads them.
-        if (Level != levelPri)
+        if (Level != dataLevel)
         {
-            Level = levelPri;
+            Level = dataLevel;
             CleanerMaster.SetData(Level, out _speedRate, out _cleanDur, out _isReturn, out _restCntMax, out RestEnable, out LostEnable);
             _restCnt = _restCntMax;
 
