@@ -25,18 +25,18 @@ public class GameLevelCleanerPart : GameLevelPart
 
 	
 	public override void OnLevelup(WorldButton btn){
-		GameMuseumRoom gmuRoom = GameReference.Instance.Museum.GetRoom(_lvDt.Id);
+		GameMuseumRoom room = GameReference.Instance.Museum.GetRoom(_lvDt.Id);
 		// Captured before the base level-up so a first-time cleaner unlock can be told apart from
 		// a plain level increase.
-		bool prevIsCleaner = gmuRoom.IsCleaner;
+		bool prevIsCleaner = room.IsCleaner;
 		base.OnLevelup(btn);
 		
-		gmuRoom.UpdateCleaner(true);
+		room.UpdateCleaner(true);
 		// Only the transition from no cleaner to cleaner closes the status dialog and moves the
 		// room; later level-ups skip this.
-		if(!prevIsCleaner && gmuRoom.IsCleaner){
+		if(!prevIsCleaner && room.IsCleaner){
 			GameReference.Instance.MuseumStatusDialog.Hide(false);
-			gmuRoom.Parent.MoveRoom(gmuRoom, true);
+			room.Parent.MoveRoom(room, true);
 		}
 	}
 

@@ -120,7 +120,7 @@ public class GameLevelPart : ObjectBase
 	}
 	
 	public virtual void OnLevelup(WorldButton btn){
-		DataManager	dmg		= DataManager.Instance;
+		DataManager	dataMgr		= DataManager.Instance;
 
 		// Blocks repeat taps and view refreshes until the delayed call below finishes or the
 		// level-up fails.
@@ -131,7 +131,7 @@ public class GameLevelPart : ObjectBase
 		// Value is read before and after Levelup so the balloon can animate from old to new.
 		int	prevVal	= OnGetValue();
 		if(_lvDt.Levelup()){
-			dmg.Save(DataType.BASE);
+			dataMgr.Save(DataType.BASE);
 		} else {
 			// A failed level-up only beeps and restores the button; nothing is saved.
 			btn.SoundStatus				= ButtonSoundStatus.BEEP;

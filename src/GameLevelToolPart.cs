@@ -44,15 +44,15 @@ public class GameLevelToolPart : GameLevelPart
 	public override void UpdateView(bool isAnim){
 		base.UpdateView(isAnim);
 		
-		DataManager		dmg	= DataManager.Instance;
-		OwnData<ToolData>	tlOwnDt	= dmg.Tool.Default;
+		DataManager		dataMgr	= DataManager.Instance;
+		OwnData<ToolData>	tlOwnDt	= dataMgr.Tool.Default;
 		
 		_ptnTw.Clear(false);
 		_patternRdr.Renderer.DestroySprite();
 		// Sprite name is built from the tool id and its pattern, e.g. id 2 and pattern 1 give
 		// "tool_pattern_2_1".
-		string	name1	= string.Format("tool_pattern_{0}_{1}", tlOwnDt.Target.Id, tlOwnDt.Target.ImgPattern);
-		_patternRdr.Renderer.sprite	= GameResource.Instance.UIAtlas.GetSprite(name1);
+		string	patternName	= string.Format("tool_pattern_{0}_{1}", tlOwnDt.Target.Id, tlOwnDt.Target.ImgPattern);
+		_patternRdr.Renderer.sprite	= GameResource.Instance.UIAtlas.GetSprite(patternName);
 		_ptnTw	=
 		DOVirtual.
 			DelayedCall(1.0f, delegate{
@@ -70,12 +70,12 @@ public class GameLevelToolPart : GameLevelPart
 		if(dmgList != null && 3 <= dmgList.Count){
 			// First digit is always 1; the others clamp damage to at most 1, e.g. damages 5,0,3
 			// give "tool_pattern_unit_101".
-			string	name2	= string.Format("tool_pattern_unit_{0}{1}{2}", 1, Mathf.Min(dmgList[1], 1), Mathf.Min(dmgList[2], 1));
+			string	unitName	= string.Format("tool_pattern_unit_{0}{1}{2}", 1, Mathf.Min(dmgList[1], 1), Mathf.Min(dmgList[2], 1));
 			_dmgRdr.DestroySprites();
-			_dmgRdr.Renderer.sprite	= GameResource.Instance.UIAtlas.GetSprite(name2);
+			_dmgRdr.Renderer.sprite	= GameResource.Instance.UIAtlas.GetSprite(unitName);
 			{
 				int	idx					= 0;
-				List<WorldText>	tdList	= new List<WorldText>()
+				List<WorldText>	txtList	= new List<WorldText>()
 				{
 					_dmg1Txt, _dmg2Txt, _dmg3Txt,
 				};
@@ -83,13 +83,13 @@ public class GameLevelToolPart : GameLevelPart
 				// Only positive damages fill text slots, packed from the first slot, so zeros
 				// leave later slots empty.
 				int	val	= dmgList[0];
-				if(0 < val){ tdList[idx++].Text = NormarizeValue(val.ToString()); }
+				if(0 < val){ txtList[idx++].Text = NormarizeValue(val.ToString()); }
 
 				val		= dmgList[1];
-				if(0 < val){ tdList[idx++].Text = NormarizeValue(val.ToString()); }
+				if(0 < val){ txtList[idx++].Text = NormarizeValue(val.ToString()); }
 				
 				val		= dmgList[2];
-				if(0 < val){ tdList[idx++].Text = NormarizeValue(val.ToString()); }
+				if(0 < val){ txtList[idx++].Text = NormarizeValue(val.ToString()); }
 			}
 		}
 	}
