@@ -88,7 +88,7 @@ public class GameMakeDialog: GameFrameDialog
         }
         
         var data = DataManager.Instance;
-        var mu = GameReference.Instance.Museum;
+        var museum = GameReference.Instance.Museum;
         // Locks the button first so a second tap cannot spend twice; it is unlocked again only
         // when payment fails.
         _okBtn.BtnControllable = false;
@@ -104,7 +104,7 @@ public class GameMakeDialog: GameFrameDialog
                 if (_dt.StandAmount.Use())//マネーセーフ
                 {
                     //ムーブ
-                    mu.UpdateMoveType(MuseumMoveType.MANUAL, MuseumMoveLock.MAKE);
+                    museum.UpdateMoveType(MuseumMoveType.MANUAL, MuseumMoveLock.MAKE);
                     
                     //マーチャン表示開始
                     _dt.MakeStand();
@@ -124,7 +124,7 @@ public class GameMakeDialog: GameFrameDialog
                     }
 
                     //ガワコントローラー
-                    var display = mu.GetDisplay(_dt.Id);
+                    var display = museum.GetDisplay(_dt.Id);
                     if (display != null)
                     {
                         display.Stand.Controllable = false;
@@ -135,16 +135,16 @@ public class GameMakeDialog: GameFrameDialog
                     DOVirtual.DelayedCall(1.0f, () =>
                     {
                         //フロア移動が必要か
-                        var curRoomId = mu.Current.Id;
+                        var curRoomId = museum.Current.Id;
                         var nextTargetRoomId = _dt.RoomId;
                         if (curRoomId != nextTargetRoomId)
                         {
                             //おくが最新なのでコンテンツの影響を消す
-                            mu.Current.UpdateDisplay(mu.Current.NewestDisplay.DisplayId);
-                            mu.MoveRoom(mu.GetRoom(nextTargetRoomId));
+                            museum.Current.UpdateDisplay(museum.Current.NewestDisplay.DisplayId);
+                            museum.MoveRoom(museum.GetRoom(nextTargetRoomId));
                         }
 
-                        mu.Current.UpdateDisplay(_dt.Id);
+                        museum.Current.UpdateDisplay(_dt.Id);
                     });
                     
                     //終了

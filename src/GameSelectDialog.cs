@@ -73,9 +73,9 @@ public class GameSelectDialog : GameDialog
 		_btnList.Clear();
 		_updateTw.Clear( false );
 		
-		GameMuseumRoom museVw = GameReference.Instance.Museum.Current;
-		List<GameDisplay> dispList = museVw.DisplayList;
-		List<GamePartition> partList = museVw.PartitionList;
+		GameMuseumRoom room = GameReference.Instance.Museum.Current;
+		List<GameDisplay> dispList = room.DisplayList;
+		List<GamePartition> partList = room.PartitionList;
 		
 		for( int i=0; i<dispList.Count; i++ ){
 			GameSelectButton btn = GameSelectButton.Create( _btnContainer );
@@ -105,7 +105,7 @@ public class GameSelectDialog : GameDialog
 		
 		_btnSorting.InitList( true );
 		// Keeps the buttons drawn above the room, whose order starts at BaseOrder.
-		_btnSorting.AddOrder( museVw.BaseOrder + 8000 );
+		_btnSorting.AddOrder( room.BaseOrder + 8000 );
 		
 		
 		UpdateView();
