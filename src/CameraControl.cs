@@ -140,12 +140,12 @@ public class CameraControl : MonoBehaviour
             pos.y = _state == CameraState.DEFAULT ? 0f : POS_Y_UP;
             pos.y += OffsetPosY;
             transform.localPosition = pos;
-            var s = DOTween.Sequence();
-            s.Append(transform.DOLocalMoveY(Utils.DotToUnit(4f), 0.04f).SetRelative());
-            s.Append(transform.DOLocalMoveY(Utils.DotToUnit(-6f), 0.08f).SetRelative());
-            s.Append(transform.DOLocalMoveY(Utils.DotToUnit(2f), 0.03f).SetRelative());
+            var seq = DOTween.Sequence();
+            seq.Append(transform.DOLocalMoveY(Utils.DotToUnit(4f), 0.04f).SetRelative());
+            seq.Append(transform.DOLocalMoveY(Utils.DotToUnit(-6f), 0.08f).SetRelative());
+            seq.Append(transform.DOLocalMoveY(Utils.DotToUnit(2f), 0.03f).SetRelative());
 
-            _tw = s;
+            _tw = seq;
         }
     }
     #endregion

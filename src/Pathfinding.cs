@@ -154,18 +154,18 @@ public class Pathfinding
             {
                 // Cells keep template coordinates in x and y even though they are indexed from
                 // zero inside the window; Route compares those template coordinates.
-                var i = new Vector2Int(min.x + x, min.y + y);
-                var origin = TempleteCells[i.x, i.y];
-                var isWall = (TempleteCells != null && i.x < TempleteCells.GetLength(0) && i.y < TempleteCells.GetLength(1)) ? TempleteCells[i.x, i.y].IsWall : false;
-                var cell = PathfindingCell.Create(i.x, i.y, isWall, origin.Tag);
+                var cellPos = new Vector2Int(min.x + x, min.y + y);
+                var origin = TempleteCells[cellPos.x, cellPos.y];
+                var isWall = (TempleteCells != null && cellPos.x < TempleteCells.GetLength(0) && cellPos.y < TempleteCells.GetLength(1)) ? TempleteCells[cellPos.x, cellPos.y].IsWall : false;
+                var cell = PathfindingCell.Create(cellPos.x, cellPos.y, isWall, origin.Tag);
                 Cells[x, y] = cell;
 
-                if (startCellPos.Equals(i))
+                if (startCellPos.Equals(cellPos))
                 {
                     Cells[x, y].ContentCode = PathfindingContent.Start;
                     _startCellPos = new Vector2Int(x, y);
                 }
-                else if (goalCellPos.Equals(i))
+                else if (goalCellPos.Equals(cellPos))
                 {
                     if (!Cells[x, y].IsWall)
                     {

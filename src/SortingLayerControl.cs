@@ -85,22 +85,22 @@ public class SortingLayerControl : MonoBehaviour {
       var scList = new List<SortingLayerControl>( scArr );
       scList.Sort( ( a, b ) => a.Priority - b.Priority );
 
-      var selfit = false;
+      var isSelfApplied = false;
       for ( var i = 0; i < scList.Count; i++ ) {
         // When self carries a control, its own entry applies its settings, so no extra pass is
         // made.
         if ( scList[i].transform == self ) {
-          selfit = true;
+          isSelfApplied = true;
           break;
         }
       }
 
       for ( var i = 0; i < scList.Count; i++ ) {
-        if ( !selfit && 0 <= scList[i].Priority ) {
+        if ( !isSelfApplied && 0 <= scList[i].Priority ) {
           // プライオリティ0で優先し、自分を処理
           UpdateLayerInner( self, sortingLayer, maskIntr );
           Debug.LogFormat( "SortingLayerControl: {0}(self) ({1})", self.name, 0 );
-          selfit = true;
+          isSelfApplied = true;
         }
 
         UpdateLayerInner( scList[i].transform, scList[i].SortingLayer, scList[i].MaskInteraction );
