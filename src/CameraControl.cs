@@ -137,7 +137,7 @@ public class CameraControl : MonoBehaviour
         {
             ClearTween();
             var pos = transform.localPosition;
-            pos.y = _state == CameraState.DEFAULT ? 0f : POS_Y_UP;
+            pos.y = _state == CameraState.DEFAULT ? POS_Y_DEFAULT : POS_Y_UP;
             pos.y += OffsetPosY;
             transform.localPosition = pos;
             var seq = DOTween.Sequence();

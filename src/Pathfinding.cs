@@ -351,8 +351,8 @@ public class Pathfinding
         while (true)
         {
             var minMove = new Vector2();
-            // 10000 stands for "no neighbour found"; when no valid move exists the walk stops.
-            int steps = 10000;
+            // STEPS_NONE stands for "no neighbour found"; when no valid move exists the walk stops.
+            int steps = PathfindingCell.STEPS_NONE;
             foreach (var move in ValidMoves(x, y))
             {
                 var c = Cells[(int)move.x, (int)move.y].Steps;
@@ -363,7 +363,7 @@ public class Pathfinding
                     minMove.y = move.y;
                 }
             }
-            if (steps != 10000)
+            if (steps != PathfindingCell.STEPS_NONE)
             {
                 Cells[(int)minMove.x, (int)minMove.y].IsPath = true;
                 x = (int)minMove.x;
