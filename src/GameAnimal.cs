@@ -161,7 +161,7 @@ public class GameAnimal : GamePerson
 
                 // The current tile is resynced from the world position because the jump tween
                 // moved the cat.
-                _lastTilePos = tileCtl.WorldToTilePos((Vector2) transform.position);
+                _lastTilePos = tileCtl.WorldToTilePos(transform.position);
                 RunMove(goalTile, false, (isSuccess1) =>
                 {
                     UpdateDirection(dr, PersonStatus.KEEP, false, false);

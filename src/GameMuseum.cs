@@ -577,12 +577,10 @@ public class GameMuseum : ObjectBase
 					UpdateMoveType(MuseumMoveType.AUTO);
 
 					//背景位置再調整
-					var tf = _f2Tf.transform;
-					tf.LocalPositionY(f2TargetPosY);
+					_f2Tf.LocalPositionY(f2TargetPosY);
 
 					var currBounds = Current.RoomBounds;
-					var myTf = this.transform;
-					myTf.LocalPositionY(currBounds.yMin);
+					transform.LocalPositionY(currBounds.yMin);
 					GameReference.Instance.UI.StairsCover.FadeOut(1f);
 					centerAct();
 				});
@@ -1094,8 +1092,6 @@ public class GameMuseum : ObjectBase
 	/** 終了報酬を更新 */
 	public void UpdateRewardClose()
 	{
-		var mgr = DataManager.Instance;
-
 		//放置終了時間チェック
 		NetworkManager.Instance.GetCloseSec((sec) =>
 		{

@@ -31,8 +31,7 @@ public class Pathfinding
     }
     public static Pathfinding Create()
     {
-        var ans = new Pathfinding();
-        return ans;
+        return new Pathfinding();
     }
     /// <summary>
     /// Marks the instance ready only when both template dimensions are above zero; searches refuse
