@@ -146,7 +146,6 @@ public class GameDisplayStatusDialog : GameHorizonDialog
         _dt = dt;
 
         DataManager dm = DataManager.Instance;
-        MuseumData mus = dm.Museum.Current;
         // Marks this display as selected in the museum data; Hide clears it.
         dm.Museum.Current.Display.Selected = _dt;
 

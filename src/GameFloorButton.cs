@@ -52,7 +52,6 @@ public class GameFloorButton : WorldButton
     /// </summary>
     protected override void AnimShow()
     {
-        var FromShadowSize = new Vector2(36, 22);
         var ToShadowSize = new Vector2(6, 6);
 
         // 非表示を作るのをアニメーション無しで作る

@@ -33,8 +33,6 @@ public class GameMakeDialog: GameFrameDialog
         _dt = dt;
         base.Show(isAnim);
         
-        var data = DataManager.Instance;
-        var afterReserveAmount = _dt.StandAmount.Gold;
         var canUseMoney = _dt.StandAmount.CanUse();
         
         //金額

@@ -195,7 +195,6 @@ public class GameMoneyGauge : ObjectBase
     /// </summary>
     protected void RunInfoUpdate()
     {
-		DataManager dataMgr = DataManager.Instance;
 		SpriteRenderer rdr = _moneyBgRdr.Renderer;
 
 		Sequence seq = DOTween.Sequence();

@@ -152,7 +152,6 @@ public class GameMuseumStatusDialog : GameFrameDialog
     /// </summary>
     protected void UpdateSize()
     {
-		float moveY=-149;
     }
 
     /// <summary>

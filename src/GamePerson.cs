@@ -448,7 +448,6 @@ public class GamePerson : ObjectBase, IMuseumOrder
 			return;
 		}
 
-		var refer = GameReference.Instance;
 		_patternIdx++;
 		// When the patterns are used up, the player loops back to the start. Everyone else frees
 		// their stand and exits.
@@ -511,7 +510,6 @@ public class GamePerson : ObjectBase, IMuseumOrder
 		// Vertical up wins over horizontal, and a zero difference keeps the current facing.
 		var diff = endPos - startPos;
 		var direction = PersonDirection.DOWN;
-		Vector3Int pos = Vector3Int.zero;
 
 		if (0 < diff.y)
 		{
@@ -911,7 +909,6 @@ public class GamePerson : ObjectBase, IMuseumOrder
 				// 移動できた場合階層の変更ができる
 				if (isSuccess)
 				{
-					var lastPos = this._lastTilePos;
 					var oldId = JoinedRoom.Id;
 					var nextRoom = GameReference.Instance.Museum.GetRoom(floorId);
 					JoinedRoom.UnjoinPerson(this);
@@ -1081,8 +1078,6 @@ public class GamePerson : ObjectBase, IMuseumOrder
 
 	protected void RunStroll(Action onComplete)
 	{
-		var refer = GameReference.Instance;
-
 		Action compAct = () =>
 		{
 			if (onComplete != null)

@@ -124,8 +124,6 @@ public class GameSelectDialog : GameDialog
 	}
 	public void Hide (bool showTab, bool isAnim)
 	{
-		DataManager dtMgr = DataManager.Instance;
-		
 		_updateTw.Clear( false );
 		if( isAnim ){
 			for( int i=0; i<_btnList.Count; i++ ){
@@ -227,7 +225,6 @@ public class GameSelectDialog : GameDialog
 		_selectTw.Clear( false );
 		
 		List<GameDisplay> dispList = GameReference.Instance.Museum.Current.DisplayList;
-		Transform dispCont = _displayContainer;
 		for( int i=0; i<dispList.Count; i++ ){
 			// Displays move to the Dialog layer so they draw above the half-alpha light mask while
 			// selecting.
@@ -246,7 +243,6 @@ public class GameSelectDialog : GameDialog
 		}
 		
 		List<GameDisplay> dispList = GameReference.Instance.Museum.Current.DisplayList;
-		Transform        dispCont = GameReference.Instance.Museum.Current.DisplayContainer;
 		// Layers are restored only after the mask fades out, so displays do not pop behind it
 		// mid-fade.
 		_selectTw = _lightMask.Renderer.DOFade( 0.0f, 0.2f ).OnComplete( () => {

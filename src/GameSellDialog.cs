@@ -49,8 +49,6 @@ public class GameSellDialog : GameFrameDialog
 	
 	protected void UpdateView (FossilData fossilDt)
 	{
-		DataManager dtMgr = DataManager.Instance;
-		
 		int price = fossilDt.SellPrice;
 		
 		_sellPriceTxt.Text = string.Format( "+{0}", price.ToString() );
