@@ -605,13 +605,13 @@ public class GameMuseumRoom : ObjectBase, ITilePart
 				float time = Utils.GetRandom(10, 50) * 0.1f;
 
 				GameDisplay disp = GetDisplay(list[i].DispId);
-				GameMoney rest = CreateGold(list[i].Amount, (MoneyType)list[i].Type, list[i].LocalPos, false, time);
+				GameMoney money = CreateGold(list[i].Amount, (MoneyType)list[i].Type, list[i].LocalPos, false, time);
 
 				// disp is null for a DispId that this room does not hold; that coin joins no
 				// display, and the coins after it are still restored.
-				if (rest != null && disp != null)
+				if (money != null && disp != null)
 				{
-					disp.JoinGold(rest);
+					disp.JoinGold(money);
 				}
 			}
 		}
