@@ -828,7 +828,7 @@ public class GameBlockGroup : ObjectBase {
     _gauge.UpdateValue(CountLeft);
   }
 
-  #region ultem
+  #region item
 
   public void OnUseMachine1() {
     IsItemRuning = true;
