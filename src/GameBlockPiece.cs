@@ -17,9 +17,9 @@ public class GameBlockPiece : ObjectRenderer
     }
     public static GameBlockPiece Create(Transform parent)
     {
-        GameObject gmj = UnityEngine.Object.Instantiate(GameResource.Instance.BlockPieceprefab, parent);
+        GameObject obj = UnityEngine.Object.Instantiate(GameResource.Instance.BlockPieceprefab, parent);
 
-        GameBlockPiece comp = gmj.GetComponent<GameBlockPiece>();
+        GameBlockPiece comp = obj.GetComponent<GameBlockPiece>();
         return comp;
     }
     protected static List<Sprite> _sprList = new List<Sprite>();
