@@ -12,9 +12,6 @@ public enum BlockPieceDirection
 public class GameBlockPiece : ObjectRenderer
 {
     public BlockPieceDirection Direction;
-    public GameBlockPiece()
-    {
-    }
     public static GameBlockPiece Create(Transform parent)
     {
         GameObject obj = UnityEngine.Object.Instantiate(GameResource.Instance.BlockPieceprefab, parent);
