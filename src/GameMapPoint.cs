@@ -67,10 +67,10 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(ReleaseType != MapPointReleaseType.FOSSIL){ return false; }
 		if(fossilId != _releaseFossilId){ return false; }
 		
-		CollectionData	fslDt	=
+		CollectionData	collDt	=
 			DataManager.Instance.Collection.GetById(_releaseFossilId);
-		if(fslDt == null){ return false; }
-		if(!fslDt.Target.IsComplete){ return false; }
+		if(collDt == null){ return false; }
+		if(!collDt.Target.IsComplete){ return false; }
 		
 		return true;
 	}
@@ -79,15 +79,15 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(ReleaseType != MapPointReleaseType.DISPLAY){ return false; }
 		if(dispId != _releaseDispId){ return false; }
 		
-		GameDisplay	gdDsp	=
+		GameDisplay	disp	=
 			GameReference.Instance.Museum.GetDisplay(_releaseDispId);
-		if(gdDsp == null || !gdDsp.Data.IsRelease){ return false; }
+		if(disp == null || !disp.Data.IsRelease){ return false; }
 
 		return true;
 	}
 
 	public bool CanShow(StandType standType){
-		DataManager	dmg		= DataManager.Instance;
+		DataManager	dtMgr	= DataManager.Instance;
 		// TYPE_ALL skips the stand-type filter.
 		if(standType != StandType.TYPE_ALL && StandType != standType){ return false; }
 		
@@ -99,8 +99,8 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 				if(!CanReleaseByFossilId(_releaseFossilId)){ return false; }
 				break;
 			case MapPointReleaseType.PIECE:
-				CollectionData	fslDt	= dmg.Collection.GetById(_fossilId);
-				if(fslDt == null || !fslDt.IsRelease){ return false; }
+				CollectionData	collDt	= dtMgr.Collection.GetById(_fossilId);
+				if(collDt == null || !collDt.IsRelease){ return false; }
 				break;
 			default: break;
 		}
@@ -114,7 +114,6 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 	public void Show(StandType standType, bool isAnim, bool isLight, bool isForce){
 		// A point made untappable is also never shown again by this call.
 		if(!Controllable){ return; }
-		DataManager	dmg		= DataManager.Instance;
 		if(!isForce && !CanShow(standType)){ return; }
 		
 		base.Show(isAnim);
@@ -170,8 +169,8 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 				break;
 		}
 			
-		DataManager		dmg			= DataManager.Instance;
-		CollectionData	collDt		= dmg.Collection.GetById(_fossilId);
+		DataManager		dtMgr		= DataManager.Instance;
+		CollectionData	collDt		= dtMgr.Collection.GetById(_fossilId);
 		if(collDt != null){
 			_nameTxt.UpdateText(collDt.Target.NameRaw, collDt.Target.NamePercent);
 			// The NEW badge shows until at least one part of the fossil is owned.
@@ -193,8 +192,8 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		// Taps are ignored while the current map display already has an owner.
 		if(mapDt.Own != null){ return; }
 		
-		GameReference	gir	= GameReference.Instance;
-		gir.DigDialog.ShowSelect(gir.MapDialog.Data, _fossilId, true);
+		GameReference	gameRef	= GameReference.Instance;
+		gameRef.DigDialog.ShowSelect(gameRef.MapDialog.Data, _fossilId, true);
 		
 		Singleton<SoundManager>.Instance.PlaySound(SoundType.Select, false);
 		OSManager.Instance.RunFeedback(FeedbackType.Light);
