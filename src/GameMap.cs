@@ -32,8 +32,8 @@ public class GameMap : ObjectBase
 	public override bool Init(){
 		if(!base.Init()){ return false; }
 
-		GameMapPoint[]	list2		= GetComponentsInChildren<GameMapPoint>(true);
-		_pointList.AddRange(list2);
+		GameMapPoint[]	points		= GetComponentsInChildren<GameMapPoint>(true);
+		_pointList.AddRange(points);
 		// Points are ordered by stand type, then fossil id; this order sets the order in which
 		// they appear.
 		_pointList.Sort((a, b)=>{
@@ -53,9 +53,9 @@ public class GameMap : ObjectBase
 		// off-type points.
 		Sorting.UpdateLayer(SortingLayerName.MapDialog, MaskInteraction.VisibleInsideMask);
 		for(int i = 0;i < _pointList.Count;i++){
-			GameMapPoint	gmp		= _pointList[i];
-			gmp.Controllable	= true;
-			ClassEx.Alpha(gmp.Point.Renderer, 1.0f);
+			GameMapPoint	point		= _pointList[i];
+			point.Controllable	= true;
+			ClassEx.Alpha(point.Point.Renderer, 1.0f);
 		}
 	}
 	
@@ -84,13 +84,13 @@ public class GameMap : ObjectBase
 		
 		int	cnt	= 0;
 		for(int i = 0;i < _pointList.Count;i++){
-			GameMapPoint	gmp		= _pointList[i];
-			gmp.Sorting.UpdateLayer(SortingLayerName.MapDialog, MaskInteraction.VisibleInsideMask);
-			gmp.Hide(false);
-			if(gmp.CanShow(type)){
+			GameMapPoint	point		= _pointList[i];
+			point.Sorting.UpdateLayer(SortingLayerName.MapDialog, MaskInteraction.VisibleInsideMask);
+			point.Hide(false);
+			if(point.CanShow(type)){
 				// Shown points appear 0.1 s apart after the base delay, e.g. the third one at 0.2
 				// + 0.3 = 0.5 s.
-				showPoint(gmp, (0.1f * cnt) + delay);
+				showPoint(point, (0.1f * cnt) + delay);
 				cnt++;
 			}
 		}
@@ -111,40 +111,39 @@ public class GameMap : ObjectBase
 
 	public bool ShowReleaseByFossilId(StandType type, int targetFossilId, bool isAnim, bool isControlable, bool isShowUpdate, bool isForce){
 		List<GameMapPoint>	newList	= new List<GameMapPoint>();
-		DataManager	dmg		= DataManager.Instance;
+		DataManager	dtMgr		= DataManager.Instance;
 		int				cnt		= 0;
 		for(int i = 0;i < _pointList.Count;i++){
-			GameMapPoint	gmp	= _pointList[i];
+			GameMapPoint	point	= _pointList[i];
 			// cnt counts every showable point, including ones that do not match the release, to
 			// time the release after the ShowPoints sequence.
-			if(gmp.CanShow(type)){
+			if(point.CanShow(type)){
 				cnt++;
 			}
-			if(!gmp.CanReleaseByFossilId(targetFossilId)){ continue; }
+			if(!point.CanReleaseByFossilId(targetFossilId)){ continue; }
 
-			CollectionData	collDt	= dmg.Collection.GetById(gmp.FossilId);
+			CollectionData	collDt	= dtMgr.Collection.GetById(point.FossilId);
 			// Only points whose fossil has no parts yet are treated as new releases.
 			if(collDt == null || collDt.Target.PartCnt.Value <= 0){
-				gmp.Controllable	= false;
-				newList.Add(gmp);
+				point.Controllable	= false;
+				newList.Add(point);
 			}
 		}
 		return ShowReleaseInner(type, newList, cnt, isControlable, isShowUpdate, isForce);
 	}
 	public bool ShowReleaseByDispId(StandType type, int targetDispId, bool isAnim, bool isControlable, bool isShowUpdate, bool isForce){
 		List<GameMapPoint>	newList	= new List<GameMapPoint>();
-		DataManager	dmg		= DataManager.Instance;
 		int				cnt		= 0;
 		for(int i = 0;i < _pointList.Count;i++){
-			GameMapPoint	gmp	= _pointList[i];
-			if(gmp.CanShow(type)){
+			GameMapPoint	point	= _pointList[i];
+			if(point.CanShow(type)){
 				cnt++;
 			}
-			if(!gmp.CanReleaseByDispId(targetDispId)){ continue; }
+			if(!point.CanReleaseByDispId(targetDispId)){ continue; }
 
 			// Newly released points stay untappable until their delayed appearance.
-			gmp.Controllable	= false;
-			newList.Add(gmp);
+			point.Controllable	= false;
+			newList.Add(point);
 		}
 		return ShowReleaseInner(type, newList, cnt, isControlable, isShowUpdate, isForce);
 	}
@@ -156,20 +155,20 @@ public class GameMap : ObjectBase
 		DOVirtual.
 			DelayedCall(0.1f * showCnt + 0.3f + 0.5f, delegate{
 				for(int i = 0;i < pointList.Count;i++){
-					GameMapPoint	gmp		= pointList[i];
+					GameMapPoint	point		= pointList[i];
 					DOVirtual.
 						DelayedCall(0.1f * i, delegate{
 							// Controllable must be true first, because Show returns early when it
 							// is false.
-							gmp.Controllable	= true;
-							gmp.Show(StandType.TYPE_ALL, true, true, true);
+							point.Controllable	= true;
+							point.Show(StandType.TYPE_ALL, true, true, true);
 							// Points of another stand type show dimmed to 0.6 alpha and cannot be
 							// tapped.
-							if(type != gmp.StandType){
-								ClassEx.Alpha(gmp.Point.Renderer, 0.6f);
-								gmp.Controllable	= false;
+							if(type != point.StandType){
+								ClassEx.Alpha(point.Point.Renderer, 0.6f);
+								point.Controllable	= false;
 							} else if(!isControlable){
-								gmp.Controllable	= false;
+								point.Controllable	= false;
 							}
 						}, true);
 				}
