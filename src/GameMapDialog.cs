@@ -173,13 +173,13 @@ public class GameMapDialog : GameHorizonDialog
 			if(isTab){ ShowTabUI(type,false); }
 		}
 
-		GameDisplay anim=GameReference.Instance.Museum.GetDisplay((int)DisplayId.MUSEUM_UPDATE);
+		GameDisplay updateDisp=GameReference.Instance.Museum.GetDisplay((int)DisplayId.MUSEUM_UPDATE);
 		// The update banner is reset offscreen every time, so a banner from an earlier showing
 		// does not stay visible.
 		if(_updateAnim!=null){ ClassEx.LocalPositionY(_updateAnim.transform,-170); }
 
 		// Waits until the open animation has ended plus 0.5 s before playing the banner.
-		if(isShowUpdate && anim!=null && anim.Data.IsRelease){ DOVirtual.DelayedCall(ShowDuration+0.5f,()=>{ ShowUpdateAnim(); }); }
+		if(isShowUpdate && updateDisp!=null && updateDisp.Data.IsRelease){ DOVirtual.DelayedCall(ShowDuration+0.5f,()=>{ ShowUpdateAnim(); }); }
 
 		UpdateSend(false);
 	}
@@ -485,13 +485,13 @@ public class GameMapDialog : GameHorizonDialog
 				if(isAnim){ btn.transform.DOLocalMoveX(x,0.5f); }
 				else{ ClassEx.LocalPositionX(btn.transform,x); }
 			};
-		System.Action<WorldButton,float> FadeOutAct=(btn,_posX)=>
+		System.Action<WorldButton,float> FadeOutAct=(btn,x)=>
 			{
 				btn.Hide(false);
 				btn.BtnControllable=false;
 
-				if(isAnim){ btn.transform.DOLocalMoveX(_posX,0.5f); }
-				else{ ClassEx.LocalPositionX(btn.transform,_posX); }
+				if(isAnim){ btn.transform.DOLocalMoveX(x,0.5f); }
+				else{ ClassEx.LocalPositionX(btn.transform,x); }
 			};
 
 		// 前のマップは存在している場合、移動表示
