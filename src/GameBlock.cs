@@ -92,7 +92,7 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
     }
 
     protected void OnDestroy() {
-        ClassEx.DestroySprite(Renderer);
+        Renderer.DestroySprite();
     }
 
     protected void UpdateTexture(int life) {
@@ -106,7 +106,7 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
         }
 
         // Texture
-        ClassEx.DestroySprite(Renderer);
+        Renderer.DestroySprite();
 
         var patName = string.Empty;
         switch (_id) {

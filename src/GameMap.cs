@@ -55,7 +55,7 @@ public class GameMap : ObjectBase
 		for(int i = 0;i < _pointList.Count;i++){
 			GameMapPoint	point		= _pointList[i];
 			point.Controllable	= true;
-			ClassEx.Alpha(point.Point.Renderer, 1.0f);
+			point.Point.Renderer.Alpha(1.0f);
 		}
 	}
 	
@@ -68,7 +68,7 @@ public class GameMap : ObjectBase
 
 	public void ShowPoints(StandType type, bool isControlable, float delay = 0.3f){
 		// Pending appear tweens from an earlier call are cleared so points do not pop in twice.
-		DOTweenEx.Clear(_pointTwList, false);
+		_pointTwList.Clear(false);
 		_pointTwList.Clear();
 		
 		System.Action<GameMapPoint, float>	showPoint	= delegate(GameMapPoint ctl, float delay2){
@@ -165,7 +165,7 @@ public class GameMap : ObjectBase
 							// Points of another stand type show dimmed to 0.6 alpha and cannot be
 							// tapped.
 							if(type != point.StandType){
-								ClassEx.Alpha(point.Point.Renderer, 0.6f);
+								point.Point.Renderer.Alpha(0.6f);
 								point.Controllable	= false;
 							} else if(!isControlable){
 								point.Controllable	= false;

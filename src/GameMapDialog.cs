@@ -176,7 +176,7 @@ public class GameMapDialog : GameHorizonDialog
 		GameDisplay updateDisp=GameReference.Instance.Museum.GetDisplay((int)DisplayId.MUSEUM_UPDATE);
 		// The update banner is reset offscreen every time, so a banner from an earlier showing
 		// does not stay visible.
-		if(_updateAnim!=null){ ClassEx.LocalPositionY(_updateAnim.transform,-170); }
+		if(_updateAnim!=null){ _updateAnim.transform.LocalPositionY(-170); }
 
 		// Waits until the open animation has ended plus 0.5 s before playing the banner.
 		if(isShowUpdate && updateDisp!=null && updateDisp.Data.IsRelease){ DOVirtual.DelayedCall(ShowDuration+0.5f,()=>{ ShowUpdateAnim(); }); }
@@ -294,19 +294,19 @@ public class GameMapDialog : GameHorizonDialog
 	protected void ShowStandardUI(bool isAnim)
 	{
 		// Any running slide is cleared first so two tweens never fight over the same position.
-		DOTweenEx.Clear(_uiContentsTw);
+		_uiContentsTw.Clear();
 
 		if(isAnim)
 		{
 			_uiContents.Show(false);
 			// Slides from -87 (hidden) to -137 (shown); HideStandardUI uses the same two values.
-			ClassEx.LocalPositionY(_uiContents.transform,-87);
+			_uiContents.transform.LocalPositionY(-87);
 			_uiContentsTw=_uiContents.transform.DOLocalMoveY(-137,0.2f);
 		}
 		else
 		{
 			_uiContents.Show(false);
-			ClassEx.LocalPositionY(_uiContents.transform,-137);
+			_uiContents.transform.LocalPositionY(-137);
 		}
 	}
 
@@ -316,7 +316,7 @@ public class GameMapDialog : GameHorizonDialog
 	/// <param name="isAnim"></param>
 	protected void HideStandardUI(bool isAnim,System.Action onComplete=null)
 	{
-		DOTweenEx.Clear(_uiContentsTw);
+		_uiContentsTw.Clear();
 
 		if(isAnim)
 		{
@@ -330,7 +330,7 @@ public class GameMapDialog : GameHorizonDialog
 		else
 		{
 			_uiContents.Hide(false);
-			ClassEx.LocalPositionY(_uiContents.transform,-87);
+			_uiContents.transform.LocalPositionY(-87);
 		}
 	}
 
@@ -340,7 +340,7 @@ public class GameMapDialog : GameHorizonDialog
 	/// <param name="isAnim"></param>
 	protected void ShowTabUI(StandType type,bool isAnim)
 	{
-		DOTweenEx.Clear(_tabContentsTw);
+		_tabContentsTw.Clear();
 
 		DataManager dtMgr=DataManager.Instance;
 		// The second tab appears once FOSSIL_1 is released, the third once MUSEUM_UPDATE is; the
@@ -359,12 +359,12 @@ public class GameMapDialog : GameHorizonDialog
 			_tabBtnList[1].Show(false);
 			// The row shifts 30 units left per extra tab; the silhouette check runs second so -60
 			// wins when both are set.
-			ClassEx.LocalPositionX(_tabContents.transform,-30);
+			_tabContents.transform.LocalPositionX(-30);
 		}
 		if(isSilhouette)
 		{
 			_tabBtnList[2].Show(false);
-			ClassEx.LocalPositionX(_tabContents.transform,-60);
+			_tabContents.transform.LocalPositionX(-60);
 		}
 		if(isFrame || isSilhouette){ _tabBtnList[0].Show(false); }
 
@@ -380,13 +380,13 @@ public class GameMapDialog : GameHorizonDialog
 		if(isAnim)
 		{
 			_tabContents.Show(false);
-			ClassEx.LocalPositionY(_tabContents.transform,74);
+			_tabContents.transform.LocalPositionY(74);
 			_tabContentsTw=_tabContents.transform.DOLocalMoveY(124,0.2f);
 		}
 		else
 		{
 			_tabContents.Show(false);
-			ClassEx.LocalPositionY(_tabContents.transform,124);
+			_tabContents.transform.LocalPositionY(124);
 		}
 	}
 
@@ -396,7 +396,7 @@ public class GameMapDialog : GameHorizonDialog
 	/// <param name="isAnim"></param>
 	protected void HideTabUI(bool isAnim,System.Action onComplete=null)
 	{
-		DOTweenEx.Clear(_tabContentsTw);
+		_tabContentsTw.Clear();
 
 		if(isAnim)
 		{
@@ -410,7 +410,7 @@ public class GameMapDialog : GameHorizonDialog
 		else
 		{
 			_tabContents.Hide(false);
-			ClassEx.LocalPositionY(_tabContents.transform,74);
+			_tabContents.transform.LocalPositionY(74);
 		}
 	}
 
@@ -421,7 +421,7 @@ public class GameMapDialog : GameHorizonDialog
 	{
 		if(_updateAnim==null){ return; }
 
-		ClassEx.LocalPositionY(_updateAnim.transform,-170);
+		_updateAnim.transform.LocalPositionY(-170);
 		_updateAnim.transform.DOLocalMoveY(-111,0.5f);
 		_updateAnim.Animator.Play("Update",1.0f);
 	}
@@ -483,7 +483,7 @@ public class GameMapDialog : GameHorizonDialog
 				btn.BtnControllable=true;
 
 				if(isAnim){ btn.transform.DOLocalMoveX(x,0.5f); }
-				else{ ClassEx.LocalPositionX(btn.transform,x); }
+				else{ btn.transform.LocalPositionX(x); }
 			};
 		System.Action<WorldButton,float> FadeOutAct=(btn,x)=>
 			{
@@ -491,7 +491,7 @@ public class GameMapDialog : GameHorizonDialog
 				btn.BtnControllable=false;
 
 				if(isAnim){ btn.transform.DOLocalMoveX(x,0.5f); }
-				else{ ClassEx.LocalPositionX(btn.transform,x); }
+				else{ btn.transform.LocalPositionX(x); }
 			};
 
 		// 前のマップは存在している場合、移動表示
@@ -544,9 +544,9 @@ public class GameMapDialog : GameHorizonDialog
 		_mapIdx=Mathf.Clamp(mapIdx,0,_mapList.Count-1);
 		SelectedMap.ShowPoints(StandType,_mapControllable,0);
 
-		DOTweenEx.Clear(_moveTw);
+		_moveTw.Clear();
 		if(isAnim){ _moveTw=_moveContainer.DOLocalMoveX(-340*_mapIdx,1.0f); }
-		else{ ClassEx.LocalPositionX(_moveContainer,-340*_mapIdx); }
+		else{ _moveContainer.LocalPositionX(-340*_mapIdx); }
 
 		UpdateSend(isAnim);
 	}

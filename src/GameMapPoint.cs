@@ -58,7 +58,7 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 	}
 	
 	protected void OnDestroy(){
-		ClassEx.DestroySprite(_point.Renderer);
+		_point.Renderer.DestroySprite();
 	}
 
 	
@@ -143,7 +143,7 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(isAnim){
 			// Drops in from 12 units above, overshoots 2 below in 0.5 s, then settles back in 0.1
 			// s.
-			ClassEx.LocalPositionY(transform, _basePos.y + 12.0f);
+			transform.LocalPositionY(_basePos.y + 12.0f);
 			Sequence	seq	= DOTween.Sequence();
 			seq.Append(transform.DOLocalMoveY(_basePos.y - 2.0f, 0.5f).SetEase(Ease.Linear));
 			seq.Append(transform.DOLocalMoveY(_basePos.y       , 0.1f).SetEase(Ease.Linear));
@@ -151,21 +151,21 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 	}
 
 	public void UpdateView(){
-		ClassEx.DestroySprite(_point.Renderer);
+		_point.Renderer.DestroySprite();
 		_point.Renderer.sprite	= GameResource.Instance.MapAtlas.GetSprite(string.Format("world_map_dig_point{0}", (int)StandType));
 		switch(StandType){
 			case StandType.TYPE_4:
 				// Taller stand types lift the point and lower its shadow further.
-				ClassEx.LocalPositionY(_point.transform, 8.0f);
-				ClassEx.LocalPositionY(_shadowRdr.transform, -24.0f);
+				_point.transform.LocalPositionY(8.0f);
+				_shadowRdr.transform.LocalPositionY(-24.0f);
 				break;
 			case StandType.TYPE_3:
-				ClassEx.LocalPositionY(_point.transform, 6.0f);
-				ClassEx.LocalPositionY(_shadowRdr.transform, -22.0f);
+				_point.transform.LocalPositionY(6.0f);
+				_shadowRdr.transform.LocalPositionY(-22.0f);
 				break;
 			default:
-				ClassEx.LocalPositionY(_point.transform, 4.0f);
-				ClassEx.LocalPositionY(_shadowRdr.transform, -20.0f);
+				_point.transform.LocalPositionY(4.0f);
+				_shadowRdr.transform.LocalPositionY(-20.0f);
 				break;
 		}
 			
@@ -203,11 +203,11 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(!Controllable){ return; }
 		// Pressing moves the point to 0 and releasing moves it back to its stand type's height
 		// as UpdateView sets it: 8 for TYPE_4, 6 for TYPE_3, else 4.
-		ClassEx.LocalPositionY(_point.transform, 0.0f);
+		_point.transform.LocalPositionY(0.0f);
 	}
 	public void OnPointerUp(PointerEventData eventData){
 		if(!Controllable){ return; }
-		ClassEx.LocalPositionY(_point.transform, (StandType == StandType.TYPE_4)? 8.0f: (StandType == StandType.TYPE_3)? 6.0f: 4.0f);
+		_point.transform.LocalPositionY((StandType == StandType.TYPE_4)? 8.0f: (StandType == StandType.TYPE_3)? 6.0f: 4.0f);
 	}
 	public void OnPointerClick(PointerEventData eventData){
 		if(!Controllable){ return; }

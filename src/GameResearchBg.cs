@@ -37,7 +37,7 @@ public class GameResearchBg : ObjectBase
     _isStart = true;
     _isPlayerBusy = false;
 
-    DOTweenEx.Clear(_playerTw, false);
+    _playerTw.Clear(false);
     _player.Show(false);
     _player.transform.localPosition = _playerPosDef;
 

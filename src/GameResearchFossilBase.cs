@@ -48,7 +48,7 @@ public abstract class GameResearchFossilBase : GameResearchPartBase
     {
         // Call this before a new StartMaterial. Without it the old looping tween keeps driving the
         // old material.
-        DOTweenEx.Clear(_sharedMatTw);
+        _sharedMatTw.Clear();
         _sharedMat = null;
     }
 

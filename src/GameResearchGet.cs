@@ -44,8 +44,8 @@ public class GameResearchGet : ObjectBase
 
 	protected void OnDestroy()
 	{
-		ClassEx.DestroySprites(_containerRdr);
-		ClassEx.DestroySprites(_coverRdr);
+		_containerRdr.DestroySprites();
+		_coverRdr.DestroySprites();
 	}
 
 	public void UpdateView(ResearchBoxType type, bool isAnim)
@@ -59,15 +59,15 @@ public class GameResearchGet : ObjectBase
 		case ResearchBoxType.STANDARD:
 			Show(false);
 			// Old sprites are destroyed before new ones are assigned from the UI atlas.
-			ClassEx.DestroySprites(_containerRdr);
-			ClassEx.DestroySprites(_coverRdr);
+			_containerRdr.DestroySprites();
+			_coverRdr.DestroySprites();
 			_containerRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("search_dig_container");
 			_coverRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("search_dig_container_cover");
 			break;
 		case ResearchBoxType.PIECE:
 			Show(false);
-			ClassEx.DestroySprites(_containerRdr);
-			ClassEx.DestroySprites(_coverRdr);
+			_containerRdr.DestroySprites();
+			_coverRdr.DestroySprites();
 			_containerRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("search_dig_container_special");
 			_coverRdr.Renderer.sprite = GameResource.Instance.UIAtlas.GetSprite("search_dig_container_cover_special");
 			Hide(false);

@@ -88,7 +88,7 @@ public class GameResearchPartBase : ObjectBase
 
   protected void ClearTw()
   {
-    DOTweenEx.Clear(_tw, false);
+    _tw.Clear(false);
   }
 
   protected virtual void AnimGet(System.Action onComplete)
