@@ -172,7 +172,7 @@ public class GameMap : ObjectBase
 							}
 						}, true);
 				}
-				Singleton<SoundManager>.Instance.PlaySound(SoundType.MapPointAppear, false);
+				SoundManager.Instance.PlaySound(SoundType.MapPointAppear, false);
 			}, false);
 		return true;
 	}

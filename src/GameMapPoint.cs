@@ -195,7 +195,7 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		GameReference	gameRef	= GameReference.Instance;
 		gameRef.DigDialog.ShowSelect(gameRef.MapDialog.Data, _fossilId, true);
 		
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.Select, false);
+		SoundManager.Instance.PlaySound(SoundType.Select, false);
 		OSManager.Instance.RunFeedback(FeedbackType.Light);
 	}
 	

@@ -319,7 +319,7 @@ public abstract class GameResearchFossilBase : GameResearchPartBase
         InfoType = InformationType.NONE;
 
         // 効果音
-        Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilMove);
+        SoundManager.Instance.PlaySound(SoundType.FossilMove);
     }
 
     /// <summary>
@@ -332,7 +332,7 @@ public abstract class GameResearchFossilBase : GameResearchPartBase
 
         Sequence seqBase = DOTween.Sequence();
         seqBase.Append(transform.DOMove(targetPos, duration).OnPlay(() => {
-            Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilMove);
+            SoundManager.Instance.PlaySound(SoundType.FossilMove);
         }));
         seqBase.Join(_partGrp.transform.DOLocalMove(Vector2.zero, duration));
         seqBase.OnComplete(() => {

@@ -157,7 +157,7 @@ public class GameResearchFossilPiece : GameResearchFossilBase
         _mat.DOColor(CLR_RELEASE, 2f).SetDelay(1f);
 
         // 効果音
-        Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilMove);
+        SoundManager.Instance.PlaySound(SoundType.FossilMove);
     }
 
     public override void RunOverlay(Vector3 targetPos, float duration)

@@ -137,7 +137,7 @@ public class GameResearchGet : ObjectBase
 				});
 				
 				// サウンド
-				Singleton<SoundManager>.Instance.PlaySound(SoundType.ContainerClose);
+				SoundManager.Instance.PlaySound(SoundType.ContainerClose);
 			});
 		});
 

@@ -123,7 +123,7 @@ public class GameResearchMoney : GameResearchPartBase
 		{
 			// Gold is added only when the flight lands, then the coin removes itself.
 			DataManager.Instance.GoldAmount.Add(Amount, false, true);
-			Singleton<SoundManager>.Instance.PlaySound(SoundType.MoneyUpdate);
+			SoundManager.Instance.PlaySound(SoundType.MoneyUpdate);
 			Remove();
 		});
 

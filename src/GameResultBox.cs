@@ -115,7 +115,7 @@ public class GameResultBox : ObjectBase
 			_tw = seq;
 
 			// サウンド
-			Singleton<SoundManager>.Instance.PlaySound(SoundType.ContainerOpen);
+			SoundManager.Instance.PlaySound(SoundType.ContainerOpen);
 		}
 		else
 		{

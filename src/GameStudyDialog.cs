@@ -277,7 +277,7 @@ public class GameStudyDialog : GameFrameDialog
                                 if (piece.IsComplete)
                                 {
                                     Mivera.Utils.Play(_playerAnim, "Study_Finish", 1.5f);
-                                    Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilPieceComplete);
+                                    SoundManager.Instance.PlaySound(SoundType.FossilPieceComplete);
                                 }
                                 else
                                 {
@@ -376,7 +376,7 @@ public class GameStudyDialog : GameFrameDialog
                             point.Controllable = true;
                             point.Show(StandType.TYPE_ALL, true, true, false);
                             point.Controllable = false;
-                            Singleton<SoundManager>.Instance.PlaySound(SoundType.MapPointAppear);
+                            SoundManager.Instance.PlaySound(SoundType.MapPointAppear);
                         });
                     }
                     else
