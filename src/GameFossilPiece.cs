@@ -97,8 +97,6 @@ public class GameFossilPiece : ObjectBase
     /// <param name="isAnim"></param>
     public void UpdateView(int partCnt, bool isAnim)
     {
-        int targetPartCnt = partCnt;
-
         // 非表示
         System.Action hideAct = () =>
         {
@@ -112,7 +110,7 @@ public class GameFossilPiece : ObjectBase
         for(int i=0; i<_partList.Count; i++) {
             // A part is shown once partCnt reaches its Id; for example, partCnt 3 shows Ids 1 to
             // 3.
-            if(_partList[i].Id <= targetPartCnt) {
+            if(_partList[i].Id <= partCnt) {
                 _partList[i].Show(false);
                 activeCnt++;
             } else {

@@ -66,8 +66,6 @@ public class GameItemButton : WorldButton
     {
         _useType = useType;
 
-        DataManager dataManager = DataManager.Instance;
-
         // Each use costs 1. With no stock the button is disabled and the price is shown in the
         // error colour.
         bool enable = _itemDt.CanUse(1);

@@ -606,7 +606,6 @@ public class GameResearchDialog : GameDialog
 		}
 		protected void OnGameFinish()
 		{
-				DataManager db = DataManager.Instance;
 				_isRepayment = false;
 
 				// The result dialog opens 2.1 s later so the finish label can play; false lets the

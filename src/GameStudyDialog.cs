@@ -355,7 +355,6 @@ public class GameStudyDialog : GameFrameDialog
 
                 DOVirtual.DelayedCall(1.7f, () =>
                 {
-                    CollectionData cData = CurrentEt.Data;
                     GameMapDialog mapDialog = GameReference.Instance.MapDialog;
                     // When the fossil has no map point, the piece is removed; otherwise it is
                     // handed to the map as an overlay.
