@@ -487,8 +487,8 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
 
         float near = 0f;
         GameBlock ret = null;
-        foreach (RaycastResult i in result) {
-            var ctl = i.gameObject.GetComponent<GameBlock>();
+        foreach (RaycastResult hit in result) {
+            var ctl = hit.gameObject.GetComponent<GameBlock>();
             if (ctl == null) {
                 continue;
             }
@@ -510,7 +510,7 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
                 ret = ctl;
             }
 
-            logValue += string.Format("{0}: {1}/{2}, ", i.gameObject.name, pos, tmpnear);
+            logValue += string.Format("{0}: {1}/{2}, ", hit.gameObject.name, pos, tmpnear);
         }
 
         logValue += string.Format("◆{0}", ret.gameObject.name);
