@@ -112,11 +112,11 @@ public class GameResearchBg : ObjectBase
     }
 
     // Assumes a prefab with that name exists; otherwise _bgObj is null here.
-    var bgObj = _bgObj.GetComponentsInChildren<SpriteRenderer>(true);
+    var bgRdrArr = _bgObj.GetComponentsInChildren<SpriteRenderer>(true);
 
-    for (int i = 0; i < bgObj.Length; i++)
+    for (int i = 0; i < bgRdrArr.Length; i++)
     {
-      var it = bgObj[i];
+      var it = bgRdrArr[i];
       it.sortingLayerName = "ResearchDialog";
       // The new background shows only inside the dialog's sprite mask, on the dialog's own sorting
       // layer.
@@ -147,11 +147,11 @@ public class GameResearchBg : ObjectBase
       }
     }
 
-    var frameObj = _frame.GetComponentsInChildren<SpriteRenderer>(true);
+    var frameRdrArr = _frame.GetComponentsInChildren<SpriteRenderer>(true);
 
-    for (int i = 0; i < frameObj.Length; i++)
+    for (int i = 0; i < frameRdrArr.Length; i++)
     {
-      var it = frameObj[i];
+      var it = frameRdrArr[i];
       it.sortingLayerName = "ResearchDialog";
       it.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
     }

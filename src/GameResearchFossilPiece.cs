@@ -13,8 +13,8 @@ public class GameResearchFossilPiece : GameResearchFossilBase
     public static GameResearchFossilPiece Create(FossilData dt, int pieceId, ResearchFossilStatus status, GameBlockGroup group, Transform parent)
     {
         // The prefab is loaded by path from Resources, so a renamed prefab fails only at run time.
-        GameObject prefab = (GameObject) Instantiate(Resources.Load("Prefabs/World/GameResearchFossilPiecePrefab"), parent.transform);
-        GameResearchFossilPiece script = prefab.GetComponent<GameResearchFossilPiece>();
+        GameObject obj = (GameObject) Instantiate(Resources.Load("Prefabs/World/GameResearchFossilPiecePrefab"), parent.transform);
+        GameResearchFossilPiece script = obj.GetComponent<GameResearchFossilPiece>();
 
         script.Type = ResearchPartType.FOSSIL;
         script.Parent = group;
