@@ -156,22 +156,22 @@ public class GameFossilPiece : ObjectBase
         // piece is now.
         transform.parent = overlayTrans;
 
-        Sequence act0 = DOTween.Sequence();
-        act0.Append(transform.DOMove(targetPos, duration, false));
-        act0.AppendInterval(0.2f);
+        Sequence seq = DOTween.Sequence();
+        seq.Append(transform.DOMove(targetPos, duration, false));
+        seq.AppendInterval(0.2f);
         // Expects a full-version part and the material created in Init; without them this throws.
-        act0.Append(_totalPart.Renderer.DOFade(0f, 0.5f));
-        act0.OnComplete(() =>
+        seq.Append(_totalPart.Renderer.DOFade(0f, 0.5f));
+        seq.OnComplete(() =>
         {
             Remove();
         });
         
-        Sequence act1 = DOTween.Sequence();
-        act1.Append(_mat.DOFloat(1f, "_ColorRate", 0.2f).SetEase(Ease.Linear));
+        Sequence seq2 = DOTween.Sequence();
+        seq2.Append(_mat.DOFloat(1f, "_ColorRate", 0.2f).SetEase(Ease.Linear));
         // The highlight lasts for the whole move, then fades out over the pause and into the
         // alpha fade, as the dig's parts do (GameResearchFossilBase.RunOverlay).
-        act1.AppendInterval(duration - 0.2f);
-        act1.Append(_mat.DOFloat(0f, "_ColorRate", 0.5f).SetEase(Ease.Linear));
+        seq2.AppendInterval(duration - 0.2f);
+        seq2.Append(_mat.DOFloat(0f, "_ColorRate", 0.5f).SetEase(Ease.Linear));
 
         SoundManager.Instance.PlaySound(SoundType.FossilMove, false);
     }
