@@ -291,14 +291,13 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
 
     protected bool RunDamage(int damage, float delay = 0f) {
         // 次の深さへ
-        Func<int, float, bool> nextLayerAct = null;
-        nextLayerAct = new Func<int, float, bool>((damage2, delay2) => {
+        Func<int, float, bool> nextLayerAct = (damage2, delay2) => {
             var blocks = Parent.GetBlockArr(LayerIdx + 1);
             if (blocks != null) {
                 return blocks[x, y].RunDamage(damage2, delay2);
             }
             return false;
-        });
+        };
 
         // A block already used up in raw terms forwards the full hit to the block at the same x,y
         // one layer deeper. The deepest layer returns false.
