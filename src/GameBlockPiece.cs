@@ -28,9 +28,7 @@ public class GameBlockPiece : ObjectRenderer
         {
             return;
         }
-        string sprName;
-
-        sprName = "rock_{0}_piece_{1}";
+        string sprName = "rock_{0}_piece_{1}";
         for (int i = 1; i <= 3; i++)
         {
             // Only rock type 11 is loaded, giving three piece variants.
