@@ -92,7 +92,7 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
     }
 
     protected void OnDestroy() {
-        ClassEx.DestroySprite(Renderer);
+        Renderer.DestroySprite();
     }
 
     protected void UpdateTexture(int life) {
@@ -106,7 +106,7 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
         }
 
         // Texture
-        ClassEx.DestroySprite(Renderer);
+        Renderer.DestroySprite();
 
         var patName = string.Empty;
         switch (_id) {
@@ -291,14 +291,13 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
 
     protected bool RunDamage(int damage, float delay = 0f) {
         // 次の深さへ
-        Func<int, float, bool> nextLayerAct = null;
-        nextLayerAct = new Func<int, float, bool>((damage2, delay2) => {
+        Func<int, float, bool> nextLayerAct = (damage2, delay2) => {
             var blocks = Parent.GetBlockArr(LayerIdx + 1);
             if (blocks != null) {
                 return blocks[x, y].RunDamage(damage2, delay2);
             }
             return false;
-        });
+        };
 
         // A block already used up in raw terms forwards the full hit to the block at the same x,y
         // one layer deeper. The deepest layer returns false.
@@ -487,8 +486,8 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
 
         float near = 0f;
         GameBlock ret = null;
-        foreach (RaycastResult i in result) {
-            var ctl = i.gameObject.GetComponent<GameBlock>();
+        foreach (RaycastResult hit in result) {
+            var ctl = hit.gameObject.GetComponent<GameBlock>();
             if (ctl == null) {
                 continue;
             }
@@ -510,7 +509,7 @@ public class GameBlock: ObjectRenderer, IPointerDownHandler {
                 ret = ctl;
             }
 
-            logValue += string.Format("{0}: {1}/{2}, ", i.gameObject.name, pos, tmpnear);
+            logValue += string.Format("{0}: {1}/{2}, ", hit.gameObject.name, pos, tmpnear);
         }
 
         logValue += string.Format("◆{0}", ret.gameObject.name);

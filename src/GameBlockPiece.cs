@@ -12,14 +12,11 @@ public enum BlockPieceDirection
 public class GameBlockPiece : ObjectRenderer
 {
     public BlockPieceDirection Direction;
-    public GameBlockPiece()
-    {
-    }
     public static GameBlockPiece Create(Transform parent)
     {
-        GameObject gmj = UnityEngine.Object.Instantiate(GameResource.Instance.BlockPieceprefab, parent);
+        GameObject obj = UnityEngine.Object.Instantiate(GameResource.Instance.BlockPieceprefab, parent);
 
-        GameBlockPiece comp = gmj.GetComponent<GameBlockPiece>();
+        GameBlockPiece comp = obj.GetComponent<GameBlockPiece>();
         return comp;
     }
     protected static List<Sprite> _sprList = new List<Sprite>();
@@ -31,9 +28,7 @@ public class GameBlockPiece : ObjectRenderer
         {
             return;
         }
-        string sprName;
-
-        sprName = "rock_{0}_piece_{1}";
+        string sprName = "rock_{0}_piece_{1}";
         for (int i = 1; i <= 3; i++)
         {
             // Only rock type 11 is loaded, giving three piece variants.

@@ -58,7 +58,7 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 	}
 	
 	protected void OnDestroy(){
-		ClassEx.DestroySprite(_point.Renderer);
+		_point.Renderer.DestroySprite();
 	}
 
 	
@@ -67,10 +67,10 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(ReleaseType != MapPointReleaseType.FOSSIL){ return false; }
 		if(fossilId != _releaseFossilId){ return false; }
 		
-		CollectionData	fslDt	=
+		CollectionData	collDt	=
 			DataManager.Instance.Collection.GetById(_releaseFossilId);
-		if(fslDt == null){ return false; }
-		if(!fslDt.Target.IsComplete){ return false; }
+		if(collDt == null){ return false; }
+		if(!collDt.Target.IsComplete){ return false; }
 		
 		return true;
 	}
@@ -79,15 +79,15 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(ReleaseType != MapPointReleaseType.DISPLAY){ return false; }
 		if(dispId != _releaseDispId){ return false; }
 		
-		GameDisplay	gdDsp	=
+		GameDisplay	disp	=
 			GameReference.Instance.Museum.GetDisplay(_releaseDispId);
-		if(gdDsp == null || !gdDsp.Data.IsRelease){ return false; }
+		if(disp == null || !disp.Data.IsRelease){ return false; }
 
 		return true;
 	}
 
 	public bool CanShow(StandType standType){
-		DataManager	dmg		= DataManager.Instance;
+		DataManager	dtMgr	= DataManager.Instance;
 		// TYPE_ALL skips the stand-type filter.
 		if(standType != StandType.TYPE_ALL && StandType != standType){ return false; }
 		
@@ -99,8 +99,8 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 				if(!CanReleaseByFossilId(_releaseFossilId)){ return false; }
 				break;
 			case MapPointReleaseType.PIECE:
-				CollectionData	fslDt	= dmg.Collection.GetById(_fossilId);
-				if(fslDt == null || !fslDt.IsRelease){ return false; }
+				CollectionData	collDt	= dtMgr.Collection.GetById(_fossilId);
+				if(collDt == null || !collDt.IsRelease){ return false; }
 				break;
 			default: break;
 		}
@@ -114,7 +114,6 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 	public void Show(StandType standType, bool isAnim, bool isLight, bool isForce){
 		// A point made untappable is also never shown again by this call.
 		if(!Controllable){ return; }
-		DataManager	dmg		= DataManager.Instance;
 		if(!isForce && !CanShow(standType)){ return; }
 		
 		base.Show(isAnim);
@@ -144,7 +143,7 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(isAnim){
 			// Drops in from 12 units above, overshoots 2 below in 0.5 s, then settles back in 0.1
 			// s.
-			ClassEx.LocalPositionY(transform, _basePos.y + 12.0f);
+			transform.LocalPositionY(_basePos.y + 12.0f);
 			Sequence	seq	= DOTween.Sequence();
 			seq.Append(transform.DOLocalMoveY(_basePos.y - 2.0f, 0.5f).SetEase(Ease.Linear));
 			seq.Append(transform.DOLocalMoveY(_basePos.y       , 0.1f).SetEase(Ease.Linear));
@@ -152,26 +151,26 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 	}
 
 	public void UpdateView(){
-		ClassEx.DestroySprite(_point.Renderer);
+		_point.Renderer.DestroySprite();
 		_point.Renderer.sprite	= GameResource.Instance.MapAtlas.GetSprite(string.Format("world_map_dig_point{0}", (int)StandType));
 		switch(StandType){
 			case StandType.TYPE_4:
 				// Taller stand types lift the point and lower its shadow further.
-				ClassEx.LocalPositionY(_point.transform, 8.0f);
-				ClassEx.LocalPositionY(_shadowRdr.transform, -24.0f);
+				_point.transform.LocalPositionY(8.0f);
+				_shadowRdr.transform.LocalPositionY(-24.0f);
 				break;
 			case StandType.TYPE_3:
-				ClassEx.LocalPositionY(_point.transform, 6.0f);
-				ClassEx.LocalPositionY(_shadowRdr.transform, -22.0f);
+				_point.transform.LocalPositionY(6.0f);
+				_shadowRdr.transform.LocalPositionY(-22.0f);
 				break;
 			default:
-				ClassEx.LocalPositionY(_point.transform, 4.0f);
-				ClassEx.LocalPositionY(_shadowRdr.transform, -20.0f);
+				_point.transform.LocalPositionY(4.0f);
+				_shadowRdr.transform.LocalPositionY(-20.0f);
 				break;
 		}
 			
-		DataManager		dmg			= DataManager.Instance;
-		CollectionData	collDt		= dmg.Collection.GetById(_fossilId);
+		DataManager		dtMgr		= DataManager.Instance;
+		CollectionData	collDt		= dtMgr.Collection.GetById(_fossilId);
 		if(collDt != null){
 			_nameTxt.UpdateText(collDt.Target.NameRaw, collDt.Target.NamePercent);
 			// The NEW badge shows until at least one part of the fossil is owned.
@@ -193,10 +192,10 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		// Taps are ignored while the current map display already has an owner.
 		if(mapDt.Own != null){ return; }
 		
-		GameReference	gir	= GameReference.Instance;
-		gir.DigDialog.ShowSelect(gir.MapDialog.Data, _fossilId, true);
+		GameReference	gameRef	= GameReference.Instance;
+		gameRef.DigDialog.ShowSelect(gameRef.MapDialog.Data, _fossilId, true);
 		
-		Singleton<SoundManager>.Instance.PlaySound(SoundType.Select, false);
+		SoundManager.Instance.PlaySound(SoundType.Select, false);
 		OSManager.Instance.RunFeedback(FeedbackType.Light);
 	}
 	
@@ -204,11 +203,11 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		if(!Controllable){ return; }
 		// Pressing moves the point to 0 and releasing moves it back to its stand type's height
 		// as UpdateView sets it: 8 for TYPE_4, 6 for TYPE_3, else 4.
-		ClassEx.LocalPositionY(_point.transform, 0.0f);
+		_point.transform.LocalPositionY(0.0f);
 	}
 	public void OnPointerUp(PointerEventData eventData){
 		if(!Controllable){ return; }
-		ClassEx.LocalPositionY(_point.transform, (StandType == StandType.TYPE_4)? 8.0f: (StandType == StandType.TYPE_3)? 6.0f: 4.0f);
+		_point.transform.LocalPositionY((StandType == StandType.TYPE_4)? 8.0f: (StandType == StandType.TYPE_3)? 6.0f: 4.0f);
 	}
 	public void OnPointerClick(PointerEventData eventData){
 		if(!Controllable){ return; }

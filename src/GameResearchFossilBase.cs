@@ -48,7 +48,7 @@ public abstract class GameResearchFossilBase : GameResearchPartBase
     {
         // Call this before a new StartMaterial. Without it the old looping tween keeps driving the
         // old material.
-        DOTweenEx.Clear(_sharedMatTw);
+        _sharedMatTw.Clear();
         _sharedMat = null;
     }
 
@@ -319,7 +319,7 @@ public abstract class GameResearchFossilBase : GameResearchPartBase
         InfoType = InformationType.NONE;
 
         // 効果音
-        Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilMove);
+        SoundManager.Instance.PlaySound(SoundType.FossilMove);
     }
 
     /// <summary>
@@ -332,7 +332,7 @@ public abstract class GameResearchFossilBase : GameResearchPartBase
 
         Sequence seqBase = DOTween.Sequence();
         seqBase.Append(transform.DOMove(targetPos, duration).OnPlay(() => {
-            Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilMove);
+            SoundManager.Instance.PlaySound(SoundType.FossilMove);
         }));
         seqBase.Join(_partGrp.transform.DOLocalMove(Vector2.zero, duration));
         seqBase.OnComplete(() => {

@@ -277,7 +277,7 @@ public class GameStudyDialog : GameFrameDialog
                                 if (piece.IsComplete)
                                 {
                                     Mivera.Utils.Play(_playerAnim, "Study_Finish", 1.5f);
-                                    Singleton<SoundManager>.Instance.PlaySound(SoundType.FossilPieceComplete);
+                                    SoundManager.Instance.PlaySound(SoundType.FossilPieceComplete);
                                 }
                                 else
                                 {
@@ -355,7 +355,6 @@ public class GameStudyDialog : GameFrameDialog
 
                 DOVirtual.DelayedCall(1.7f, () =>
                 {
-                    CollectionData cData = CurrentEt.Data;
                     GameMapDialog mapDialog = GameReference.Instance.MapDialog;
                     // When the fossil has no map point, the piece is removed; otherwise it is
                     // handed to the map as an overlay.
@@ -376,7 +375,7 @@ public class GameStudyDialog : GameFrameDialog
                             point.Controllable = true;
                             point.Show(StandType.TYPE_ALL, true, true, false);
                             point.Controllable = false;
-                            Singleton<SoundManager>.Instance.PlaySound(SoundType.MapPointAppear);
+                            SoundManager.Instance.PlaySound(SoundType.MapPointAppear);
                         });
                     }
                     else
