@@ -67,7 +67,7 @@ public class DataValueController {
 	 * @params	fileName	ファイル名（ES2 or PlayerPrefs）
 	 */
 	public void Load( string fileName, bool isLog = true ) {
-		string name	= string.Format("\n[Prefs] {0} (id: {1})\n", _targetDt.GetType().Name, _targetDt.Id );
+		string log	= string.Format("\n[Prefs] {0} (id: {1})\n", _targetDt.GetType().Name, _targetDt.Id );
 		for( int i=0; i<_list.Count; i++ ) {
 			// Only values whose Load succeeds (enabled ones) run OnLoadComplete and appear in the
 			// log.
@@ -76,12 +76,12 @@ public class DataValueController {
 					_list[i].OnLoadComplete();
 				}
 				string key	= _targetDt.CreateVarId( _list[i].Key );
-				name += string.Format( "{0}: {1}\n", key, _list[i].ToValueString() );
+				log += string.Format( "{0}: {1}\n", key, _list[i].ToValueString() );
 			}
 		}
 		// With isLog false the text is still built but discarded.
 		if( isLog ) {
-			_loadStr += name;
+			_loadStr += log;
 		}
 	}
 	/**
@@ -89,7 +89,7 @@ public class DataValueController {
 	 * @params	reader	ES2Readerクラス
 	 */
 	public void Load( ES2Reader reader, bool isLog = true ) {
-		string name	= string.Format("\n{0} (id: {1})\n", _targetDt.GetType().Name, _targetDt.Id );
+		string log	= string.Format("\n{0} (id: {1})\n", _targetDt.GetType().Name, _targetDt.Id );
 		for( int i=0; i<_list.Count; i++ ) {
 			// Unlike the PlayerPrefs path, this runs OnLoadComplete and logs every entry even when
 			// its Load returned false.
@@ -98,10 +98,10 @@ public class DataValueController {
 			if( (_list[i].OnLoadComplete != null) ) {
 				_list[i].OnLoadComplete();
 			}
-			name += string.Format( "  {0}: {1}\n", _targetDt.CreateVarId( _list[i].Key ), _list[i].ToValueString() );
+			log += string.Format( "  {0}: {1}\n", _targetDt.CreateVarId( _list[i].Key ), _list[i].ToValueString() );
 		}
 		if( isLog ) {
-			_loadStr += name;
+			_loadStr += log;
 		}
 	}
 	/**
@@ -109,7 +109,7 @@ public class DataValueController {
 	 * @params	fileName	ファイル名（ES2 or PlayerPrefs）
 	 */
 	public void Save( string fileName, bool isLog = true ) {
-		string name	= string.Format("\n[Prefs] {0} (id: {1})\n", _targetDt.GetType().Name, _targetDt.Id );
+		string log	= string.Format("\n[Prefs] {0} (id: {1})\n", _targetDt.GetType().Name, _targetDt.Id );
 		for( int i=0; i<_list.Count; i++ ) {
 			// セキュリティは保存させない処理
 			if( _list[i].Key == SecurityControlData.KEY_SECURITY_ID ){ continue; }
@@ -120,11 +120,11 @@ public class DataValueController {
 					_list[i].OnSaveComplete();
 				}
 				string key	= _targetDt.CreateVarId( _list[i].Key );
-				name += string.Format( "{0}: {1}\n", key, _list[i].ToValueString() );
+				log += string.Format( "{0}: {1}\n", key, _list[i].ToValueString() );
 			}
 		}
 		if( isLog ) {
-			_saveStr	+= name;
+			_saveStr	+= log;
 		}
 	}
 }
