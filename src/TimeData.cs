@@ -63,7 +63,7 @@ public class TimeData : Data, ISave, ISecurityData {
 
     ~TimeData()
     {
-      DOTweenEx.Clear( _tw, false );
+      _tw.Clear( false );
       _tw = null;
     }
 
@@ -126,7 +126,7 @@ public class TimeData : Data, ISave, ISecurityData {
     protected void UpdateSchedule()
     {
       // Any pending expiry call is dropped first, so at most one is scheduled.
-      DOTweenEx.Clear( _tw, false );
+      _tw.Clear( false );
       _tw = null;
 
       if ( this._isEnd.Value ) {
