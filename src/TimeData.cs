@@ -192,9 +192,8 @@ public class TimeData : Data, ISave, ISecurityData {
     /// </summary>
     public static string GetMinSecString( long sec )
     {
-      var secV = sec;
-      var s = Mathf.CeilToInt( (float)( secV % 60 ) );
-      var m = Mathf.FloorToInt( (float)( secV / 60 ) );
+      var s = Mathf.CeilToInt( sec % 60 );
+      var m = Mathf.FloorToInt( sec / 60 );
       var str = string.Format( "{0:00}:{1:00}", m, s );
       return str;
     }
@@ -204,10 +203,9 @@ public class TimeData : Data, ISave, ISecurityData {
     /// </summary>
     public static string GetHoursString( long sec )
     {
-      var secV = sec;
-      var s = Mathf.FloorToInt( (float)( secV % 60 ) );
-      var m = Mathf.FloorToInt( (float)( ( secV % 3600 ) / 60 ) );
-      var h = Mathf.FloorToInt( (float)( secV / 3600 ) );
+      var s = Mathf.FloorToInt( sec % 60 );
+      var m = Mathf.FloorToInt( ( sec % 3600 ) / 60 );
+      var h = Mathf.FloorToInt( sec / 3600 );
       var str = string.Format( "{0:0}:{1:00}:{2:00}", h, m, s );
       return str;
     }
