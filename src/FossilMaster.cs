@@ -383,8 +383,7 @@ public class FossilMaster : ScriptableObject
 	public static StandType GetStandType(int fossilId)
 	{
 		int upgradeId   = UpgradeId(fossilId);
-        FossilId id     = (FossilId)upgradeId;
-		string idStr    = ((int)id).ToString();
+		string idStr    = upgradeId.ToString();
 
         // Only four-digit Ids carry a stand type; the second digit is cast directly, so 1201 gives
         // 2 and 1401 gives 4, and a digit with no matching StandType value is still cast without
@@ -1052,8 +1051,8 @@ public class FossilMaster : ScriptableObject
 	/// </summary>
 	public static void SetData(int fossilId, FossilData dt)
 	{
-		FossilId id			= (FossilId)UpgradeId(fossilId);
-		string resourcePath	= string.Format(RSC_FMT_STR, (int)id);
+		int id				= UpgradeId(fossilId);
+		string resourcePath	= string.Format(RSC_FMT_STR, id);
         // The asset is loaded under the upgraded Id, so an old Id reads the same asset as its
         // current Id; Load, by contrast, formats the raw id it is given.
         FossilMaster      fm= Resources.Load<FossilMaster>(resourcePath);
