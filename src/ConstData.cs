@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class DisplayMaster
 {
     /// <summary>
-    /// Ids checked against the raw int cast of DisplayData.Id, so these are matched as numbers, not
+    /// Ids checked against the raw DisplayData.Id, so these are matched as numbers, not
     /// through GetDisplayId. Any id not listed faces RIGHT.
     /// </summary>
     protected static List<int> _leftDrList = new List<int>()
@@ -38,9 +38,9 @@ public class DisplayMaster
     /// </summary>
     public static void SetData(DisplayData dt)
     {
-        dt.StandAmount = LevelAmount.CreateGold(GetDisplayGold((int)dt.Id));
+        dt.StandAmount = LevelAmount.CreateGold(GetDisplayGold(dt.Id));
 
-        if (_leftDrList.Contains((int)dt.Id))
+        if (_leftDrList.Contains(dt.Id))
         {
             dt.Direction = DisplayDirection.LEFT;
         }
