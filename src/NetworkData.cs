@@ -40,12 +40,12 @@ public class NetworkData : Data, ISave, ISecurityData
             TimeSpan span = now - UtcDate.Value;
             // Elapsed local time is clamped to 0..NetworkManager.INTERVAL_DATE, so a clock set
             // back adds nothing and a long gap adds at most the interval to the last server time.
-            long nsec = Utils.GetNsecToSec(span.Ticks);
-            if (nsec < 0) nsec = 0;
-            else if (NetworkManager.INTERVAL_DATE < nsec) nsec = NetworkManager.INTERVAL_DATE;
+            long sec = Utils.GetNsecToSec(span.Ticks);
+            if (sec < 0) sec = 0;
+            else if (NetworkManager.INTERVAL_DATE < sec) sec = NetworkManager.INTERVAL_DATE;
 
             DateTime result = new DateTime(UtcDate.Value.Ticks);
-            result = result.AddSeconds(nsec);
+            result = result.AddSeconds(sec);
             return result;
         }
     }
