@@ -24,7 +24,7 @@ public class FossilData : InfoData, IOwnTargetSave
 	{
 		// Group reads as NONE below 100% ownership, so marine fossils only get the MARINE stand
 		// once fully owned.
-		get { return _group == FossilGroup.MARINE_LIFE ? global::StandKind.MARINE : _standKind; }
+		get { return _group == FossilGroup.MARINE_LIFE ? StandKind.MARINE : _standKind; }
 	}
 
 	/// <summary>
