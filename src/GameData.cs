@@ -29,7 +29,7 @@ public class GameData : Data, ISave, ISecurityData
 		SoundVol.Clamp(0, 100);
 		SEVol = IntValue.CreateData(100, "SEVol", ref _dtCtl);
 		SEVol.Clamp(0, 100);
-		LangCode = StringValue.CreateData(I2.Loc.LocalizationManager.CurrentLanguageCode, "LangCode", ref _dtCtl);
+		LangCode = StringValue.CreateData(LocalizationManager.CurrentLanguageCode, "LangCode", ref _dtCtl);
 		LoginDate = DatetimeValue.CreateData(DateTime.MinValue, "LoginDate", ref _dtCtl);
 		LoginCnt = IntValue.CreateData(0, "LoginCnt", ref _dtCtl);
 		RouletteDate = DatetimeValue.CreateData(DateTime.MinValue, "RouletteDate", ref _dtCtl);
