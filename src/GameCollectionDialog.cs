@@ -244,12 +244,12 @@ public class GameCollectionDialog : GameDialog {
     _secretRdr.Hide(false);
     _compEffObj.SetActive(false);
     if (cllDt != null && cllDt.Target != null && 0 < cllDt.Target.OwnPercent.Value) {
-      var flsl = GameFossil.CreateByCollection(cllDt.Target.Id, _fossilContents);
+      var fossil = GameFossil.CreateByCollection(cllDt.Target.Id, _fossilContents);
       // Replaces _fossil without removing the old one; callers must first hand it to _fossilPrev
       // through RunReady or remove it.
-      _fossil = flsl;
+      _fossil = fossil;
       Vector3 pos = cllDt.Target.CollectionOffsetPosition;
-      flsl.transform.localPosition = pos;
+      fossil.transform.localPosition = pos;
 
       if (cllDt.Target.IsComplete) {
         _compEffObj.SetActive(true);
@@ -263,9 +263,9 @@ public class GameCollectionDialog : GameDialog {
         rdr.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
       }
 
-      flsl.Direction = DisplayDirection.RIGHT;
+      fossil.Direction = DisplayDirection.RIGHT;
       // The current page is sorted above the previous page, which gets 1001 in RunReady.
-      flsl.Sorting.AddOrder(2001);
+      fossil.Sorting.AddOrder(2001);
     } else {
       isSecret = true;
     }
