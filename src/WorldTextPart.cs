@@ -57,10 +57,10 @@ public class WorldTextPart : ObjectRenderer
         obj.transform.localPosition  = Vector3.zero;
         obj.AddComponent<SpriteRenderer>();
 
-        WorldTextPart wtp = obj.AddComponent<WorldTextPart>();
-        wtp.Init( parent );
+        WorldTextPart part = obj.AddComponent<WorldTextPart>();
+        part.Init( parent );
 
-        return wtp;
+        return part;
     }
     
     /** 所持アトラスのスプライトの破棄 */

@@ -45,12 +45,12 @@ public class WorldTextPartSpecial : WorldTextPart
         obj.transform.parent         = parentTf;
         obj.transform.localPosition  = Vector3.zero;
 
-        // The prefab must carry a WorldTextPartSpecial component. If it does not, wtp is null and
+        // The prefab must carry a WorldTextPartSpecial component. If it does not, part is null and
         // Init throws.
-        WorldTextPartSpecial wtp = obj.GetComponent<WorldTextPartSpecial>();
-        wtp.Init( parent );
+        WorldTextPartSpecial part = obj.GetComponent<WorldTextPartSpecial>();
+        part.Init( parent );
 
-        return wtp;
+        return part;
     }
     /**
      * オーダー更新
