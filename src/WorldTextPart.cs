@@ -139,16 +139,16 @@ public class WorldTextPart : ObjectRenderer
 		if( !_sprDic.ContainsKey( key ) ){
 			_sprDic.Add( key, new Dictionary<string, Sprite>() );
 		}
-		var _sprites = _sprDic[ key ];
+		var sprites = _sprDic[ key ];
 			
-		if( _sprites.ContainsKey( fmtStr ) ){
-			return _sprites[fmtStr];
+		if( sprites.ContainsKey( fmtStr ) ){
+			return sprites[fmtStr];
 		}
 
 		Sprite spr = _parent.FontAtlas.GetSprite( fmtStr );
 		// A null result is cached as well, so a name missing from the atlas is looked up only
 		// once. Every later call returns null from the cache until DestroyAllSprites clears it.
-		_sprites.Add( fmtStr, spr );
+		sprites.Add( fmtStr, spr );
 		
 		return spr;
 	}
