@@ -56,36 +56,36 @@ public class GameTutorialPoint : ObjectBase
         // below.
         this.ClearTw();
 
-        var eye5 = new Vector3(1, 1, 1);
-        var eye6 = new Vector3(1.2f, 1.2f, 1f);
+        var smallScale = new Vector3(1, 1, 1);
+        var largeScale = new Vector3(1.2f, 1.2f, 1f);
 
         // Start pose: resting height at 1.2x scale; each pulse dips 8 units while shrinking to 1x,
         // then returns.
         _pointRdr.transform.LocalPositionY(0);
-        _pointRdr.transform.localScale = eye6;
+        _pointRdr.transform.localScale = largeScale;
 
         var seq = DOTween.Sequence();
 
         // 上に伸びる
         seq.Append(_pointRdr.transform.DOLocalMoveY(-8, 0.3f).SetEase(Ease.Linear));
-        seq.Join(_pointRdr.transform.DOScale(eye5, 0.3f).SetEase(Ease.Linear));
+        seq.Join(_pointRdr.transform.DOScale(smallScale, 0.3f).SetEase(Ease.Linear));
         // 元の大きさに戻る
         seq.Append(_pointRdr.transform.DOLocalMoveY(0, 0.3f).SetEase(Ease.Linear));
-        seq.Join(_pointRdr.transform.DOScale(eye6, 0.3f).SetEase(Ease.Linear));
+        seq.Join(_pointRdr.transform.DOScale(largeScale, 0.3f).SetEase(Ease.Linear));
 
         // 上に伸びる
         seq.Append(_pointRdr.transform.DOLocalMoveY(-8, 0.3f).SetEase(Ease.Linear));
-        seq.Join(_pointRdr.transform.DOScale(eye5, 0.3f).SetEase(Ease.Linear));
+        seq.Join(_pointRdr.transform.DOScale(smallScale, 0.3f).SetEase(Ease.Linear));
         // 元の大きさに戻る
         seq.Append(_pointRdr.transform.DOLocalMoveY(0, 0.3f).SetEase(Ease.Linear));
-        seq.Join(_pointRdr.transform.DOScale(eye6, 0.3f).SetEase(Ease.Linear));
+        seq.Join(_pointRdr.transform.DOScale(largeScale, 0.3f).SetEase(Ease.Linear));
 
         // 上に伸びる
         seq.Append(_pointRdr.transform.DOLocalMoveY(-8, 0.3f).SetEase(Ease.Linear));
-        seq.Join(_pointRdr.transform.DOScale(eye5, 0.3f).SetEase(Ease.Linear));
+        seq.Join(_pointRdr.transform.DOScale(smallScale, 0.3f).SetEase(Ease.Linear));
         // 元の大きさに戻る
         seq.Append(_pointRdr.transform.DOLocalMoveY(0, 0.3f).SetEase(Ease.Linear));
-        seq.Join(_pointRdr.transform.DOScale(eye6, 0.3f).SetEase(Ease.Linear));
+        seq.Join(_pointRdr.transform.DOScale(largeScale, 0.3f).SetEase(Ease.Linear));
 
         // Three pulses of 0.6 s each, then a 1 s pause: each loop lasts 2.8 s.
         seq.AppendInterval(1f);
