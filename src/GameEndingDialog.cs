@@ -100,9 +100,9 @@ public class GameEndingDialog: GameDialog
             case 0://セットアップ
             {
                 // Fades out the current BGM for 0.5 s, then starts the ending BGM.
-                Singleton<SoundManager>.Instance.FadeoutBgm(0.5f, () =>
+                SoundManager.Instance.FadeoutBgm(0.5f, () =>
                 {
-                    Singleton<SoundManager>.Instance.PlayBgm(BgmType.Ending);
+                    SoundManager.Instance.PlayBgm(BgmType.Ending);
                 });
                 // Locks museum movement under the TUTORIAL lock; the final step releases the same
                 // lock.
@@ -165,7 +165,7 @@ public class GameEndingDialog: GameDialog
                 _titleRdr.Show(false);
                 _titleRdr.Renderer.Alpha(0f);
                 _titleRdr.Renderer.DOFade(1f, 1f);
-                Singleton<SoundManager>.Instance.PlaySound(SoundType.EndingTitle);
+                SoundManager.Instance.PlaySound(SoundType.EndingTitle);
                 // Advances to step 4 2 s after the title starts its 1 s fade-in.
                 NextTutorial(2f);
                 break;
@@ -187,7 +187,7 @@ public class GameEndingDialog: GameDialog
                     _player.AnimEmote(EmoteType.SURPRISE, 1.5f);
                     // Jumps in place, since the target is the player's current position.
                     _player.transform.DOLocalJump(player.transform.localPosition, 6f, 1, 0.3f);
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.PersonTap);
+                    SoundManager.Instance.PlaySound(SoundType.PersonTap);
                 });
                 seq.AppendInterval(1.5f);
                 seq.AppendCallback(() =>
@@ -199,7 +199,7 @@ public class GameEndingDialog: GameDialog
                 {
                     _doctor.UpdateDirection(PersonDirection.DOWN, PersonStatus.KEEP, false, true);
                     _doctor.AnimEmote(EmoteType.QUESTION_REVERSE, 2f);
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.PersonTap);
+                    SoundManager.Instance.PlaySound(SoundType.PersonTap);
                 });
                 seq.AppendInterval(2f);
                 seq.AppendCallback(() =>
@@ -226,7 +226,7 @@ public class GameEndingDialog: GameDialog
                     p_seq.Append(_doctor.transform.DOLocalJump(new Vector2(-24f, -32f), 6f, 1, 0.5f));
                     p_seq.AppendInterval(0.3f);
                     p_seq.Append(_doctor.transform.DOLocalMoveX(-20f, 0.2f));
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.PersonTap);
+                    SoundManager.Instance.PlaySound(SoundType.PersonTap);
                 });
                 seq.AppendInterval(1.0f);
                 seq.AppendCallback(() =>
@@ -258,7 +258,7 @@ public class GameEndingDialog: GameDialog
                 _continuedRdr.Show(false);
                 _continuedRdr.Renderer.Alpha(0f);
                 _continuedRdr.Renderer.DOFade(1f, 1f);
-                Singleton<SoundManager>.Instance.PlaySound(SoundType.EndingContinued);
+                SoundManager.Instance.PlaySound(SoundType.EndingContinued);
 
                 // About 5.5 s of reactions, then step 7 starts while the continued overlay is
                 // still fading out.
@@ -274,7 +274,7 @@ public class GameEndingDialog: GameDialog
                     _doctor.transform.DOLocalJump(doctor.transform.localPosition, 6f, 1, 0.3f);
                     _doctor.UpdateDirection(PersonDirection.DOWN, PersonStatus.KEEP, false, true);
                     
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.PersonTap);
+                    SoundManager.Instance.PlaySound(SoundType.PersonTap);
                 });
                 seq.AppendInterval(1.5f);
                 seq.AppendCallback(() => 
@@ -318,10 +318,10 @@ public class GameEndingDialog: GameDialog
             // and shows the header again.
             default://におわり
             {
-                Singleton<SoundManager>.Instance.FadeoutBgm(0.5f, () =>
+                SoundManager.Instance.FadeoutBgm(0.5f, () =>
                 {
-                    Singleton<SoundManager>.Instance.StopBgm();
-                    Singleton<SoundManager>.Instance.PlayBgm(BgmType.Game);
+                    SoundManager.Instance.StopBgm();
+                    SoundManager.Instance.PlayBgm(BgmType.Game);
                 });
                 // Releases the TUTORIAL movement lock that step 0 set.
                 museum.UpdateMoveType(MuseumMoveType.AUTO, MuseumMoveLock.TUTORIAL);

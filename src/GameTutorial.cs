@@ -156,7 +156,7 @@ public class GameTutorial : ObjectBase
                         // 表示
                         GameReference.Instance.UI.FadeoutCover(1f);
                         // うとうと
-                        Singleton<SoundManager>.Instance.PlayBgm(BgmType.Openning);
+                        SoundManager.Instance.PlayBgm(BgmType.Openning);
                         Mivera.Utils.Play(_stand1Anim, "Stand1_2_1");
                         // 配置
                         player.Show(false);
@@ -193,7 +193,7 @@ public class GameTutorial : ObjectBase
                             // 扉を開く
                             museum.RunDoorOpen(true);
                             // SE
-                            Singleton<SoundManager>.Instance.PlaySound(SoundType.DoorOpen, false);
+                            SoundManager.Instance.PlaySound(SoundType.DoorOpen, false);
 
                             // スキップボタン表示
                             GameReference.Instance.UI.ShowTutorialBtn(true);
@@ -277,10 +277,10 @@ public class GameTutorial : ObjectBase
                     player.RunWork();
                     player.transform.ScaleX(-1);
                     // 照明設置
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.StandDrill, true);
+                    SoundManager.Instance.PlaySound(SoundType.StandDrill, true);
 
                     doctor.RunWork();
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.StandHammer, true);
+                    SoundManager.Instance.PlaySound(SoundType.StandHammer, true);
 
                     // Swaps both characters' facing every 1 s; with 4 loops the work lasts about 4
                     // s before the lights turn on.
@@ -297,8 +297,8 @@ public class GameTutorial : ObjectBase
 
                         // 照明設置
                         // 準備
-                        Singleton<SoundManager>.Instance.StopSound(SoundType.StandDrill);
-                        Singleton<SoundManager>.Instance.StopSound(SoundType.StandHammer);
+                        SoundManager.Instance.StopSound(SoundType.StandDrill);
+                        SoundManager.Instance.StopSound(SoundType.StandHammer);
 
                         Mivera.Utils.Play(_stand1Anim, "Stand1_2_2");
 
@@ -369,7 +369,7 @@ public class GameTutorial : ObjectBase
                     {
                         // タイトルを表示
                         GameReference.Instance.TitleDialog.Show(true);
-                        Singleton<SoundManager>.Instance.PlaySound(SoundType.Title, false);
+                        SoundManager.Instance.PlaySound(SoundType.Title, false);
 
                         // 色と表示順を設定
                         player.PersonRenderer.Renderer.color = Color.white;
@@ -442,10 +442,10 @@ public class GameTutorial : ObjectBase
                     });
 
                     // 開幕フェード
-                    Singleton<SoundManager>.Instance.FadeoutBgm(0.5f, () =>
+                    SoundManager.Instance.FadeoutBgm(0.5f, () =>
                     {
                         // ゲームBGM再生
-                        Singleton<SoundManager>.Instance.PlayBgm(BgmType.Game);
+                        SoundManager.Instance.PlayBgm(BgmType.Game);
 
                         // HPバーを表示
                         GameReference.Instance.UI.ShowHeader(true);
@@ -575,14 +575,14 @@ public class GameTutorial : ObjectBase
             museum.Root.UpdateTutorialBreak(2, false);
 
             // レノベーション演出を強制リセット
-            Singleton<SoundManager>.Instance.StopSound(SoundType.StandDrill);
-            Singleton<SoundManager>.Instance.StopSound(SoundType.StandHammer);
+            SoundManager.Instance.StopSound(SoundType.StandDrill);
+            SoundManager.Instance.StopSound(SoundType.StandHammer);
 
             Mivera.Utils.Play(_stand1Anim, "Stand1_2_2");
 
             // タイトルを終了
             GameReference.Instance.TitleDialog.Hide(true);
-            Singleton<SoundManager>.Instance.StopSound(SoundType.Title);
+            SoundManager.Instance.StopSound(SoundType.Title);
 
 
             // 開始座標に戻す 正確には計算すれば直で移動できるのだが簡易的に直接指定で

@@ -455,7 +455,7 @@ public class GameUI : ObjectBase
 				}
 
 				// サーバー時間を取得
-				Singleton<NetworkManager>.Instance.GetUtcDate( ( tempDate ) =>
+				NetworkManager.Instance.GetUtcDate( ( tempDate ) =>
 				{
 					// A default DateTime is the minimum value, so any real server time is larger;
 					// a default or earlier result is treated as a failed fetch and the cached time
@@ -842,7 +842,7 @@ public class GameUI : ObjectBase
 				if( isCatchMoney )
 				{
 					// 効果音を再生
-					Singleton<SoundManager>.Instance.PlaySound( SoundType.MoneyGet, false );
+					SoundManager.Instance.PlaySound( SoundType.MoneyGet, false );
 				}
 
 				// 最初の1回目の場合
@@ -1591,7 +1591,7 @@ public class GameUI : ObjectBase
 		}
 
 		// 広告が存在する場合
-		if( AdsManager.Instance.Video.Enable && com.norriria.gameworks.SingletonMono<GameAdManager>.Instance.getRewardOK() )
+		if( AdsManager.Instance.Video.Enable && GameAdManager.Instance.getRewardOK() )
 		{
 		}
 		// アップグレードしてる場合
