@@ -286,7 +286,7 @@ public class GameCollectionDialog : GameDialog {
 
   protected void FadeinInfo(bool isAnim, System.Action onComplete) {
     // Stops any running slide so fade-in and fade-out never fight over the position.
-    DOTweenEx.Clear(_infoTw);
+    _infoTw.Clear();
     _infoContents.Show(false);
 
     if (isAnim) {
@@ -305,7 +305,7 @@ public class GameCollectionDialog : GameDialog {
   }
 
   protected void FadeoutInfo(bool isAnim) {
-    DOTweenEx.Clear(_infoTw);
+    _infoTw.Clear();
     if (isAnim) {
       _infoTw = _infoContents.transform.DOLocalMoveX(256.0f, 0.2f)
         .OnComplete(() => {

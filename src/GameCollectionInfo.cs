@@ -60,7 +60,7 @@ public class GameCollectionInfo : ObjectBase
     }
     public void UpdateView(int total, int num, CollectionData cllDt)
     {
-        DOTweenEx.Clear(_tw);
+        _tw.Clear();
         _tw = null;
 
         this.Data = cllDt;

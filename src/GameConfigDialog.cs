@@ -93,16 +93,16 @@ public class GameConfigDialog : GameFrameDialog {
     UpdatePlayTime();
     UpdateLanguageTxt();
 
-    DOTweenEx.Clear(_gaugeTw);
+    _gaugeTw.Clear();
     GameReference.Instance.UI.MoneyGauge.RunExpand(true);
 
     _verTxt.Text = string.Format("V{0}", Application.version);
   }
 
   public override void Hide(bool isAnim) {
-    DOTweenEx.Clear(_playTimeTw);
+    _playTimeTw.Clear();
     _playTimeTw = null;
-    DOTweenEx.Clear(_gaugeTw);
+    _gaugeTw.Clear();
     // The tab and money gauge are restored only if the dialog was open, so a second Hide does
     // nothing extra.
     if (_isControl) {
@@ -126,7 +126,7 @@ public class GameConfigDialog : GameFrameDialog {
   }
 
   protected void UpdatePlayTime() {
-    DOTweenEx.Clear(_playTimeTw);
+    _playTimeTw.Clear();
     _playTimeTw = null;
     System.Action updateAct = () => {
         long playSec = DataManager.Instance.PlayTime.Sec();

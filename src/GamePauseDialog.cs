@@ -61,7 +61,7 @@ public class GamePauseDialog : GameDialog
 		// 停止
 		GameReference.Instance.Game.PauseMuseum();
 
-		ClassEx.Alpha(_lightRdr.Renderer,0);
+		_lightRdr.Renderer.Alpha(0);
 
 		var seq=DOTween.Sequence().SetId(ID_TWEEN);
 		seq.Append(_lightRdr.Renderer.DOFade(0.8f,3).SetEase(Ease.Linear));

@@ -57,7 +57,7 @@ public class GameRouletteDialog : GameFrameDialog
 
 	protected void OnDestroy ()
 	{
-		DOTweenEx.Clear( _rouletteTw, false );
+		_rouletteTw.Clear( false );
 		_rouletteTw = null;
 	}
 
@@ -82,7 +82,7 @@ public class GameRouletteDialog : GameFrameDialog
 		_prevPart  = null;
 		
 		_angleSpeed = 720.0f;
-		DOTweenEx.Clear( _rouletteTw, false );
+		_rouletteTw.Clear( false );
 		_rouletteTw = null;
 		_stopBtn.Hide( false );
 		_stopBtn.BtnEnable       = true;
@@ -142,7 +142,7 @@ public class GameRouletteDialog : GameFrameDialog
 	}
 	public override void Hide (bool isAnim)
 	{
-		DOTweenEx.Clear( _rouletteTw, false );
+		_rouletteTw.Clear( false );
 		_rouletteTw = null;
 		if( _isControl ){
 			GameReference.Instance.UI.ShowTab( isAnim );
@@ -253,7 +253,7 @@ public class GameRouletteDialog : GameFrameDialog
 			_prevPart = _partList[partIdx];
 			
 			if( isStop ){
-				DOTweenEx.Clear( _rouletteTw, false );
+				_rouletteTw.Clear( false );
 				_rouletteTw = null;
 				_stopBtn.Hide( true );
 				DOVirtual.DelayedCall( 0.6f, () => {

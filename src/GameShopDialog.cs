@@ -55,7 +55,7 @@ public class GameShopDialog : GameFrameDialog
 	
 	protected void OnDestroy ()
 	{
-		DOTweenEx.Clear( _rouletteTimeTw, false );
+		_rouletteTimeTw.Clear( false );
 	}
 	
 	
@@ -89,7 +89,7 @@ public class GameShopDialog : GameFrameDialog
 		_adsGrp.transform.LocalPositionY( _purchaseGrp.transform.localPosition.y );
 		UpdateAdsView();
 		
-		DOTweenEx.Clear( _gaugeTw, false );
+		_gaugeTw.Clear( false );
 	
 		GameReference.Instance.UI.MoneyGauge.RunExpand( true );
 		
@@ -109,9 +109,9 @@ public class GameShopDialog : GameFrameDialog
 				GameReference.Instance.ResearchDialog.ShowFooter( true );
 			}
 
-			DOTweenEx.Clear( _rouletteTimeTw, false );
+			_rouletteTimeTw.Clear( false );
 			
-			DOTweenEx.Clear( _gaugeTw, false );
+			_gaugeTw.Clear( false );
 			if( isAnim ){
 				// The gauge contracts 0.3 s later so it does not move during the close animation.
 				_gaugeTw = DOVirtual.DelayedCall( 0.3f, () => {
@@ -143,7 +143,7 @@ public class GameShopDialog : GameFrameDialog
 	}
 	protected void UpdateAdsView ()
 	{
-		DOTweenEx.Clear( _rouletteTimeTw, false );
+		_rouletteTimeTw.Clear( false );
 		// Polls every 0.1 s and loops until Hide, OnDestroy or the next call clears it.
 		_rouletteTimeTw = DOVirtual.DelayedCall( 0.1f, () => {
 			int rouletteSecLeft = DataManager.Instance.Game.GetRouletteSecLeft();

@@ -70,7 +70,7 @@ public class GameTutorial : ObjectBase
     {
         // Only the current _tw is cleared; tweens not stored in _tw, such as the 2 s call in step
         // 6, keep running.
-        DOTweenEx.Clear(_tw, false);
+        _tw.Clear(false);
         _tw = null;
     }
 
