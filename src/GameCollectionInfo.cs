@@ -36,7 +36,7 @@ public class GameCollectionInfo : ObjectBase
     [SerializeField]
     protected SortingLayerControl _sorting;
     public SortingLayerControl Sorting { get => _sorting; }
-    protected DG.Tweening.Tween _tw;
+    protected Tween _tw;
 
     public int Num { get; protected set; }
     public int NumTotal { get; protected set; }

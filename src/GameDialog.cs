@@ -39,7 +39,7 @@ public class GameDialog : ObjectBase
         // Start hidden without animation so nothing flashes on the first frame.
         Hide(false);
 
-        _cover = base.GetComponentInChildren<Cover>();
+        _cover = GetComponentInChildren<Cover>();
 
         return true;
     }

@@ -68,7 +68,7 @@ public class GameGauge : ObjectBase
             // Animates from the old value over 0.8 s; _value is set at once, so Value reads the
             // target during the animation.
             _tw = DOVirtual.Float(_value, value, 0.8f, (val) => {
-                UpdateMeter((int)Mathf.RoundToInt(val));
+                UpdateMeter(Mathf.RoundToInt(val));
             }).SetEase(Ease.Linear).OnComplete(() =>
             {
                 if(onComplete != null) onComplete();
@@ -77,7 +77,7 @@ public class GameGauge : ObjectBase
             SoundManager.Instance.PlaySound(SoundType.StatusGauge, false);
         } else {
             _value = value;
-            UpdateMeter((int)Mathf.RoundToInt(_value));
+            UpdateMeter(Mathf.RoundToInt(_value));
             if(onComplete != null) onComplete();
         }
     }

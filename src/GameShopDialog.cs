@@ -43,7 +43,7 @@ public class GameShopDialog : GameFrameDialog
 	{
 		if( !base.Init() ){ return false; }
 		
-		GameItemButton[] itemBtns = base.GetComponentsInChildren<GameItemButton>(true);
+		GameItemButton[] itemBtns = GetComponentsInChildren<GameItemButton>(true);
 		_itemBtnList.AddRange( itemBtns );
 
 		OnPurchaseEnd();

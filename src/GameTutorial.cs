@@ -23,10 +23,10 @@ public class GameTutorial : ObjectBase
     [SerializeField] protected ObjectRenderer _museumLightCoverRdr = null;
     [SerializeField] protected Animator _balloonAnim = null;
 
-    [SpaceAttribute(10f)]
+    [Space(10f)]
     [SerializeField] protected Animator _stand1Anim = null;
 
-    [SpaceAttribute(10f)]
+    [Space(10f)]
     [SerializeField] protected GameTutorialPoint _point1 = null;
     [SerializeField] protected GameTutorialPoint _point2 = null;
     [SerializeField] protected GameTutorialPoint _point3 = null;

@@ -1135,7 +1135,7 @@ public class GameUI : ObjectBase
 			{
 				// 透明度を指定して下へ移動
 				_floorTxtTwList.Add(
-					( Tween )DOVirtual.Float( txt.Alpha, endVal, 0.5f, ( value ) =>
+					DOVirtual.Float( txt.Alpha, endVal, 0.5f, ( value ) =>
 					{
 						txt.Alpha = value;
 					} ) );
@@ -1159,7 +1159,7 @@ public class GameUI : ObjectBase
 
 			// フロアを変更して下へ移動
 			_floorTxtTwList.Add(
-				( Tween )_floorTxtMoveGrpTf.DOLocalMoveY( -8f * floor, 0.5f )
+				_floorTxtMoveGrpTf.DOLocalMoveY( -8f * floor, 0.5f )
 				.OnComplete( () =>
 				{
 					_isRunningFloorTxt = false;
@@ -1203,7 +1203,7 @@ public class GameUI : ObjectBase
 		{
 			// The part is activated before sliding so it is visible for the whole move; tweens go
 			// into the shared list that ShowMoveRoom clears.
-			_moveFloorPartTwList.Add( ( Tween )tf.DOLocalMove( endPos, 0.5f ) );
+			_moveFloorPartTwList.Add( tf.DOLocalMove( endPos, 0.5f ) );
 		}
 		else
 		{
@@ -1245,7 +1245,7 @@ public class GameUI : ObjectBase
 			// leaves the part active.
 			_moveFloorPartTwList.Add
 			(
-				( Tween )tf.DOLocalMove( endPos, 0.5f )
+				tf.DOLocalMove( endPos, 0.5f )
 				.OnComplete( () =>
 				{ 
 					tf.gameObject.SetActive( false );
