@@ -148,8 +148,6 @@ public class GamePauseDialog : GameDialog
 	{
 		if(!Visible){ return; }
 
-		DataManager dtMgr=DataManager.Instance;
-
 		DOTween.Kill(ID_TWEEN);
 
 		// カウント時間分の合計お金を付与

@@ -151,7 +151,7 @@ public class GameTutorial : ObjectBase
                     doctor.Hide(false);
 
                     // うとうとイベント
-                    var tw = this._tw = DOVirtual.DelayedCall(1.3f, () =>
+                    this._tw = DOVirtual.DelayedCall(1.3f, () =>
                     {
                         // 表示
                         GameReference.Instance.UI.FadeoutCover(1f);
@@ -517,8 +517,6 @@ public class GameTutorial : ObjectBase
     /// </summary>
     protected void HidePoint(bool isAnim)
     {
-        DataManager data = DataManager.Instance;
-
         this._point1.Hide(isAnim);
         this._point2.Hide(isAnim);
         this._point3.Hide(isAnim);

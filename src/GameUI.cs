@@ -2371,7 +2371,6 @@ public class GameUI : ObjectBase
 	public void OnClickBackBtn()
 	{
 		NetworkData netDt = DataManager.Instance.Network;
-		DataManager dtMgr = DataManager.Instance;
 
 		// ダイアログをなにも隠すことができない場合
 		if( !GameDialog.BackBtnHide() )
