@@ -44,10 +44,7 @@ public class GameCollectionInfo : ObjectBase
 
     public override bool Init()
     {
-        if (base.Init())
-        {
-        }
-        else
+        if (!base.Init())
         {
             return false;
         }
