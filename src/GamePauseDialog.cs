@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Numerics;
 using DG.Tweening;
 
 /// <summary>
@@ -85,8 +84,8 @@ public class GamePauseDialog : GameDialog
 				// お金が変わる場合アニメーション
 				if((int) _money!=(int) sec)
 				{
-					_rewardTxt.transform.localScale=new UnityEngine.Vector3(1.1f,1.1f,1);
-					_rewardTxt.transform.DOScale(new UnityEngine.Vector3(1,1,1),0.5f).SetId(ID_TWEEN);
+					_rewardTxt.transform.localScale=new Vector3(1.1f,1.1f,1);
+					_rewardTxt.transform.DOScale(new Vector3(1,1,1),0.5f).SetId(ID_TWEEN);
 				}
 
 				// 表示テキスト
