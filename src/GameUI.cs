@@ -426,7 +426,7 @@ public class GameUI : ObjectBase
 		// 報酬時間を表示
 
 		// セーフティーエリアの取得
-		WebMediator.ScreenInfo scInfo = Mivera.WebMediator.GetScreenInfo();
+		WebMediator.ScreenInfo scInfo = WebMediator.GetScreenInfo();
 
 		// Yper is later compared with the raw screen Y of the first touch in CheckTap; only
 		// touches at or above this value can start a scroll drag.
@@ -2387,7 +2387,7 @@ public class GameUI : ObjectBase
 
 			// バックグラウンドに行かせる
 			Application.runInBackground = false;
-			Mivera.WebMediator.Quit();
+			WebMediator.Quit();
 		}
 	}
 
@@ -2839,7 +2839,7 @@ public class GameUI : ObjectBase
 											( result2 ) =>
 											{
                                                 Application.runInBackground = false;
-                                                Mivera.WebMediator.Quit();
+                                                WebMediator.Quit();
                                                 return;
                                             }
 										);
