@@ -36,7 +36,7 @@ public class GameCollectionInfo : ObjectBase
     [SerializeField]
     protected SortingLayerControl _sorting;
     public SortingLayerControl Sorting { get => _sorting; }
-    protected DG.Tweening.Tween _tw;
+    protected Tween _tw;
 
     public int Num { get; protected set; }
     public int NumTotal { get; protected set; }
@@ -44,10 +44,7 @@ public class GameCollectionInfo : ObjectBase
 
     public override bool Init()
     {
-        if (base.Init())
-        {
-        }
-        else
+        if (!base.Init())
         {
             return false;
         }
@@ -60,7 +57,7 @@ public class GameCollectionInfo : ObjectBase
     }
     public void UpdateView(int total, int num, CollectionData cllDt)
     {
-        DOTweenEx.Clear(_tw);
+        _tw.Clear();
         _tw = null;
 
         this.Data = cllDt;

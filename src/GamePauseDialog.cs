@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Numerics;
 using DG.Tweening;
 
 /// <summary>
@@ -61,7 +60,7 @@ public class GamePauseDialog : GameDialog
 		// 停止
 		GameReference.Instance.Game.PauseMuseum();
 
-		ClassEx.Alpha(_lightRdr.Renderer,0);
+		_lightRdr.Renderer.Alpha(0);
 
 		var seq=DOTween.Sequence().SetId(ID_TWEEN);
 		seq.Append(_lightRdr.Renderer.DOFade(0.8f,3).SetEase(Ease.Linear));
@@ -85,8 +84,8 @@ public class GamePauseDialog : GameDialog
 				// お金が変わる場合アニメーション
 				if((int) _money!=(int) sec)
 				{
-					_rewardTxt.transform.localScale=new UnityEngine.Vector3(1.1f,1.1f,1);
-					_rewardTxt.transform.DOScale(new UnityEngine.Vector3(1,1,1),0.5f).SetId(ID_TWEEN);
+					_rewardTxt.transform.localScale=new Vector3(1.1f,1.1f,1);
+					_rewardTxt.transform.DOScale(new Vector3(1,1,1),0.5f).SetId(ID_TWEEN);
 				}
 
 				// 表示テキスト
@@ -147,8 +146,6 @@ public class GamePauseDialog : GameDialog
 	public void UpdateReward()
 	{
 		if(!Visible){ return; }
-
-		DataManager dtMgr=DataManager.Instance;
 
 		DOTween.Kill(ID_TWEEN);
 

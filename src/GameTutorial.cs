@@ -23,10 +23,10 @@ public class GameTutorial : ObjectBase
     [SerializeField] protected ObjectRenderer _museumLightCoverRdr = null;
     [SerializeField] protected Animator _balloonAnim = null;
 
-    [SpaceAttribute(10f)]
+    [Space(10f)]
     [SerializeField] protected Animator _stand1Anim = null;
 
-    [SpaceAttribute(10f)]
+    [Space(10f)]
     [SerializeField] protected GameTutorialPoint _point1 = null;
     [SerializeField] protected GameTutorialPoint _point2 = null;
     [SerializeField] protected GameTutorialPoint _point3 = null;
@@ -70,7 +70,7 @@ public class GameTutorial : ObjectBase
     {
         // Only the current _tw is cleared; tweens not stored in _tw, such as the 2 s call in step
         // 6, keep running.
-        DOTweenEx.Clear(_tw, false);
+        _tw.Clear(false);
         _tw = null;
     }
 
@@ -151,12 +151,12 @@ public class GameTutorial : ObjectBase
                     doctor.Hide(false);
 
                     // うとうとイベント
-                    var tw = this._tw = DOVirtual.DelayedCall(1.3f, () =>
+                    this._tw = DOVirtual.DelayedCall(1.3f, () =>
                     {
                         // 表示
                         GameReference.Instance.UI.FadeoutCover(1f);
                         // うとうと
-                        Singleton<SoundManager>.Instance.PlayBgm(BgmType.Openning);
+                        SoundManager.Instance.PlayBgm(BgmType.Openning);
                         Mivera.Utils.Play(_stand1Anim, "Stand1_2_1");
                         // 配置
                         player.Show(false);
@@ -193,7 +193,7 @@ public class GameTutorial : ObjectBase
                             // 扉を開く
                             museum.RunDoorOpen(true);
                             // SE
-                            Singleton<SoundManager>.Instance.PlaySound(SoundType.DoorOpen, false);
+                            SoundManager.Instance.PlaySound(SoundType.DoorOpen, false);
 
                             // スキップボタン表示
                             GameReference.Instance.UI.ShowTutorialBtn(true);
@@ -277,10 +277,10 @@ public class GameTutorial : ObjectBase
                     player.RunWork();
                     player.transform.ScaleX(-1);
                     // 照明設置
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.StandDrill, true);
+                    SoundManager.Instance.PlaySound(SoundType.StandDrill, true);
 
                     doctor.RunWork();
-                    Singleton<SoundManager>.Instance.PlaySound(SoundType.StandHammer, true);
+                    SoundManager.Instance.PlaySound(SoundType.StandHammer, true);
 
                     // Swaps both characters' facing every 1 s; with 4 loops the work lasts about 4
                     // s before the lights turn on.
@@ -297,8 +297,8 @@ public class GameTutorial : ObjectBase
 
                         // 照明設置
                         // 準備
-                        Singleton<SoundManager>.Instance.StopSound(SoundType.StandDrill);
-                        Singleton<SoundManager>.Instance.StopSound(SoundType.StandHammer);
+                        SoundManager.Instance.StopSound(SoundType.StandDrill);
+                        SoundManager.Instance.StopSound(SoundType.StandHammer);
 
                         Mivera.Utils.Play(_stand1Anim, "Stand1_2_2");
 
@@ -369,7 +369,7 @@ public class GameTutorial : ObjectBase
                     {
                         // タイトルを表示
                         GameReference.Instance.TitleDialog.Show(true);
-                        Singleton<SoundManager>.Instance.PlaySound(SoundType.Title, false);
+                        SoundManager.Instance.PlaySound(SoundType.Title, false);
 
                         // 色と表示順を設定
                         player.PersonRenderer.Renderer.color = Color.white;
@@ -442,10 +442,10 @@ public class GameTutorial : ObjectBase
                     });
 
                     // 開幕フェード
-                    Singleton<SoundManager>.Instance.FadeoutBgm(0.5f, () =>
+                    SoundManager.Instance.FadeoutBgm(0.5f, () =>
                     {
                         // ゲームBGM再生
-                        Singleton<SoundManager>.Instance.PlayBgm(BgmType.Game);
+                        SoundManager.Instance.PlayBgm(BgmType.Game);
 
                         // HPバーを表示
                         GameReference.Instance.UI.ShowHeader(true);
@@ -517,8 +517,6 @@ public class GameTutorial : ObjectBase
     /// </summary>
     protected void HidePoint(bool isAnim)
     {
-        DataManager data = DataManager.Instance;
-
         this._point1.Hide(isAnim);
         this._point2.Hide(isAnim);
         this._point3.Hide(isAnim);
@@ -575,14 +573,14 @@ public class GameTutorial : ObjectBase
             museum.Root.UpdateTutorialBreak(2, false);
 
             // レノベーション演出を強制リセット
-            Singleton<SoundManager>.Instance.StopSound(SoundType.StandDrill);
-            Singleton<SoundManager>.Instance.StopSound(SoundType.StandHammer);
+            SoundManager.Instance.StopSound(SoundType.StandDrill);
+            SoundManager.Instance.StopSound(SoundType.StandHammer);
 
             Mivera.Utils.Play(_stand1Anim, "Stand1_2_2");
 
             // タイトルを終了
             GameReference.Instance.TitleDialog.Hide(true);
-            Singleton<SoundManager>.Instance.StopSound(SoundType.Title);
+            SoundManager.Instance.StopSound(SoundType.Title);
 
 
             // 開始座標に戻す 正確には計算すれば直で移動できるのだが簡易的に直接指定で

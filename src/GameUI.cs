@@ -426,7 +426,7 @@ public class GameUI : ObjectBase
 		// 報酬時間を表示
 
 		// セーフティーエリアの取得
-		WebMediator.ScreenInfo scInfo = Mivera.WebMediator.GetScreenInfo();
+		WebMediator.ScreenInfo scInfo = WebMediator.GetScreenInfo();
 
 		// Yper is later compared with the raw screen Y of the first touch in CheckTap; only
 		// touches at or above this value can start a scroll drag.
@@ -455,7 +455,7 @@ public class GameUI : ObjectBase
 				}
 
 				// サーバー時間を取得
-				Singleton<NetworkManager>.Instance.GetUtcDate( ( tempDate ) =>
+				NetworkManager.Instance.GetUtcDate( ( tempDate ) =>
 				{
 					// A default DateTime is the minimum value, so any real server time is larger;
 					// a default or earlier result is treated as a failed fetch and the cached time
@@ -842,7 +842,7 @@ public class GameUI : ObjectBase
 				if( isCatchMoney )
 				{
 					// 効果音を再生
-					Singleton<SoundManager>.Instance.PlaySound( SoundType.MoneyGet, false );
+					SoundManager.Instance.PlaySound( SoundType.MoneyGet, false );
 				}
 
 				// 最初の1回目の場合
@@ -1135,7 +1135,7 @@ public class GameUI : ObjectBase
 			{
 				// 透明度を指定して下へ移動
 				_floorTxtTwList.Add(
-					( Tween )DOVirtual.Float( txt.Alpha, endVal, 0.5f, ( value ) =>
+					DOVirtual.Float( txt.Alpha, endVal, 0.5f, ( value ) =>
 					{
 						txt.Alpha = value;
 					} ) );
@@ -1159,7 +1159,7 @@ public class GameUI : ObjectBase
 
 			// フロアを変更して下へ移動
 			_floorTxtTwList.Add(
-				( Tween )_floorTxtMoveGrpTf.DOLocalMoveY( -8f * floor, 0.5f )
+				_floorTxtMoveGrpTf.DOLocalMoveY( -8f * floor, 0.5f )
 				.OnComplete( () =>
 				{
 					_isRunningFloorTxt = false;
@@ -1203,7 +1203,7 @@ public class GameUI : ObjectBase
 		{
 			// The part is activated before sliding so it is visible for the whole move; tweens go
 			// into the shared list that ShowMoveRoom clears.
-			_moveFloorPartTwList.Add( ( Tween )tf.DOLocalMove( endPos, 0.5f ) );
+			_moveFloorPartTwList.Add( tf.DOLocalMove( endPos, 0.5f ) );
 		}
 		else
 		{
@@ -1245,7 +1245,7 @@ public class GameUI : ObjectBase
 			// leaves the part active.
 			_moveFloorPartTwList.Add
 			(
-				( Tween )tf.DOLocalMove( endPos, 0.5f )
+				tf.DOLocalMove( endPos, 0.5f )
 				.OnComplete( () =>
 				{ 
 					tf.gameObject.SetActive( false );
@@ -1591,7 +1591,7 @@ public class GameUI : ObjectBase
 		}
 
 		// 広告が存在する場合
-		if( AdsManager.Instance.Video.Enable && com.norriria.gameworks.SingletonMono<GameAdManager>.Instance.getRewardOK() )
+		if( AdsManager.Instance.Video.Enable && GameAdManager.Instance.getRewardOK() )
 		{
 		}
 		// アップグレードしてる場合
@@ -2371,7 +2371,6 @@ public class GameUI : ObjectBase
 	public void OnClickBackBtn()
 	{
 		NetworkData netDt = DataManager.Instance.Network;
-		DataManager dtMgr = DataManager.Instance;
 
 		// ダイアログをなにも隠すことができない場合
 		if( !GameDialog.BackBtnHide() )
@@ -2388,7 +2387,7 @@ public class GameUI : ObjectBase
 
 			// バックグラウンドに行かせる
 			Application.runInBackground = false;
-			Mivera.WebMediator.Quit();
+			WebMediator.Quit();
 		}
 	}
 
@@ -2840,7 +2839,7 @@ public class GameUI : ObjectBase
 											( result2 ) =>
 											{
                                                 Application.runInBackground = false;
-                                                Mivera.WebMediator.Quit();
+                                                WebMediator.Quit();
                                                 return;
                                             }
 										);
