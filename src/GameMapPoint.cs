@@ -192,8 +192,7 @@ public class GameMapPoint : ObjectBase, IPointerDownHandler, IPointerUpHandler, 
 		// Taps are ignored while the current map display already has an owner.
 		if(mapDt.Own != null){ return; }
 		
-		GameReference	gameRef	= GameReference.Instance;
-		gameRef.DigDialog.ShowSelect(gameRef.MapDialog.Data, _fossilId, true);
+		GameReference.Instance.DigDialog.ShowSelect(mapDt, _fossilId, true);
 		
 		SoundManager.Instance.PlaySound(SoundType.Select, false);
 		OSManager.Instance.RunFeedback(FeedbackType.Light);
